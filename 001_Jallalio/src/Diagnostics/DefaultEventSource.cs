@@ -1,0 +1,21 @@
+using System.Diagnostics.Tracing;
+
+namespace Jallalio.Diagnostics;
+
+public class DefaultEventSource : EventSource
+{
+    [Event(1, Message = "{0:D5} {1}")]
+    public void Trace(string message)
+    {
+        // Skipping when disabled avoids advancing the shared sequence for events nobody receives.
+        if (IsEnabled())
+        {
+            // The sequence is advanced before its value is read, so the first traced event carries
+            // the number after the initial value.
+            WriteEvent(1, Static<Sequence.Int64, DefaultEventSource>.Instance.With(o =>
+            {
+                o.Next();
+            }).Value, message);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jallalio.CarWars.Cards;
+
+public enum TechDisplay : byte
+{
+    None,
+    Basic,
+    Detail,
+}

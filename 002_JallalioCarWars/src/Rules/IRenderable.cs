@@ -1,0 +1,6 @@
+namespace Jallalio.CarWars.Rules;
+
+public interface IRenderable
+{
+    void Render(Context c);
+}

@@ -1,0 +1,5 @@
+namespace Jallalio.CarWars.Services;
+
+public partial class GameService : Service, IDisposable
+{
+}

@@ -1,0 +1,6 @@
+namespace Jallalio.CarWars.Simulation;
+
+public interface IObstacle
+{
+	ObstacleTypes Type { get; }
+}

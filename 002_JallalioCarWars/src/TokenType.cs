@@ -1,0 +1,7 @@
+namespace Jallalio.CarWars;
+
+public enum TokenType
+{
+    Ace = 1 << 0,
+    Control = 1 << 1,
+}
