@@ -32,7 +32,7 @@ namespace Jallalio
         {
             foreach (var key in keys)
             {
-                @this[key] = update(@this.GetValueOrDefault(key, @default!));
+                @this[key] = update(@this.TryGetValue(key, out var value) ? value : @default!);
             }
         }
 
@@ -324,7 +324,7 @@ namespace Jallalio
         /// Multiset equality: the same items with the same counts, in any order. Two nulls are
         /// equal, and one null alone is not. A null comparer means default equality.
         /// </summary>
-        public static bool UnorderedEquals<T>(ICollection<T>? a, ICollection<T>? b, IEqualityComparer<T>? comparer = null)
+        public static bool UnorderedEquals<T>(this ICollection<T>? a, ICollection<T>? b, IEqualityComparer<T>? comparer = null)
         {
             if (a == null || b == null)
             {

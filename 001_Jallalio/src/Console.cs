@@ -7,7 +7,7 @@ using CallerLineNumber = System.Runtime.CompilerServices.CallerLineNumberAttribu
 
 namespace Jallalio;
 
-public class Console
+public class ConsoleLog
 {
     private static readonly object @lock = new object();
 

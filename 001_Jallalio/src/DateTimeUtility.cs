@@ -458,7 +458,7 @@ public static class DateTimeUtility
         var start = @this.Year;
         // The window runs from the Saturday before Memorial Day up to, but not including, the day
         // after Labor Day.
-        return @this.IsBetween(start.ToMemorialDayOfYear().AddDays(-2), start.ToLaborDayOfYear().AddDays(1), includeLower: true, includeUpper: false);
+        return @this.IsBetween(start.ToMemorialDayOfYear().AddDays(-2), start.ToLaborDayOfYear().AddDays(1), inclusiveStart: true, inclusiveEnd: false);
     }
 
     public static DateTime ToRandomDayOfYear(this int @this)

@@ -21,8 +21,7 @@ public static class DisposableToken
 
     public static IDisposable Create<T>(Func<T> create = null, Action<T> dispose = null)
     {
-        // This binds to the (value, start, stop) constructor, so the Func is stored as Value and
-        // the dispose action runs when the token is created, not on Dispose.
+        // The value is created at once; the dispose action runs on Dispose.
         return new DisposableToken<T>(create, dispose);
     }
 }
@@ -39,6 +38,8 @@ public partial struct DisposableToken<T> : IDisposable
         // Start runs inside construction, so a throwing start yields no token and stop never runs.
         start?.Invoke(value);
     }
+
+    internal DisposableToken(Func<T> create, Action<T> dispose) : this(create(), stop: dispose) { }
 
     void IDisposable.Dispose()
     {

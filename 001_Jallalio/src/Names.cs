@@ -1,5 +1,4 @@
 using System.IO;
-using Jallalio.Security.Cryptography;
 
 namespace Jallalio;
 

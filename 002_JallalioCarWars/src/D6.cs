@@ -1,13 +1,12 @@
-using Jallalio.Patterns;
 
 namespace Jallalio.CarWars
 {
 	/// <summary>
-	/// Undefined (0) displays as a dash, while faces 1 to 6 display as bracketed numbers.
+	/// Unknown (0) displays as a dash, while faces 1 to 6 display as bracketed numbers.
 	/// </summary>
 	public enum D6 : byte
 	{
-		[Display(" - ")] Undefined	= 0,
+		[Display(" - ")] Unknown	= 0,
 		[Display("[1]")] Side1		= 1,
 		[Display("[2]")] Side2		= 2,
 		[Display("[3]")] Side3		= 3,

@@ -1,4 +1,3 @@
-using Jallalio.Patterns;
 
 namespace Jallalio.CarWars
 {
@@ -7,6 +6,7 @@ namespace Jallalio.CarWars
 	/// </summary>
 	public enum DiceColor : byte
 	{
+		[Display("")] None = 0,
 		[Name("Red")][Display("R")] Red = 1,
 		[Name("Yellow")][Display("Y")] Yellow,
 		[Name("Green")][Display("G")] Green,

@@ -5,6 +5,10 @@ namespace Jallalio.CarWars;
 /// </summary>
 public readonly struct Die : IComparable<Die>, IEquatable<Die>
 {
+    public const string Yellow = "Y";
+    public const string Green = "G";
+    public const string Black = "K";
+
     public D6 Value { get; }
     public Die(D6 pip) => Value = pip;
 

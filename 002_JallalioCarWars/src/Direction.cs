@@ -1,4 +1,3 @@
-using Jallalio.Patterns;
 
 namespace Jallalio.CarWars
 {

@@ -1,5 +1,4 @@
 using Jallalio.CarWars.Cards;
-using Jallalio.Utilities;
 
 namespace Jallalio.CarWars
 {

@@ -4,7 +4,6 @@ using Jallalio.CarWars.Rules;
 
 namespace Jallalio.CarWars.Cards;
 
-using static TechLevels;
 
 /// <summary>
 /// Allowed once per class and not inherited.

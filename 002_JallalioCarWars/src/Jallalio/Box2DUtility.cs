@@ -6,7 +6,6 @@ using Box2DSharp.Collision.Collider;
 using Box2DSharp.Collision.Shapes;
 using Box2DSharp.Common;
 using Box2DSharp.Dynamics;
-using Box2DSharp.Dynamics.Joints;
 
 namespace Jallalio;
 

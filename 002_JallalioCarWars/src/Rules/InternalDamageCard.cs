@@ -1,5 +1,4 @@
 using Jallalio.CarWars.Cards;
-using Jallalio.CarWars.Values;
 
 namespace Jallalio.CarWars.Rules;
 

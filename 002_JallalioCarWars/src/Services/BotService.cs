@@ -1,4 +1,3 @@
-using Jallalio.CarWars.Game;
 using Jallalio.CarWars.Simulation;
 
 namespace Jallalio.CarWars.Services;

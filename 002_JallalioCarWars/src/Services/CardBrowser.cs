@@ -1,3 +1,5 @@
+using Jallalio.CarWars.Cards;
+using Jallalio.CarWars.Rules;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Jallalio.CarWars.Services;

@@ -1,6 +1,4 @@
 using System.Collections.Concurrent;
-using Jallalio.CarWars.API.Records;
-using Jallalio.CarWars.Services.Models;
 
 namespace Jallalio.CarWars.Services;
 

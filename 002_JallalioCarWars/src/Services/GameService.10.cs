@@ -7,18 +7,11 @@ using Box2DSharp.Collision.Collider;
 using Box2DSharp.Common;
 using Box2DSharp.Dynamics;
 using Box2DSharp.Dynamics.Contacts;
-using Box2DSharp.Dynamics.Joints;
 using Microsoft.Extensions.DependencyInjection;
 using Jallalio.CarWars.Cards;
 using Jallalio.CarWars.Cards.Core;
-using Jallalio.CarWars.Map;
 using Jallalio.CarWars.Rules;
-using Jallalio.CarWars.Rules.Road;
 using Jallalio.CarWars.Simulation;
-using Jallalio.CarWars.Simulation.Components;
-using Jallalio.CarWars.Simulation.Listener;
-using Jallalio.CarWars.Simulation.MouseJointFactory;
-using Jallalio.CarWars.Services.GraphicalObjects;
 using Card = Jallalio.CarWars.Cards.Card;
 
 #pragma warning disable CS8509

@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using Jallalio.CarWars.Cards;
 using Jallalio.CarWars.Rules;
 using Jallalio.CarWars.Simulation;
-using static Jallalio.CarWars.Rules.ExtendedSides;
 
 namespace Jallalio.CarWars.Services;
 

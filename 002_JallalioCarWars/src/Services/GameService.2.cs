@@ -2,7 +2,6 @@ using Box2DSharp.Collision;
 using Box2DSharp.Collision.Shapes;
 using Box2DSharp.Dynamics;
 using Jallalio.CarWars.Cards;
-using Jallalio.CarWars.Outputs;
 using Jallalio.CarWars.Rules;
 using Jallalio.CarWars.Simulation;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using Jallalio.CarWars.Engine;
 using Jallalio.CarWars.Simulation;
 
 namespace Jallalio.CarWars.Services

@@ -1,6 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Markdig;
-using OpenRpg.Dice;
 using Jallalio.CarWars.Rules;
 using Jallalio.CarWars.Simulation;
 

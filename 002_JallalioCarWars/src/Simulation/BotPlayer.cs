@@ -1,7 +1,6 @@
 using Box2DSharp.Dynamics;
 using Jallalio.CarWars.Cards;
 
-using static Jallalio.CarWars.MathUtility;
 
 namespace Jallalio.CarWars.Simulation;
 

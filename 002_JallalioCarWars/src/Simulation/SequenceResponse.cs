@@ -1,4 +1,3 @@
-using Jallalio.CarWars.Resources;
 
 namespace Jallalio.CarWars.Simulation;
 

@@ -1,4 +1,3 @@
-using Jallalio.CarWars.Systems.Weaponization;
 
 namespace Jallalio.CarWars.Simulation;
 

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Drawing;
-using Jallalio.CarWars.Resources;
-using Jallalio.CarWars.Traits;
 
 namespace Jallalio.CarWars.Simulation;
 

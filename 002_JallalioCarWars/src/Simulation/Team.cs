@@ -1,4 +1,3 @@
-using Jallalio.CarWars.Game;
 
 namespace Jallalio.CarWars.Simulation;
 

@@ -28,7 +28,7 @@ namespace Jallalio.CarWars.Cards.UncleAl
             RoundSequence.TakeControl => new() { AceTokens = 1 },
             RoundSequence.CombatAttack => new()
             {
-                Text = [$"You may pay {Symbols.Ace} to re-roll dice when attacking with your {NameString}."],
+                Text = [$"You may pay {Icon.Token.Ace} to re-roll dice when attacking with your {NameString}."],
                 ExtraReRollPerAce = true
             },
             _ => RuleResult.None
