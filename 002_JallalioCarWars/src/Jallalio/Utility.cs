@@ -12,13 +12,13 @@ namespace Jallalio
     {
         public static IReadOnlyDictionary<string, T> CreateMap<T>(params T[] values) => CreateMap(o => $"{o}", values);
 
-        public static IReadOnlyDictionary<string, T> CreateMap<T>(this Func<T, string> key, params T[] values) => values.Select(o => KeyValuePair.Create(key(o), o)).Then(o => new ConcurrentDictionary<string, T>(o));
+        public static IReadOnlyDictionary<string, T> CreateMap<T>(this Func<T, string> key, params T[] values) => values.Select(o => KeyValuePair.Create(key(o), o)).X(o => new ConcurrentDictionary<string, T>(o));
 
         /// <summary>
         /// A pattern holding '*' or '.' becomes an anchored case-insensitive regex; any other
         /// pattern is compared whole, ignoring case. A lone '?' alone does not switch to regex.
         /// </summary>
-        public static Predicate<string> AsWildcardMatch(this string @this) => @this.ContainsAny('*', '.') ? new Regex(@this.FromWildcardToRegexPattern(), RegexOptions.CultureInvariant | RegexOptions.IgnoreCase).Then(o => new Predicate<string>(oo => o.IsMatch(oo))) : new Predicate<string>(o => string.Equals(o, @this, StringComparison.OrdinalIgnoreCase));
+        public static Predicate<string> AsWildcardMatch(this string @this) => @this.ContainsAny('*', '.') ? new Regex(@this.FromWildcardToRegexPattern(), RegexOptions.CultureInvariant | RegexOptions.IgnoreCase).X(o => new Predicate<string>(oo => o.IsMatch(oo))) : new Predicate<string>(o => string.Equals(o, @this, StringComparison.OrdinalIgnoreCase));
 
         private static string FromWildcardToRegexPattern(this string @this)
         {
@@ -144,7 +144,7 @@ namespace Jallalio
                 // With @this 8, skew 0 and o 0: (0 + 7/4) % 8 = 1, raised to 2. With o 1: (1 + 1)
                 // % 8 = 2, mirrored to 5, already odd. Rounding up can reach @this itself, one
                 // past the range.
-                yield return (o % 2 == 0 ? (max + (@this - 1) / 4).Then(oo => oo % @this).ToEven() : ((max + (@this - 1) / 4).Then(oo => oo % @this).Then(oo => @this - 1 - oo).ToOdd()));
+                yield return (o % 2 == 0 ? (max + (@this - 1) / 4).X(oo => oo % @this).ToEven() : ((max + (@this - 1) / 4).X(oo => oo % @this).X(oo => @this - 1 - oo).ToOdd()));
             }
         }
 
@@ -208,11 +208,13 @@ namespace Jallalio
 
         public static string Join(this IEnumerable<string> @this) => string.Join(Environment.NewLine, @this);
 
+        public static string Join(params string[] lines) => lines.AsEnumerable().Join();
+
         public static string Join(this IEnumerable<string> @this, string delimiter) => string.Join(delimiter, @this);
 
         public static IEnumerable<string> ToCellLines(this string[][] table, bool collapsed = false, string? cellLabel = null) => ToCellLines(table, collapsed, Border.Box, ContentAlign.Left, cellLabel);
 
-        public static string ToCell(this string[][] table, bool collapsed, Border border, ContentAlign align = ContentAlign.Left, string? cellLabel = null) => string.Join(Environment.NewLine, table.ToCellLines(collapsed, border, align, cellLabel));
+        public static string ToCell(this string[][] table, bool collapsed = false, Border? border = null, ContentAlign alignment = ContentAlign.Left, string? cellLabel = null) => string.Join(Environment.NewLine, table.ToCellLines(collapsed, border ?? Border.None, alignment, cellLabel));
 
         /// <summary>
         /// Renders a jagged table as bordered text lines. Rows are cut to the shortest row's column
@@ -239,7 +241,7 @@ namespace Jallalio
 
             // Each cell is split into lines on any line ending, and a null cell becomes zero
             // lines.
-            var cells = table.Select(o => o.Select(oo => oo?.ReplaceLineEndings().Then(ooo => ooo.Split(Environment.NewLine)) ?? Array.Empty<string>()).ToArray()).ToArray();
+            var cells = table.Select(o => o.Select(oo => oo?.ReplaceLineEndings().X(ooo => ooo.Split(Environment.NewLine)) ?? Array.Empty<string>()).ToArray()).ToArray();
 
             if (!cells.Any())
             {
