@@ -33,7 +33,7 @@ public partial class GameService : Service, IDisposable
         Box2DUtility.FreezeBodies(World);
 
         var data = default(MassData);
-        actor.Body.GetMassData(ref data);
+        actor.Body.GetMassData(out data);
         // A temporary mass is given so the body can be driven; it is set back to zero after the
         // turn.
         data.Mass = MovementMass;
@@ -69,8 +69,8 @@ public partial class GameService : Service, IDisposable
                              .NonStaticBodies(World)
                              .Where(body => body.IsSleepingAllowed &&
                                             body.IsAwake &&
-                                            (body.Type == BodyType.Dynamic ||
-                                             body.Type == BodyType.Kinematic)))
+                                            (body.BodyType == BodyType.DynamicBody ||
+                                             body.BodyType == BodyType.KinematicBody)))
                 {
                     body.SetLinearVelocity(Vector2.Zero);
                     body.SetAngularVelocity(0);

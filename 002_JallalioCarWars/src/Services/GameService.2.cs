@@ -28,7 +28,7 @@ namespace Jallalio.CarWars.Services
 				var edge = -1;
 				// The skin edge with the greatest separation against the other shape decides which
 				// side of the car was struck.
-				CollisionUtils.FindMaxSeparation(ref edge, (PolygonShape)skin.Shape, skin.Body.GetTransform(), (PolygonShape)other.Shape!, other.Body.GetTransform());
+				CollisionUtils.FindMaxSeparation(out edge, (PolygonShape)skin.Shape, skin.Body.GetTransform(), (PolygonShape)other.Shape!, other.Body.GetTransform());
 				var hitSide = CollisionCarSidesByEdgeIndex[edge];
 				if (damage.AnyDefendable())
 				{

@@ -13,7 +13,6 @@ namespace Jallalio.CarWars.Services
     using Box2DSharp.Common;
     using Box2DSharp.Dynamics;
     using Box2DSharp.Dynamics.Contacts;
-    using Box2DSharp.Dynamics.Joints;
 
     using Jallalio.CarWars.Simulation;
     using System.Diagnostics.CodeAnalysis;

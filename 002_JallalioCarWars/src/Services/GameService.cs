@@ -109,10 +109,10 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
 
         var bd = new Box2DSharp.Dynamics.BodyDef() { BodyType = Box2DSharp.Dynamics.BodyType.StaticBody, Position = new(0, 0), UserData = "World" };
         var playground = World.CreateBody(ref bd);
-        playground.AddWallOffsetFromCenter(new() { Label = "bottom" }, tableSize, 0, -1, 1, 0, 8);
-        playground.AddWallOffsetFromCenter(new() { Label = "top" }, tableSize, 0, 1, 1, 0, 8);
-        playground.AddWallOffsetFromCenter(new() { Label = "left" }, tableSize, -1, 0, 0, 1, 8);
-        playground.AddWallOffsetFromCenter(new() { Label = "right" }, tableSize, 1, 0, 0, 1, 8);
+        playground.AddWallOffsetFromCenter(new Simulation.Wall { Label = "bottom" }, tableSize, 0, -1, 1, 0, 8);
+        playground.AddWallOffsetFromCenter(new Simulation.Wall { Label = "top" }, tableSize, 0, 1, 1, 0, 8);
+        playground.AddWallOffsetFromCenter(new Simulation.Wall { Label = "left" }, tableSize, -1, 0, 0, 1, 8);
+        playground.AddWallOffsetFromCenter(new Simulation.Wall { Label = "right" }, tableSize, 1, 0, 0, 1, 8);
 
         var placements = table.Placements(cars.Length);
 
