@@ -116,8 +116,8 @@ public partial class PlayfieldDrawer : IDisposable, IDrawFrameStepper
 
                 Image.Mutate(o =>
                     {
-                        o.DrawImage(bumper, Point.Truncate(p - new PointF(bumper.Size / 2f)), 1 / 2f);
-                        o.DrawImage(car, Point.Truncate(p - new PointF(car.Size / 2f)), 1);
+                        o.DrawImage(bumper, Point.Truncate(p - new PointF(bumper.Size() / 2f)), 1 / 2f);
+                        o.DrawImage(car, Point.Truncate(p - new PointF(car.Size() / 2f)), 1);
 
                         foreach (var cd in c.Object.Combat)
                         {

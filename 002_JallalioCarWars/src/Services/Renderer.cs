@@ -24,7 +24,7 @@ public class Renderer : Service
 
     private CarBuilder Builder { get; }
 
-    private DrawingOptions DrawingOptions { get; }
+    private static DrawingOptions DrawingOptions { get; } = new();
 
     private TextOptions CardTextRendererOptions { get; }
 
@@ -42,6 +42,17 @@ public class Renderer : Service
     private readonly int HeaderCardHeight;
 
     private ConcurrentDictionary<(Card, bool, TechDisplay, bool, Color?, bool), Image<Rgba32>> CardImageCache { get; }
+
+    public Renderer(CarBuilder builder)
+    {
+        Builder = builder;
+        // Text is measured and drawn at the fonts' own 72 dpi; the images are then scaled to size.
+        CardTextRendererOptions = new TextOptions(Loader.GetFont(Loader.FontName.OverpassMonoRegular, 16));
+        LabelTextRendererOptions = new TextOptions(Loader.GetFont(Loader.FontName.OverpassMonoBold, 24));
+        FullCardHeight = (int)MathF.Round(CardWidth / MiniEuroCardRatio);
+        HeaderCardHeight = (int)MathF.Round(CardWidth / HeaderRatio);
+        CardImageCache = new();
+    }
 
     private Image<Rgba32> CreateImage(Color bg, string label)
     {
@@ -70,8 +81,8 @@ public class Renderer : Service
         });
 
         var image = new Image<Rgba32>(
-            labelImage.Size.Width + LabelPadding * 2,
-            labelImage.Size.Height + LabelPadding * 2,
+            labelImage.Size().Width + LabelPadding * 2,
+            labelImage.Size().Height + LabelPadding * 2,
             bg.WithAlpha(0.0f));
 
         image.Mutate(o =>
@@ -896,7 +907,7 @@ public class Renderer : Service
             (int)MathF.Ceiling(textSize.Height),
             (bgOverride ?? Color.Transparent).WithAlpha(0f));
 
-        var size = image.Size;
+        var size = image.Size();
 
         // The gradient runs diagonally and extends one image-width beyond the top and bottom
         // edges, so the fully transparent stops fall outside the visible area.
@@ -1065,7 +1076,7 @@ public class Renderer : Service
 
             foreach (var item in builds.Indexed())
             {
-                var size = item.Value!.Size;
+                var size = item.Value!.Size();
                 Point point = item.Index switch
                 {
                     0 => new Point(padding                                         , padding + dheight + padding + playfield.Height + padding + dheight - size.Height        ),
@@ -1089,7 +1100,7 @@ public class Renderer : Service
         image.SaveAsPng(path);
     }
 
-    private Image<Rgba32> CreateImage(Dashboard dashboard, Color color, string? label, int targetWidth)
+    internal static Image<Rgba32> CreateImage(Dashboard dashboard, Color color, string? label, int targetWidth)
     {
         var bgcolor = Color.Black;
         var fgcolor = Color.WhiteSmoke;
@@ -1110,7 +1121,7 @@ public class Renderer : Service
         // be, giving rounded ends.
         const float padding = 250.0f;
         var image = new Image<Rgba32>(1000, 500, color.WithAlpha(0.19098301f));
-        var size = image.Size;
+        var size = image.Size();
         using var border = CreateBorderImage(size, padding, color);
 
         image.Mutate(o =>
