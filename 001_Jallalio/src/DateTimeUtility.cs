@@ -207,7 +207,7 @@ public static class DateTimeUtility
 
     public static DateTime? FromShortIso8601(this string @this)
     {
-        if (!DateTime.TryParseExact(@this, "yyyyMMddHHmmss'Z'", null, DateTimeStyles.None, out var value)) {
+        if (!DateTime.TryParseExact(@this, "yyyyMMddHHmmss'Z'", null, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out var value)) {
             return null;
         }
         return value;

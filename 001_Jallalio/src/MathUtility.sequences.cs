@@ -28,7 +28,7 @@ public static partial class MathUtility
 	}
 	public static IEnumerable<int> Fibonacci(int count)
 	{
-		var i = 1;
+		var i = 0;
 
 		if (count > 0)
 		{
