@@ -475,8 +475,8 @@ namespace Jallalio
 
         public static string Pad( this string @this, int width )
         {
-            // The extra width is split, with the left side taking the smaller half. For example,
-            // "ab" padded to 7 gives 2 spaces on the left and 3 on the right. A string wider than
+            // The extra width is split, with the left side taking the larger half. For example,
+            // "ab" padded to 7 gives 3 spaces on the left and 2 on the right. A string wider than
             // width is returned unchanged.
             return @this.PadLeft( width - ( width - @this.Length ) / 2 ).PadRight( width );
         }
@@ -600,7 +600,7 @@ namespace Jallalio
             if ( !string.IsNullOrEmpty( @this ) && !string.IsNullOrEmpty( value ) )
                 for ( var indexOf = @this.LastIndexOf( value, comparison );
                       indexOf >= 0;
-                      indexOf = @this.LastIndexOf( value, indexOf, comparison ) )
+                      indexOf = indexOf > 0 ? @this.LastIndexOf( value, indexOf - 1, comparison ) : -1 )
                     @this = @this.Substring( 0, indexOf ) + replacement + @this.Substring( indexOf + value.Length );
 
             return @this;
@@ -1310,7 +1310,7 @@ namespace Jallalio
         {
             // Everything from Pwd= or Password= up to the next ';' or the end of the string is
             // masked. The key itself is matched without regard to case.
-            return Regex.Replace( @this, @"(?<=(?i:(Pwd|Password)=)).*(?=(;|$))", "********" );
+            return Regex.Replace( @this, @"(?<=(?i:(Pwd|Password)=)).*?(?=(;|$))", "********" );
         }
 
         public static string ToXmlCDATA( this string @this )
