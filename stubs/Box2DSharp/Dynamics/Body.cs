@@ -1,5 +1,6 @@
 // A stand-in for the Box2DSharp physics engine: a rigid body with a pose, a velocity and fixtures.
 using System.Numerics;
+using Box2DSharp.Collision;
 using Box2DSharp.Collision.Shapes;
 using Box2DSharp.Common;
 
@@ -8,6 +9,8 @@ namespace Box2DSharp.Dynamics;
 public class Body
 {
     private readonly List<Fixture> fixtures = [];
+    private (int Version, int Count) boundsKey = (-1, 0);
+    private AABB bounds;
 
     internal Body(World world, BodyDef def)
     {
@@ -69,6 +72,25 @@ public class Body
     internal int Version { get; private set; }
 
     internal bool Changed { get; set; }
+
+    /// <summary>
+    /// Bounds of all the body's fixtures.
+    /// </summary>
+    internal AABB Bounds
+    {
+        get
+        {
+            if (boundsKey != (Version, fixtures.Count))
+            {
+                boundsKey = (Version, fixtures.Count);
+                var lower = fixtures.Aggregate(new Vector2(float.MaxValue), (o, f) => Vector2.Min(o, f.Bounds.LowerBound));
+                var upper = fixtures.Aggregate(new Vector2(float.MinValue), (o, f) => Vector2.Max(o, f.Bounds.UpperBound));
+                bounds = new AABB(ref lower, ref upper);
+            }
+
+            return bounds;
+        }
+    }
 
     public Fixture CreateFixture(FixtureDef def)
     {

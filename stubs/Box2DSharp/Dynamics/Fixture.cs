@@ -68,10 +68,20 @@ public class Fixture
         else
         {
             var polygon = (PolygonShape)Shape;
-            vertices = polygon.Vertices.Select(xf.Apply).ToArray();
-            normals = polygon.Normals.Select(xf.Rotate).ToArray();
+            if (vertices.Length != polygon.Vertices.Length)
+            {
+                (vertices, normals) = (new Vector2[polygon.Vertices.Length], new Vector2[polygon.Vertices.Length]);
+            }
+
+            (lower, upper) = (new Vector2(float.MaxValue), new Vector2(float.MinValue));
+            for (var i = 0; i < vertices.Length; i++)
+            {
+                vertices[i] = xf.Apply(polygon.Vertices[i]);
+                normals[i] = xf.Rotate(polygon.Normals[i]);
+                (lower, upper) = (Vector2.Min(lower, vertices[i]), Vector2.Max(upper, vertices[i]));
+            }
+
             center = xf.Position;
-            (lower, upper) = (vertices.Aggregate(Vector2.Min), vertices.Aggregate(Vector2.Max));
         }
 
         bounds = new AABB(ref lower, ref upper);

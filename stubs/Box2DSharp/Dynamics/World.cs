@@ -175,16 +175,17 @@ public class World
     }
 
     /// <summary>
-    /// Checks every fixture pair of a changed body against the other bodies (a pair of static bodies
-    /// never): a contact exists while the bounds overlap and touches while the shapes do.
+    /// Brings the contacts of the bodies that moved or got fixtures up to date (a pair of static bodies
+    /// never has one): a contact exists while the two fixtures' bounds overlap and touches while the
+    /// shapes do.
     /// </summary>
     private void UpdateContacts()
     {
         var moved = changed.ToArray();
         changed.Clear();
-        foreach (var body in moved)
+        foreach (var contact in ContactManager.ContactList.Where(o => o.FixtureA.Body.Changed || o.FixtureB.Body.Changed).ToArray())
         {
-            body.Changed = false;
+            Update(contact);
         }
 
         for (var i = 0; i < moved.Length; i++)
@@ -193,8 +194,8 @@ public class World
             foreach (var other in bodies)
             {
                 // A pair of two changed bodies is taken once, from the first of them.
-                if (other == body || Array.IndexOf(moved, other, 0, i) >= 0 ||
-                    (body.BodyType == BodyType.StaticBody && other.BodyType == BodyType.StaticBody))
+                if (other == body || Array.IndexOf(moved, other, 0, i) >= 0 || other.FixtureList.Count == 0 || body.FixtureList.Count == 0 ||
+                    (body.BodyType == BodyType.StaticBody && other.BodyType == BodyType.StaticBody) || !body.Bounds.Overlaps(other.Bounds))
                 {
                     continue;
                 }
@@ -203,31 +204,35 @@ public class World
                 {
                     foreach (var otherFixture in other.FixtureList)
                     {
-                        Update(fixture.Id < otherFixture.Id ? (fixture, otherFixture) : (otherFixture, fixture));
+                        var (a, b) = fixture.Id < otherFixture.Id ? (fixture, otherFixture) : (otherFixture, fixture);
+                        if (a.Bounds.Overlaps(b.Bounds) && ContactManager.Find(a, b) is null)
+                        {
+                            Update(ContactManager.Add(a, b));
+                        }
                     }
                 }
             }
         }
+
+        foreach (var body in moved)
+        {
+            body.Changed = false;
+        }
     }
 
-    private void Update((Fixture A, Fixture B) pair)
+    private void Update(Contact contact)
     {
-        var contact = ContactManager.Find(pair.A, pair.B);
-        if (!pair.A.Bounds.Overlaps(pair.B.Bounds))
+        var (a, b) = (contact.FixtureA, contact.FixtureB);
+        if (!a.Bounds.Overlaps(b.Bounds))
         {
-            if (contact is not null)
-            {
-                Destroy(contact);
-            }
-
+            Destroy(contact);
             return;
         }
 
-        contact ??= ContactManager.Add(pair.A, pair.B);
-        var touching = CollisionUtils.Collide(pair.A, pair.B, out _, out _, out var point);
+        var touching = CollisionUtils.Collide(a, b, out _, out _, out var point);
         if (touching)
         {
-            contact.Manifold = new Manifold(pair.A.Body.GetTransform().ApplyInverse(point));
+            contact.Manifold = new Manifold(a.Body.GetTransform().ApplyInverse(point));
         }
 
         if (touching != contact.IsTouching)

@@ -18,7 +18,7 @@ public class PolygonShape : Shape
     /// </summary>
     internal Vector2[] Normals { get; private set; } = [];
 
-    internal override float Area => Vertices.Length == 4 ? 4 * HalfWidth * HalfHeight : 0;
+    internal override float Area => 4 * HalfWidth * HalfHeight;
 
     private float HalfWidth { get; set; }
 
