@@ -39,25 +39,15 @@ public partial class GameService : Service, IDisposable
         Log.Heading(2, "Table");
         Log.Line(
             () =>
-                $"{Game.Table.ANaught.Markdown} versus {Game.Table.AOne.Markdown} on a {Game.Table.PlayfieldWidth} by {Game.Table.PlayfieldHeight} inch playfield."
+                $"A {Game.Table.Size.Width} by {Game.Table.Size.Height} inch playfield."
         );
 
         Log.Heading(2, "Players");
-        foreach (var actor in Game.Table.Cars.OrderBy(x => x.Driver.OwnershipId))
+        foreach (var actor in Game.Table.Cars.OrderBy(x => x.Object.Player.Number))
         {
             Log.Line(
                 () =>
-                    $"- **{actor.Object.Make.Markdown} ({actor.Object.Make.Name})** driven by **{actor.Driver.DisplayName}** driver [OwnershipId={actor.Driver.OwnershipId}] [AccountId={actor.Driver.AccountId}] using **{actor.Object.Build}**"
-            );
-            Log.Line(() => $"  - " + actor.Driver.MarkdownApparelString);
-
-            Log.Line(
-                () =>
-                    $"  - **Mass:** {actor.Object.DryMass * Physics.ConvertMassToPounds:0.0} lbs"
-            );
-            Log.Line(
-                () =>
-                    $"  - **Rating:** {actor.Object.DryMass * Physics.ConvertMassToPounds * actor.Driver.DriverRating:0.0} lbs"
+                    $"- **{actor.Object.Markdown} ({actor.Object.Build.Label})** driven by **{actor.Object.Player.Name}** using **{actor.Object.Build.ToToken()}**"
             );
 
             if (
@@ -136,7 +126,7 @@ public partial class GameService : Service, IDisposable
                     .Where(x => x.Object.IsAlive)
                     .ToDictionary(
                         x => x,
-                        x => Game.Table.Cars.Where(y => y != x && y.Object.IsAlive).Select(y => new Target(x, y)).ToArray()
+                        x => TargetArray(x)
                     );
 
                 // Increment records for directly targetable sides
@@ -161,7 +151,7 @@ public partial class GameService : Service, IDisposable
                     if (IsGameOver)
                         break;
 
-                    Log.Line(() => $"**{actor.Driver.DisplayName}** at {actor.Driver.Play.Markdown}");
+                    Log.Line(() => $"**{actor.Object.Player.Name}**");
                     var broke = false;
                     // `broke` is set to true at the top of every pass, so each actor gets exactly
                     // one pass unless a movement branch sets it back to false. Only movement does
@@ -196,12 +186,12 @@ public partial class GameService : Service, IDisposable
                                 // Card bonuses below are then added on top.
                                 actor.Object.Dashboard.ControlTokenCount = actor.Object.Dashboard.ControlRegainCount;
                                 if (actor.Object.Dashboard.ControlTokenCount > 0)
-                                    Log.Line(() => $"- Gain {actor.Object.Dashboard.ControlPluraled}.");
+                                    Log.Line(() => $"- Gain {actor.Object.Dashboard.ControlTokenCount} control token(s).");
 
                                 var cardStatuses = actor
                                     .Object.State.Active()
-                                    .Select(x => (CardStatus: x.Value, Rules: x.Value.Rules.TakeControl(this, actor)))
-                                    .OrderBy(x => x.CardStatus.Card.OwnershipId)
+                                    .Select(x => (CardStatus: x.Value, Rules: x.Value.Card.GetRules(RoundSequence.TakeControl, actor)))
+                                    .OrderBy(x => x.CardStatus.Card.Id)
                                     .ToArray();
 
                                 // Only cards whose rules ask for a roll are rolled. The processed
@@ -215,7 +205,7 @@ public partial class GameService : Service, IDisposable
                                 {
                                     Log.Line(
                                         () =>
-                                            $"- {r.Value.CardStatus.Card.Name} _(Suit {r.Value.CardStatus.Card.OwnershipId})_ requires a roll."
+                                            $"- {r.Value.CardStatus.Card.Name} _(Suit {r.Value.CardStatus.Card.Id})_ requires a roll."
                                     );
                                     var rollResult = Roller.Roll(r.Value.Rules.RollForResult);
                                     using (Log.Indent)
@@ -242,7 +232,7 @@ public partial class GameService : Service, IDisposable
                                     {
                                         Log.Line(
                                             () =>
-                                                $"- Gain {r.Rules.ControlTokens} control token(s) from {r.CardStatus.Card.Name} _(Suit {r.CardStatus.Card.OwnershipId})_."
+                                                $"- Gain {r.Rules.ControlTokens} control token(s) from {r.CardStatus.Card.Name} _(Suit {r.CardStatus.Card.Id})_."
                                         );
                                         actor.Object.Dashboard.ControlTokenCount += r.Rules.ControlTokens.Value;
                                     }
@@ -250,7 +240,7 @@ public partial class GameService : Service, IDisposable
                                     {
                                         Log.Line(
                                             () =>
-                                                $"- Gain {r.Rules.AceTokens} ace token(s) from {r.CardStatus.Card.Name} _(Suit {r.CardStatus.Card.OwnershipId})_."
+                                                $"- Gain {r.Rules.AceTokens} ace token(s) from {r.CardStatus.Card.Name} _(Suit {r.CardStatus.Card.Id})_."
                                         );
                                         actor.Object.Dashboard.AceTokenCount += r.Rules.AceTokens.Value;
                                     }
@@ -316,7 +306,7 @@ public partial class GameService : Service, IDisposable
                                 {
                                     var p = actor.Body.GetPosition();
                                     var a = MathUtility.NormalizeRadians(actor.Body.GetAngle());
-                                    Log.Line(() => $"  - {actor.Object.Make.Markdown} stays at {p.ToIntString()} and {MathUtility.FromRadians(a).ToDegrees()}.");
+                                    Log.Line(() => $"  - {actor.Object.Markdown} stays at {p.ToXY()} and {MathUtility.FromRadians(a).ToDeg()}.");
                                     break;
                                 }
 
@@ -427,7 +417,7 @@ public partial class GameService : Service, IDisposable
 
                                 Log.Line(
                                     () =>
-                                        $"- Process {actor.Driver.DisplayName}'s {actor.Object.Dashboard.Speed} movement {response.Movement} for {MathUtility.ToDirectionString(response.Movement.Angle, position)}."
+                                        $"- Process {actor.Object.Player.Name}'s {actor.Object.Dashboard.Speed} movement {response.Movement.ToMovementString()} from {position.ToXY()}."
                                 );
 
                                 using (Log.Indent)
@@ -442,7 +432,7 @@ public partial class GameService : Service, IDisposable
                                     if (IsGameOver)
                                         break;
 
-                                    if (result.Maneuver != Maneuver.None)
+                                    if (result.Maneuver != Maneuver.Slight)
                                     {
                                         var extra = 0;
 
@@ -455,22 +445,20 @@ public partial class GameService : Service, IDisposable
 
                                         var extraAce = actor
                                             .Object.State.Active()
-                                            .Select(x => (x.Value, x.Value.Rules.MovementComplete(this, actor)))
-                                            .Where(x => x.Item2.AceTokens > 0)
-                                            .OrderBy(x => x.Value.Card.OwnershipId)
+                                            .Select(x => (x.Value, x.Value.Card.GetRules(RoundSequence.MovementDrive, actor).ExtraAce(actor.Object.Dashboard)))
+                                            .Where(x => x.Item2 > 0)
+                                            .OrderBy(x => x.Value.Card.Id)
                                             .ToArray();
 
                                         if (extraAce.Any())
                                         {
-                                            // The null-forgiving operator holds because only
-                                            // entries with AceTokens > 0 are summed.
-                                            extra = extraAce.Sum(x => x.Item2.AceTokens)!.Value;
-                                            Log.Line(() => $"- Gain {extra} additional leftover points to ace token count from {extraAce.Select(x => $"{x.Item1.Card.Name} _(Suit {x.Item1.Card.OwnershipId})_").EnglishJoinOr()}.");
+                                            extra = extraAce.Sum(x => x.Item2);
+                                            Log.Line(() => $"- Gain {extra} additional leftover points to ace token count from {extraAce.Select(x => $"{x.Item1.Card.Name} _(Suit {x.Item1.Card.Id})_").Join(", ")}.");
                                             actor.Object.Dashboard.AceTokenCount += extra;
                                         }
                                     }
 
-                                    if (result.Direction != SpinLevel.None)
+                                    if (result.Direction != Direction.None)
                                     {
                                         switch (result.Maneuver)
                                         {
@@ -516,7 +504,7 @@ public partial class GameService : Service, IDisposable
                             {
                                 // Min, max and mean of the distances to all targets are added per
                                 // combat turn. The totals are accumulated, not averaged, here.
-                                var distanceStack = targets.Select(x => x.Distance)
+                                var distanceStack = targets.Select(x => x.DistanceToBody)
                                     .Aggregate(TallyF.Seed, (a, b) => a + b);
                                 Game.Records.GetOrAdd(actor.Object).MinTargetDistance += distanceStack.Min;
                                 Game.Records.GetOrAdd(actor.Object).MaxTargetDistance += distanceStack.Max;
@@ -528,7 +516,7 @@ public partial class GameService : Service, IDisposable
                                 {
                                     ++Game.Records.GetOrAdd(actor.Object).CombatTurns;
 
-                                    Log.Line(() => $"{actor.Driver.Fight.Markdown} at {actor.Driver.DisplayName} [OwnerId={actor.Driver.OwnershipId}]");
+                                    Log.Line(() => $"{actor.Object.Player.Name}");
 
                                     using (Log.Indent)
                                     {
@@ -536,11 +524,11 @@ public partial class GameService : Service, IDisposable
                                     }
                                 }
 
-                                // Only driver cards attack: all OneDriver cards first, then
-                                // NaughtDriver cards.
-                                foreach (var c in actor.Object.State.Active().Where(x => x.Key == Sides.OneDriver)
+                                // Only crew cards attack: all driver cards first, then gunner
+                                // cards.
+                                foreach (var c in actor.Object.State.Active().Where(x => x.Key == Sides.None && x.Value.Card.Subtype == CardSubtype.Driver)
                                              .Concat(actor.Object.State.Active()
-                                                 .Where(x => x.Key == Sides.NaughtDriver)))
+                                                 .Where(x => x.Key == Sides.None && x.Value.Card.Subtype == CardSubtype.Gunner)))
                                 {
                                     if (IsGameOver)
                                         break;
@@ -551,30 +539,17 @@ public partial class GameService : Service, IDisposable
                                         continue;
 
                                     // Of the target sides the attacker can reach, the one with the
-                                    // lowest mapped armor level is chosen. Ties prefer the weapon
-                                    // card's BackShieldTargetSide. The key selector also writes
-                                    // that armor level onto the card.
+                                    // lowest armor level is chosen; ties go in BasicSides order.
                                     var side = ObjectUtility.X(targetMapping[wt.Value.Item3.Actor], sides => Car.BasicSides.Where(y => sides.HasFlag(y)))
-                                        .OrderBy(x =>
-                                            wt.Value.CardStatus.Card.ArmorLevel = x switch
-                                            {
-                                                Sides.One => ArmorLevel.FrontSurface,
-                                                Sides.Naught => ArmorLevel.RearSurface,
-                                                Sides.OneSidepod or Sides.NaughtSidepod => ArmorLevel.OuterSurface,
-                                                Sides.Rallies => ArmorLevel.InnerSurface,
-                                                Sides.Undercar => ArmorLevel.LowerSurface,
-                                                Sides.Top => ArmorLevel.UpperSurface,
-                                                _ => throw new NotImplementedException()
-                                            })
-                                        .ThenByDescending(x => x == wt.Value.CardStatus.Card.BackShieldTargetSide)
+                                        .OrderBy(x => wt.Value.Item3.Actor.Object.Dashboard.Armor[x])
                                         .First();
 
                                     Log.Line(
                                         () =>
-                                            $"- Targeting **{wt.Value.Item3.Actor.Object.Driver.UserName}** _(.{side.ToNameValue()})_ with {wt.Value.CardStatus.Card.MountedNameMarkdown(wt.Value.Item1)}."
+                                            $"- Targeting **{wt.Value.Item3.Actor.Object.Player.Name}** _(.{side.ToNameValue()})_ with {wt.Value.Status.Card.MountedNameMarkdown(wt.Value.Item1)}."
                                     );
 
-                                    if (wt.Value.CardStatus.Card.Type == CardType.Weapon)
+                                    if (wt.Value.Status.Card.Type == CardType.Weapon)
                                     {
                                         ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).MountedWeaponAttacks;
                                     }
@@ -589,17 +564,17 @@ public partial class GameService : Service, IDisposable
                                     {
                                         // The chosen card is cast to WeaponCard for both weapons
                                         // and sidearms.
-                                        var weapon = (WeaponCard)wt.Value.CardStatus.Card;
+                                        var weapon = (WeaponCard)wt.Value.Status.Card;
 
                                         if (Log.Verbose)
                                         {
-                                            Log.Debug(Utility.WrapBorder(weapon.ToTextCard(true)));
+                                            Log.Debug(Utility.WrapBorder(weapon.ToTextCard(true), Border.Box));
                                         }
 
                                         var attackRoll = RollForAttack(
                                             actor,
                                             c.Value.Card,
-                                            wt.Value.CardStatus,
+                                            wt.Value.Status,
                                             wt.Value.Item3
                                         );
 
@@ -607,7 +582,7 @@ public partial class GameService : Service, IDisposable
                                         // tally records it before any reduction.
                                         var attackDamage = weapon.GetAttackDamage(attackRoll.IconCount);
 
-                                        if (wt.Value.CardStatus.Card.Type == CardType.Weapon)
+                                        if (wt.Value.Status.Card.Type == CardType.Weapon)
                                         {
                                             Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).GrossMountedWeaponAttackDamage += attackDamage.Sum();
                                         }
@@ -654,24 +629,9 @@ public partial class GameService : Service, IDisposable
                                         }
                                         else
                                         {
+                                            // The defender's defense cards add their dice inside
+                                            // RollForDefense.
                                             var extraDefensiveDice = RollRequest.None;
-
-                                            // Only rules whose structured type is Defense add
-                                            // dice, in suit order. A card is marked used only when
-                                            // its rules are single use per round.
-                                            foreach (var rule in actor.Object.State.Active().Select(x => (CardStatus: x.Value, Rules: x.Value.Rules.DefensiveRules(this, WeaponDefenseDescriptor.Create(actor, weapon, attackRoll, wt.Value.Item3))))
-                                                         .Where(x => x.Rules.RulesStructuredText!.ApplicableType == RulesApplicableType.Defense)
-                                                         .OrderBy(x => x.CardStatus.Card.OwnershipId)
-                                            )
-                                            {
-                                                Log.Line(
-                                                    () =>
-                                                        $"- {rule.CardStatus.Card.Name} _(Suit {rule.CardStatus.Card.OwnershipId})_ applies as a defense option."
-                                                );
-
-                                                extraDefensiveDice += rule.Rules.ExtraDefenseDice;
-                                                rule.CardStatus.Used = rule.Rules.SingleUsePerRound;
-                                            }
 
                                             var defenseRoll = RollForDefense(
                                                 wt.Value.Item3.Actor,
@@ -710,14 +670,14 @@ public partial class GameService : Service, IDisposable
                                         {
                                             Log.Line("- No damage to apply.");
 
-                                            if (wt.Value.CardStatus.Card.Type == CardType.Weapon)
+                                            if (wt.Value.Status.Card.Type == CardType.Weapon)
                                                 ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).MountedWeaponMisses;
                                             else
                                                 ++Game.Records.GetOrAdd(actor.Object).SidearmMisses;
                                         }
                                         else
                                         {
-                                            if (wt.Value.CardStatus.Card.Type == CardType.Weapon)
+                                            if (wt.Value.Status.Card.Type == CardType.Weapon)
                                                 Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).NetMountedWeaponAttackDamage += resultSum;
                                             else
                                                 Game.Records.GetOrAdd(actor.Object).NetSidearmAttackDamage += resultSum;
@@ -731,7 +691,7 @@ public partial class GameService : Service, IDisposable
                                                 {
                                                     RoundIndex = roundIndex,
                                                     From = wt.Value.Item1,
-                                                    Weapon = wt.Value.CardStatus.Card,
+                                                    Weapon = wt.Value.Status.Card,
                                                     To = side,
                                                     Target = wt.Value.Item3.Actor.Object,
                                                     Result = resultDamage
@@ -775,24 +735,24 @@ public partial class GameService : Service, IDisposable
                                             // durability reaches 0.
                                             if ((attackRoll.IconCount.Wrench >= 2) && weapon.IsTwoWrenchResultOneDamage)
                                             {
-                                                ++wt.Value.CardStatus.Damage;
+                                                ++wt.Value.Status.Damage;
                                                 Log.Line(
                                                     () => $"- Add one additional damge from two wrenches for weapon."
                                                 );
 
-                                                if (wt.Value.CardStatus.RemainingDurability == 0)
-                                                    wt.Value.CardStatus.Flip(roundIndex);
+                                                if (wt.Value.Status.RemainingDurability == 0)
+                                                    wt.Value.Status.Flip(roundIndex);
                                             }
                                         }
 
                                         // Sidearms stay unused and can attack again. A one-shot
                                         // weapon is flipped after firing, whether or not it hit.
                                         if (weapon.Type != CardType.Sidearm)
-                                            wt.Value.CardStatus.Used = true;
+                                            wt.Value.Status.Used = true;
 
                                         if (weapon.Restrictions?.Contains(Restriction.OneShot) == true)
                                         {
-                                            wt.Value.CardStatus.Flip(roundIndex);
+                                            wt.Value.Status.Flip(roundIndex);
                                         }
                                     }
                                 }
@@ -804,10 +764,10 @@ public partial class GameService : Service, IDisposable
 
                                 var extinguishRules = actor
                                     .Object.State.Active()
-                                    .Select(x => new { CardStatus = x.Value, Rules = x.Value.Rules.Extinguish(this, actor) })
-                                    .OrderBy(x => x.CardStatus.Card.OwnershipId)
+                                    .Select(x => new { CardStatus = x.Value, Rules = x.Value.Card.GetRules(RoundSequence.ManageFires, actor) })
+                                    .OrderBy(x => x.CardStatus.Card.Id)
                                     .FirstOrDefault(x =>
-                                        x.Rules.ApplicableType == RulesApplicableType.Extinguish
+                                        x.Rules.PayTwoControlExtinguishOneFire
                                     );
 
                                 if (extinguishRules is null)
@@ -817,7 +777,7 @@ public partial class GameService : Service, IDisposable
                                 // costs 2 control tokens and clears only the Fire flag. Sides are
                                 // skipped once fewer than 2 tokens remain.
                                 foreach (
-                                    var side in Car.BasicSides.Where(x => !actor.Object.State[x].HasFlag(SideStates.Normal)).Shuffle()
+                                    var side in Car.BasicSides.Where(x => actor.Object.Dashboard.State[x] != SideStates.Normal).Shuffle()
                                 )
                                 {
                                     if (actor.Object.Dashboard.ControlTokenCount < 2)
@@ -830,7 +790,7 @@ public partial class GameService : Service, IDisposable
                                     );
                                     Log.Line(
                                         () =>
-                                            $"- Extinguish fire on {extinguishRules.CardStatus.Card.Name} _(Suit {extinguishRules.CardStatus.Card.OwnershipId})_ on {side.ToNameValue()} side."
+                                            $"- Extinguish fire on {extinguishRules.CardStatus.Card.Name} _(Suit {extinguishRules.CardStatus.Card.Id})_ on {side.ToNameValue()} side."
                                     );
                                 }
 
@@ -871,14 +831,14 @@ public partial class GameService : Service, IDisposable
         {
             Log.Heading(2, "Records");
             Log.Line($"- **Rounds** {Game.Rounds.Count}");
-            Log.Line($"- **Duration** {Stopwatch.Elapsed.ToRelativeHumaneString(precision: 3)}");
+            Log.Line($"- **Duration** {Stopwatch.Elapsed.ToRelativeHumaneString(detailDepth: 3)}");
             Log.Line("- **Health** (remaining durability)");
             using (Log.Indent)
             {
                 foreach (
                     var kph in Game
                         .Records.OrderByDescending(x => x.Key.State.RemainingDurability)
-                        .ThenBy(x => x.Key.Driver.DisplayName)
+                        .ThenBy(x => x.Key.Player.Name)
                 )
                 {
                     Log.Line($"- **{kph.Key.State.RemainingDurability:0.0%}**: {kph.Key.Markdown}");
@@ -892,8 +852,8 @@ public partial class GameService : Service, IDisposable
                     var kph in Game
                         .Records.Where(x => x.Value.MaxNetDamageAttack is not null)
                         .OrderByDescending(x => x.Value.MaxNetDamageAttack.Result.Sum())
-                        .ThenBy(x => x.Key.Driver.OwnershipId)
-                        .ThenBy(x => x.Key.Driver.DisplayName)
+                        .ThenBy(x => x.Key.Player.Number)
+                        .ThenBy(x => x.Key.Player.Name)
                 )
                 {
                     Log.Line(
@@ -904,11 +864,11 @@ public partial class GameService : Service, IDisposable
 
             LogRecords("- **Combat Rating**", x => x.CombatRating);
             LogRecords("- **Movement Rating**", x => x.MovementRating);
-            LogRecords("- **Net Damage / Attack**", x => x.NetAttackDamagePerAttack);
-            LogRecords("- **Min Net Attack Damage**", x => x.NetAttackDamageMinimum, -1f);
-            LogRecords("- **Net Attack Damage / Combat Turn**", x => x.NetAttackDamagePerCombatTurn);
-            LogRecords("- **Net Attack Damage**", x => x.NetAttackDamageTally);
-            LogRecords("- **Attacks / Combat Turn**", x => x.AttacksPerCombatTurn);
+            LogRecords("- **Net Damage / Attack**", x => x.NetAttackDamageTally.Mean);
+            LogRecords("- **Min Net Attack Damage**", x => x.NetAttackDamageTally.Min, -1f);
+            LogRecords("- **Net Attack Damage / Combat Turn**", x => x.NetAttackDamageTally.Sum / x.CombatTurns);
+            LogRecords("- **Net Attack Damage**", x => x.NetAttackDamageTally.Sum);
+            LogRecords("- **Attacks / Combat Turn**", x => x.Attacks / (float)x.CombatTurns);
             LogRecords("- **Combat Turns**", x => x.CombatTurns);
             LogRecords("- **Attacks**", x => x.Attacks);
             LogRecords("- **Misses**", x => x.Misses);
@@ -918,46 +878,46 @@ public partial class GameService : Service, IDisposable
             LogRecordsBySide("- **Weapon Misses** (by mount)", x => x.MountedWeaponMisses);
             LogRecords("- **Sidearm Attacks**", x => x.SidearmAttacks);
             LogRecords("- **Sidearm Misses**", x => x.SidearmMisses);
-            LogRecords("- **Attack Damage**", x => x.ActualAttackDamage);
-            LogRecords("- **Weapon Attack Damage**", x => x.MountedWeaponAttackDamage);
-            LogRecordsBySide("- **Weapon Attack Damage** (by mount)", x => x.MountedWeaponAttackDamageBySide);
-            LogRecords("- **Sidearm Attack Damage**", x => x.SidearmAttackDamage);
-            LogRecords("- **Defended Damage / Attempt**", x => x.DefendedDamagePerAttempt);
-            LogRecordsBySide("- **Defended Damage / Attempt** (by side)", x => x.DefendedDamagePerAttemptBySide);
+            LogRecords("- **Attack Damage**", x => x.NetAttackDamage);
+            LogRecords("- **Weapon Attack Damage**", x => x.NetWeaponAttackDamage);
+            LogRecordsBySide("- **Weapon Attack Damage** (by mount)", x => x.NetMountedWeaponAttackDamage);
+            LogRecords("- **Sidearm Attack Damage**", x => x.NetSidearmAttackDamage);
+            LogRecords("- **Defended Damage / Attempt**", x => x.AvgDefendedDamage);
+            LogRecordsBySide("- **Defended Damage / Attempt** (by side)", x => x.DefendedDamage.Mean);
             LogRecords("- **Defended Damage**", x => x.DefendedDamage);
-            LogRecordsBySide("- **Defended Damage** (by side)", x => x.DefendedDamageBySide);
+            LogRecordsBySide("- **Defended Damage** (by side)", x => x.DefendedDamage.Sum);
             LogRecords("- **Defense Attempts**", x => x.DefenseAttempts);
-            LogRecordsBySide("- **Defense Attempts** (by side)", x => x.DefenseAttemptsBySide);
+            LogRecordsBySide("- **Defense Attempts** (by side)", x => x.DefendedDamage.Count);
             LogRecords("- **Targeted**", x => x.Targeted);
-            LogRecordsBySide("- **Targeted** (by side)", x => x.TargetedBySide);
-            LogRecordsBySide("- **Targetable** (by side)", x => x.TargetableBySide);
-            LogRecords("- **Internal Damage Cards Drawn**", x => x.InternalDamageDrawn);
+            LogRecordsBySide("- **Targeted** (by side)", x => x.Targeted);
+            LogRecordsBySide("- **Targetable** (by side)", x => x.Targetable);
+            LogRecords("- **Internal Damage Cards Drawn**", x => x.InternalDamageCardsDrawn);
             LogRecords("- **Sides on Fire**", x => x.SidesOnFire);
-            LogRecords("- **Fire Burns**", x => x.Burns);
+            LogRecords("- **Fire Burns**", x => x.FireBurns);
             LogRecords("- **Max Sides on Fire**", x => x.MaxSidesOnFire);
             LogRecords("- **Average Speed**", x => x.AverageSpeed);
             LogRecords("- **Distance Traveled**", x => x.DistanceTraveled);
             LogRecords("- **Out of Control** (end of round)", x => x.OutOfControl);
             LogRecords("- **Spin Outs**", x => x.SpinOuts);
             LogRecords("- **Maneuvers**", x => x.Maneuvers);
-            LogRecords("- **Leftover Control (avg)**", x => x.LeftoverControl);
-            LogRecords("- **Leftover Ace (avg)**", x => x.LeftoverAce);
-            LogRecords("- **Average Spin Out Severity**", x => x.SpinOutSeverity);
+            LogRecords("- **Leftover Control (avg)**", x => x.ControlTokenCount.Mean);
+            LogRecords("- **Leftover Ace (avg)**", x => x.AceTokenCount.Mean);
+            LogRecords("- **Average Spin Out Severity**", x => x.AverageSpinOutSeverity);
             LogRecords("- **Collision Damage**", x => x.CollisionDamage);
             LogRecords("- **Collisions**", x => x.Collisions);
-            LogRecords("- **Collisions Caused**", x => x.CausedCollisions);
+            LogRecords("- **Collisions Caused**", x => x.CollisionsInitiated);
             LogRecords("- **Stuck**", x => x.Stuck);
-            LogRecords("- **Min Closest Target**", x => x.MinTargetDistance, float.MinValue);
-            LogRecords("- **Avg Closest Target**", x => x.AvgTargetDistance, float.MinValue);
-            LogRecords("- **Max Closest Target**", x => x.MaxTargetDistance, float.MinValue);
+            LogRecords("- **Min Closest Target**", x => x.MinTargetDistance.Min, float.MinValue);
+            LogRecords("- **Avg Closest Target**", x => x.MinTargetDistance.Mean, float.MinValue);
+            LogRecords("- **Max Closest Target**", x => x.MinTargetDistance.Max, float.MinValue);
 
-            LogRecords("- **Min Average Target**", x => x.MinTargetMeanDistance, float.MinValue);
-            LogRecords("- **Avg Average Target**", x => x.AvgTargetMeanDistance, float.MinValue);
-            LogRecords("- **Max Average Target**", x => x.MaxTargetMeanDistance, float.MinValue);
+            LogRecords("- **Min Average Target**", x => x.AvgTargetDistance.Min, float.MinValue);
+            LogRecords("- **Avg Average Target**", x => x.AvgTargetDistance.Mean, float.MinValue);
+            LogRecords("- **Max Average Target**", x => x.AvgTargetDistance.Max, float.MinValue);
 
-            LogRecords("- **Min Farthest Target**", x => x.MinTargetMaxDistance, float.MinValue);
-            LogRecords("- **Avg Farthest Target**", x => x.AvgTargetMaxDistance, float.MinValue);
-            LogRecords("- **Max Farthest Target**", x => x.MaxTargetMaxDistance, float.MinValue);        
+            LogRecords("- **Min Farthest Target**", x => x.MaxTargetDistance.Min, float.MinValue);
+            LogRecords("- **Avg Farthest Target**", x => x.MaxTargetDistance.Mean, float.MinValue);
+            LogRecords("- **Max Farthest Target**", x => x.MaxTargetDistance.Max, float.MinValue);        
     
             Log.Heading(2, "Dashboards");
             LogPlayerDashboardStatus();
@@ -1010,12 +970,11 @@ public partial class GameService : Service, IDisposable
                 // Each car gets its own row, indexed in table order.
                 var nameValues = Game.Table.Cars.Select(x => (x.Object, Game.Records.GetOrAdd(x.Object))).Indexed();
 
-                // The seed is written as hex when it is a byte array, otherwise as an empty value.
                 File.AppendAllLines(
                     outputLogFile,
                     nameValues.Select(
                         x =>
-                            $"{(Log.Seed as byte[] ?? Array.Empty<byte>()).ToHex()},{DateTimeUtility.ToIso8601(DateTime.UtcNow)},{SimNumber},{ToCsv(x)}"
+                            ColumnString(x)
                     )
                 );
             }

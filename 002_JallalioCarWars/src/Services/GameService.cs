@@ -39,7 +39,7 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
 
     private bool OutputLogExists { get; set; }
 
-    private Simulation.Game? Game { get; set; }
+    public Simulation.Game? Game { get; private set; }
     private Box2DSharp.Dynamics.World? World { get; set; }
 
     private ContactListener? ContactListener { get; set; }
