@@ -486,6 +486,17 @@ public static class Box2DUtility
                 .ToDictionary(oo => oo.Key, oo => (IReadOnlyList<Fixture>)oo.Select(ooo => ooo.Other).Distinct().ToArray()));
     }
 
+    public static bool IsSolid(this Box2DSharp.Dynamics.Contacts.Contact @this) => !@this.FixtureA.IsSensor && !@this.FixtureB.IsSensor;
+
+    public static bool IncludesAnyOf(this Box2DSharp.Dynamics.Contacts.Contact @this, params Body[] bodies) => bodies.Contains(@this.FixtureA.Body) || bodies.Contains(@this.FixtureB.Body);
+
+    public static bool IncludesAnyOf(this Box2DSharp.Dynamics.Contacts.Contact @this, params Fixture[] fixtures) => fixtures.Contains(@this.FixtureA) || fixtures.Contains(@this.FixtureB);
+
+    /// <summary>
+    /// The contact's two sides as fixtures, or as bodies, A first.
+    /// </summary>
+    public static KeyValuePair<T, T> Get<T>(this Box2DSharp.Dynamics.Contacts.Contact @this) where T : class => KeyValuePair.Create((@this.FixtureA as T ?? @this.FixtureA.Body as T)!, (@this.FixtureB as T ?? @this.FixtureB.Body as T)!);
+
     /// <summary>
     /// Adds a thin box placed relative to the body centre: x and y in -1..1 pick the side, and the
     /// scales give the fraction of size the wall spans. With the default scales of 0 the box is

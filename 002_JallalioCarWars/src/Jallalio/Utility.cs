@@ -130,6 +130,11 @@ namespace Jallalio
         public static int ToOdd(this int @this) => @this + (@this + 1) % 2;
 
         /// <summary>
+        /// The ordinal: 1st, 2nd, 3rd, 4th, 11th, 12th, 13th, 21st.
+        /// </summary>
+        public static string ToPlaceString(this int @this) => $"{@this}{(Math.Abs(@this) % 100 is 11 or 12 or 13 || Math.Abs(@this) % 10 is 0 or > 3 ? "th" : StringUtility.NumericalPlaceSuffix().ElementAt(Math.Abs(@this) % 10 - 1))}";
+
+        /// <summary>
         /// Yields count values in 0..@this-1 that alternate even and odd, starting from a random
         /// skew. Even positions count up from the skew; odd positions mirror from the top end.
         /// </summary>

@@ -44,7 +44,7 @@ public partial class GameService : Service, IDisposable
             {
                 Side = o.Key,
                 Status = o.Value,
-                Targets = ooct.Where(oo => oo.FromSides.HasFlag(o.Key)).Where(oo => RangeCheck(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
+                Targets = ooct.Where(oo => oo.FromSides.HasFlag(o.Key)).Where(oo => IsRestrictionSatisfied(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
             })
             .Where(o => o.Targets.Any())
             .ToArray()
@@ -78,7 +78,7 @@ public partial class GameService : Service, IDisposable
             {
                 Side = o.Key,
                 Status = o.Value,
-                Targets = targets.Where(oo => oo.FromSides.HasFlag(o.Key)).Where(oo => RangeCheck(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
+                Targets = targets.Where(oo => oo.FromSides.HasFlag(o.Key)).Where(oo => IsRestrictionSatisfied(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
             })
             .Where(o => o.Targets.Any())
             .ToArray()
@@ -110,7 +110,7 @@ public partial class GameService : Service, IDisposable
             {
                 Side = o.Key,
                 Status = o.Value,
-                Targets = targets.Where(oo => oo.FromSides.HasFlag(o.Key)).Where(oo => RangeCheck(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
+                Targets = targets.Where(oo => oo.FromSides.HasFlag(o.Key)).Where(oo => IsRestrictionSatisfied(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
             })
             .Where(o => o.Targets.Any())
             .ToArray()
@@ -146,7 +146,7 @@ public partial class GameService : Service, IDisposable
             {
                 Side = o.Key,
                 Status = o.Value,
-                Targets = targets.Where(oo => oo.FromSides.HasFlag(Sides.Left) || oo.FromSides.HasFlag(Sides.Right) || o.Value.Card is Jallalio.CarWars.Cards.Core.HandCannon && crewRules.Value.IsAnyArcHandCannon && (oo.FromSides.HasFlag(Sides.Front) || oo.FromSides.HasFlag(Sides.Back))).Where(oo => RangeCheck(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
+                Targets = targets.Where(oo => oo.FromSides.HasFlag(Sides.Left) || oo.FromSides.HasFlag(Sides.Right) || o.Value.Card is Jallalio.CarWars.Cards.Core.HandCannon && crewRules.Value.IsAnyArcHandCannon && (oo.FromSides.HasFlag(Sides.Front) || oo.FromSides.HasFlag(Sides.Back))).Where(oo => IsRestrictionSatisfied(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
             })
             .Where(o => o.Targets.Any())
             .ToArray()

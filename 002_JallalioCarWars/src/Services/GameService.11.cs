@@ -33,7 +33,7 @@ public partial class GameService : Service, IDisposable
         Box2DUtility.FreezeBodies(World);
 
         var data = default(MassData);
-        actor.Body.GetMassData(ref data);
+        actor.Body.GetMassData(out data);
         // A temporary mass is given so the body can be driven; it is set back to zero after the
         // turn.
         data.Mass = MovementMass;
@@ -42,7 +42,7 @@ public partial class GameService : Service, IDisposable
         actor.Body.AngularDamping = 0;
 
         angleDegree = angle.FromRadians();
-        Log.Line(() => $"- Rotating ![{angleDegree:0}] relative to ![ID:{actor.Object.Owner.Id}] position.");
+        Log.Line(() => $"- Rotating ![{angleDegree:0}] relative to ![ID:{actor.Object.Player.Number}] position.");
         using (Log.Indent)
         {
             // The total angle is divided by MovementMass, not MovementIncrements, so the per-step
@@ -69,8 +69,8 @@ public partial class GameService : Service, IDisposable
                              .NonStaticBodies(World)
                              .Where(body => body.IsSleepingAllowed &&
                                             body.IsAwake &&
-                                            (body.Type == BodyType.Dynamic ||
-                                             body.Type == BodyType.Kinematic)))
+                                            (body.BodyType == BodyType.DynamicBody ||
+                                             body.BodyType == BodyType.KinematicBody)))
                 {
                     body.SetLinearVelocity(Vector2.Zero);
                     body.SetAngularVelocity(0);
@@ -104,9 +104,9 @@ public partial class GameService : Service, IDisposable
                 // lies more than 0.1 units from the start position, so grazing the pivot wall does
                 // not count as stuck.
                 var anyTouched =
-                    actor.Body.Contacts().Select(o => o.Fixture.UserData as Wall).WhereNotNull().Distinct().Any(o =>
+                    actor.Body.Contacts().Where(o => o.Fixture.UserData is Wall).Any(o =>
                         ReferenceEquals(o.Fixture, avoid) == false ||
-                        o.Points.Any(p => new Vector2(p.X, p.Y).Distance(startPosition) > 0.1f));
+                        o.Point.Distance(startPosition) > 0.1f);
                 // A step counts as deviated when another wall is touched or the stepped angle no
                 // longer matches the expected cumulative angle; only a wall touch is acted on
                 // here.
@@ -241,7 +241,7 @@ public partial class GameService : Service, IDisposable
                         break;
                     var rerollRule = rerollParade.Dequeue();
                     Log.Line(() =>
-                        $"- ![ASI:{rerollRule.CardStatus.Card.Assembly.Asin}] -- ![CTG:{rerollRule.CardStatus.Card.Category.Markdown}] ![IC:{rerollRule.CardStatus.Card.IconsMarkdownTitle}] ![T:{new CardTitle(rerollRule.CardStatus.Card.Properties).Markdown}] ~ ![{rerollRule.Rules.ExtraReRolls}] re-roll{(rerollRule.Rules.ExtraReRolls == 1 ? "" : "s")} available.");
+                        $"- {rerollRule.CardStatus.Card.NameMarkdown} ~ ![{rerollRule.Rules.ExtraReRolls}] re-roll{(rerollRule.Rules.ExtraReRolls == 1 ? "" : "s")} available.");
                     extraRerolls += rerollRule.Rules.ExtraReRolls;
                     // Used is set from SingleUsePerRound, so a card with a reusable rule is left
                     // unmarked.
@@ -297,7 +297,7 @@ public partial class GameService : Service, IDisposable
     {
         var values = display.Select(o => o.Value.Color.ToDisplayValue());
         var sides = display.Select(o => $"{o.Value.Side.ToDisplayValue()}");
-        Utility.Join(Utility.ToCellLines(Utility.ToTable(new[] { values, sides.Select(o => o.WrapBorder(Border.MinimalBox, ContentAlign.Center, "")) }, true, Border.None, ContentAlign.Center)));
+        Utility.Join(Utility.ToCellLines(Utility.ToTable(new[] { values, sides.Select(o => o.WrapBorder(Border.MinimalBox, ContentAlign.Center, "")) }), true, Border.None, ContentAlign.Center));
         var dice = display.Select(o => $"![{o.Value.Color.ToDisplayValue()}{(byte) rollResult.DiceSet[o.Index].Value}]").Join(" ");
         Log.Line(() => "- " + dice);
     }
@@ -348,7 +348,7 @@ public partial class GameService : Service, IDisposable
                     }
 
                     Log.Line(() =>
-                        $"- Using ![ASI:{payThreeAcePerSkid.CardStatus.Card.Assembly.Asin}] -- ![CTG:{payThreeAcePerSkid.CardStatus.Card.Category.Markdown}] ![IC:{payThreeAcePerSkid.CardStatus.Card.IconsMarkdownTitle}] ![T:{new CardTitle(payThreeAcePerSkid.CardStatus.Card.Properties).Markdown}] for ![{uses}] ![SS] {(uses == 1 ? "skid result" : "skid results")}!");
+                        $"- Using {payThreeAcePerSkid.CardStatus.Card.NameMarkdown} for ![{uses}] ![SS] {(uses == 1 ? "skid result" : "skid results")}!");
                 }
             }
 

@@ -71,7 +71,7 @@ public partial class GameService : Service, IDisposable
                 //try damage replacements first
                 var cardStatus = actor.Object.State.Active()
                     .Select(o => o.Value)
-                    .Where(o => o.Card.GetRules(RoundSequence.ManageFires).IsDamageReplacement(InternalDamageTarget.Tire3))
+                    .Where(o => o.Card.GetRules(RoundSequence.ManageFires).IsDamageReplacement(InternalDamageTarget.Fire))
                     .OrderBy(o => o.Card.Id) //stable choice
                     .FirstOrDefault();
 
@@ -116,7 +116,7 @@ public partial class GameService : Service, IDisposable
         return value
             .OrderByDescending(o => o.Value.IsDouble && o.Value.IsHit)
             .ThenByDescending(o => o.Value.IsHit)
-            .ThenByDescending(o => BotService.ReRollPriority(BotStep.ResolveManeuver, o.Value.Color))
+            .ThenByDescending(o => BotService.ReRollPriority(BotStep.Maneuvering, o.Value.Color))
             .ThenByDescending(o => !o.Value.IsDouble)
             .ThenBy(o => o.Index)
             .ToArray();
@@ -133,7 +133,7 @@ public partial class GameService : Service, IDisposable
                 .ThenByDescending(o => o.Value.IsWrench)
                 .ThenByDescending(o => o.Value.IsDouble && o.Value.IsHit)
                 .ThenByDescending(o => o.Value.IsHit)
-                .ThenByDescending(o => BotService.ReRollPriority(BotStep.ResolveAttack, o.Value.Color))
+                .ThenByDescending(o => BotService.ReRollPriority(BotStep.Attacking, o.Value.Color))
                 .ThenByDescending(o => !o.Value.IsDouble)
                 .ThenBy(o => o.Index)
                 .ToArray();
@@ -143,7 +143,7 @@ public partial class GameService : Service, IDisposable
             return value
                 .OrderByDescending(o => o.Value.IsDouble && o.Value.IsHit)
                 .ThenByDescending(o => o.Value.IsHit)
-                .ThenByDescending(o => BotService.ReRollPriority(BotStep.ResolveAttack, o.Value.Color))
+                .ThenByDescending(o => BotService.ReRollPriority(BotStep.Attacking, o.Value.Color))
                 .ThenByDescending(o => !o.Value.IsDouble)
                 .ThenBy(o => o.Index)
                 .ToArray();
@@ -158,7 +158,7 @@ public partial class GameService : Service, IDisposable
         return value
             .OrderByDescending(o => o.Value.IsDouble && o.Value.IsSkidShield)
             .ThenByDescending(o => o.Value.IsSkidShield)
-            .ThenByDescending(o => BotService.ReRollPriority(BotStep.ResolveDefense, o.Value.Color))
+            .ThenByDescending(o => BotService.ReRollPriority(BotStep.Defending, o.Value.Color))
             .ThenByDescending(o => !o.Value.IsDouble)
             .ThenBy(o => o.Index)
             .ToArray();
@@ -217,8 +217,8 @@ public partial class GameService : Service, IDisposable
                 o is not null && o != source
             let actorPosition = o.Body.GetPosition()
             let actorHeading = MathUtility.NormalizeRadians(o.Body.GetAngle())
-            let distanceToBody = actorPosition.DistanceTo(sourcePosition)
-            let relativeAngleToBody = MathUtility.ToRelativeNormal(sourceHeading, actorPosition.AngleToXY(sourcePosition, actorHeading))
+            let distanceToBody = actorPosition.Distance(sourcePosition)
+            let relativeAngleToBody = sourceBody.RelativeAngle(actorPosition)
             orderby distanceToBody, relativeAngleToBody
             select new
             {
@@ -311,5 +311,32 @@ public partial class GameService : Service, IDisposable
         public Fixture FixtureB { get; init; }
         public Vector2 Normal { get; init; }
         public Vector2 Point { get; init; }
+        public Corners Corner { get; init; }
+        public string A { get; init; }
+        public string B { get; init; }
+        public ContactDescription ContactA { get; init; }
+        public ContactDescription ContactB { get; init; }
+        public Actor<Car> Actor1 { get; init; }
+        public Actor<Car> Actor2 { get; init; }
+
+        /// <summary>
+        /// Which sensor of a car touched the other car's skin.
+        /// </summary>
+        public enum Corners { None, Front, Back, Left, Right }
     }
+
+    /// <summary>
+    /// One side of a contact: whose fixture it is and what it touched.
+    /// </summary>
+    private record ContactDescription(object Body, object Fixture, object OtherBody, object OtherFixture)
+    {
+        public static ContactDescription Describe(Fixture self, Fixture other) => new(self.Body.UserData, self.UserData, other.Body.UserData, other.UserData);
+    }
+
+    /// <summary>
+    /// The collision rules a card brings: the damage it deals the other car when this car collides on the given side.
+    /// </summary>
+    private record CollisionRules(AttackResult OtherDamage);
+
+    private CollisionRules ResolveCollisionRules(Actor<Car> source, Sides side, RuleResult rules) => new(rules.CollisionOnSide(side));
 }

@@ -28,7 +28,7 @@ namespace Jallalio.CarWars.Services
 				var edge = -1;
 				// The skin edge with the greatest separation against the other shape decides which
 				// side of the car was struck.
-				CollisionUtils.FindMaxSeparation(ref edge, (PolygonShape)skin.Shape, skin.Body.GetTransform(), (PolygonShape)other.Shape!, other.Body.GetTransform());
+				CollisionUtils.FindMaxSeparation(out edge, (PolygonShape)skin.Shape, skin.Body.GetTransform(), (PolygonShape)other.Shape!, other.Body.GetTransform());
 				var hitSide = CollisionCarSidesByEdgeIndex[edge];
 				if (damage.AnyDefendable())
 				{
@@ -42,7 +42,7 @@ namespace Jallalio.CarWars.Services
 					var totalRoll = RollRequest.None;
 					foreach (var rule in rules)
 					{
-						Log.Line(() => $"- {car.Markdown} uses {rule.CardStatus.Card.Markdown} for {rule.ShieldDice.Markdown}.");
+						Log.Line(() => $"- {car.Markdown} uses {rule.CardStatus.Card.NameMarkdown} for {rule.ShieldDice.ToMarkdownString()}.");
 						totalRoll += rule.ShieldDice;
 					}
 					if (totalRoll.Any())
@@ -268,11 +268,11 @@ namespace Jallalio.CarWars.Services
 							ProcessCollisionControlLoss(actor.Object);
 							ProcessCollisionControlLoss(ac2B.Object);
 							var damage = (RollForCollision(actor)?.IconCount.Hit ?? 0) * AttackResult.Basic;
-							ResolveCollisionDamage(acA, ac2B.Body.FixtureList!, damage + PreResolveCollision(ac2B, acA.Body.FixtureList!));
+							ResolveCollisionDamage(acA, ac2B, damage + PreResolveCollision(ac2B, acA));
 							// No more damage is resolved once the first hit has ended the game.
 							if (!IsGameOver)
 							{
-								ResolveCollisionDamage(ac2B, acA.Body.FixtureList!, damage + PreResolveCollision(acA, ac2B.Body.FixtureList!));
+								ResolveCollisionDamage(ac2B, acA, damage + PreResolveCollision(acA, ac2B));
 							}
 						}
 						else if (ReferenceEquals(actor, ac2B))
@@ -280,10 +280,10 @@ namespace Jallalio.CarWars.Services
 							ProcessCollisionControlLoss(actor.Object);
 							ProcessCollisionControlLoss(acA.Object);
 							var damage = (RollForCollision(actor)?.IconCount.Hit ?? 0) * AttackResult.Basic;
-							ResolveCollisionDamage(ac2B, acA.Body.FixtureList!, damage + PreResolveCollision(acA, ac2B.Body.FixtureList!));
+							ResolveCollisionDamage(ac2B, acA, damage + PreResolveCollision(acA, ac2B));
 							if (!IsGameOver)
 							{
-								ResolveCollisionDamage(acA, ac2B.Body.FixtureList!, damage + PreResolveCollision(ac2B, acA.Body.FixtureList!));
+								ResolveCollisionDamage(acA, ac2B, damage + PreResolveCollision(ac2B, acA));
 							}
 						}
 						else
@@ -296,17 +296,17 @@ namespace Jallalio.CarWars.Services
 							var damage = (RollForCollision(actor)?.IconCount.Hit ?? 0) * AttackResult.Basic;
 							// The initiator may touch only one of the pair. Car A is tried first,
 							// and B only if A was not touched.
-							if (!ResolveCollisionDamage(actor, acA.Body.FixtureList!, damage))
+							if (!ResolveCollisionDamage(actor, acA, damage))
 							{
-								ResolveCollisionDamage(actor, ac2B.Body.FixtureList!, damage);
+								ResolveCollisionDamage(actor, ac2B, damage);
 							}
 							if (!IsGameOver)
 							{
-								ResolveCollisionDamage(acA, ac2B.Body.FixtureList!, damage + PreResolveCollision(ac2B, acA.Body.FixtureList!));
+								ResolveCollisionDamage(acA, ac2B, damage + PreResolveCollision(ac2B, acA));
 							}
 							if (!IsGameOver)
 							{
-								ResolveCollisionDamage(ac2B, acA.Body.FixtureList!, damage + PreResolveCollision(acA, ac2B.Body.FixtureList!));
+								ResolveCollisionDamage(ac2B, acA, damage + PreResolveCollision(acA, ac2B));
 							}
 						}
 					}
@@ -326,7 +326,7 @@ namespace Jallalio.CarWars.Services
 							ProcessCollisionControlLoss(actor.Object);
 							ProcessCollisionControlLoss(acA.Object);
 							var damage = (RollForCollision(actor)?.IconCount.Hit ?? 0) * AttackResult.Basic;
-							ResolveCollisionDamage(actor, acA.Body.FixtureList!, damage);
+							ResolveCollisionDamage(actor, acA, damage);
 							if (!IsGameOver)
 							{
 								ResolveCollisionDamage(acA, c.FixtureB, damage);
@@ -350,7 +350,7 @@ namespace Jallalio.CarWars.Services
 							ProcessCollisionControlLoss(actor.Object);
 							ProcessCollisionControlLoss(acB.Object);
 							var damage = (RollForCollision(actor)?.IconCount.Hit ?? 0) * AttackResult.Basic;
-							ResolveCollisionDamage(actor, acB.Body.FixtureList!, damage);
+							ResolveCollisionDamage(actor, acB, damage);
 							if (!IsGameOver)
 							{
 								ResolveCollisionDamage(acB, c.FixtureA, damage);

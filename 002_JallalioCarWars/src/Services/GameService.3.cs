@@ -6,14 +6,12 @@ namespace Jallalio.CarWars.Services
     using System.Linq;
     using System.Numerics;
 
-    using Jallalio.CarWars.Inputs;
     using System.Collections.Concurrent;
 
     using Box2DSharp.Collision.Shapes;
     using Box2DSharp.Common;
     using Box2DSharp.Dynamics;
     using Box2DSharp.Dynamics.Contacts;
-    using Box2DSharp.Dynamics.Joints;
 
     using Jallalio.CarWars.Simulation;
     using System.Diagnostics.CodeAnalysis;
@@ -114,6 +112,14 @@ namespace Jallalio.CarWars.Services
             // Stays null unless a collision is reported; the null checks below treat that as no
             // collision.
             var collisions = default(List<Collision>);
+            // Like the movement callback: the list exists after the first contact, and only
+            // contacts between two cars are recorded.
+            void CollisionUpdateWatcher(Contact contact)
+            {
+                collisions ??= [];
+                if (contact.FixtureA.Body.UserData is Actor<Car> actor1 && contact.FixtureB.Body.UserData is Actor<Car> actor2)
+                    collisions.Add(new() { FixtureA = contact.FixtureA, FixtureB = contact.FixtureB, Actor1 = actor1, Actor2 = actor2 });
+            }
             var action = new Action<Contact>(CollisionUpdateWatcher);
             // The watcher is hooked up before any step so that contacts made during the spin are
             // seen.
@@ -241,7 +247,7 @@ namespace Jallalio.CarWars.Services
                                                                     oo.Body.UserData is Actor<Car> a
                                                                     &&
                                                                     oo == a.PrimaryFixture,
-                                                              findshort: true)
+                                                              @continue: false)
                                       .ToArray())
                           .Select(o => o.Fixture.UserData as Car)
                           .WhereNotNull()
@@ -275,7 +281,7 @@ namespace Jallalio.CarWars.Services
                                                         &&
                                                         o.Body.UserData is Actor<Car> a
                                                         &&
-                                                        o == a.PrimaryFixture, findshort: false).ToArray();
+                                                        o == a.PrimaryFixture, @continue: true).ToArray();
 
             var hitsFrontRight = this.World.CastRay(position,
                                                     position + vectorToFrontRight * MaxDistance,
@@ -283,7 +289,7 @@ namespace Jallalio.CarWars.Services
                                                          &&
                                                          o.Body.UserData is Actor<Car> a
                                                          &&
-                                                         o == a.PrimaryFixture, findshort: false).ToArray();
+                                                         o == a.PrimaryFixture, @continue: true).ToArray();
 
             var hitsBackLeft = this.World.CastRay(position,
                                                   position + vectorToBackLeft * MaxDistance,
@@ -291,7 +297,7 @@ namespace Jallalio.CarWars.Services
                                                        &&
                                                        o.Body.UserData is Actor<Car> a
                                                        &&
-                                                       o == a.PrimaryFixture, findshort: false).ToArray();
+                                                       o == a.PrimaryFixture, @continue: true).ToArray();
 
             var hitsBackRight = this.World.CastRay(position,
                                                    position + vectorToBackRight * MaxDistance,
@@ -299,7 +305,7 @@ namespace Jallalio.CarWars.Services
                                                         &&
                                                         o.Body.UserData is Actor<Car> a
                                                         &&
-                                                        o == a.PrimaryFixture, findshort: false).ToArray();
+                                                        o == a.PrimaryFixture, @continue: true).ToArray();
 
             var sourceCorners = this.Corners(position, heading, Sides.All);
 

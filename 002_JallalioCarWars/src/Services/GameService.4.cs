@@ -11,8 +11,6 @@ namespace Jallalio.CarWars.Services;
 
 public partial class GameService : Service, IDisposable
 {
-    private Game Game { get; set; }
-    
     /// <summary>
     /// Returns the two nearest (first, second) pairs regrouped by set: first tuple holds the
     /// first-set points of the closest and second-closest pairs, second tuple the matching
@@ -60,7 +58,7 @@ public partial class GameService : Service, IDisposable
     private IEnumerable<Vector2> Corners(Vector2 position, float angle, Sides sides)
     {
         // Distinct drops repeated offsets before rotating, so shared corners appear once.
-        return ss(sides).Distinct().Select(o => (position + Box2DUtility.Rotate(o, angle))).ToArray();
+        return RelativeEdge(sides).Distinct().Select(o => (position + Box2DUtility.Rotate(o, angle))).ToArray();
     }
 
 

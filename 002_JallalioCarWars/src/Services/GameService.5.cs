@@ -679,7 +679,8 @@ public partial class GameService : Service, IDisposable
                                                 weapon,
                                                 attackDamage,
                                                 extraDefensiveDice,
-                                                rangeLevelDecrease
+                                                rangeLevelDecrease,
+                                                wt.Value.Item3.DistanceToBody
                                             );
 
                                             if (defenseRoll.IconCount.SkidShield > 0)

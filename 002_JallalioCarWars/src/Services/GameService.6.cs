@@ -8,7 +8,6 @@ namespace Jallalio.CarWars.Services
 {
     public partial class GameService : Service, IDisposable
     {
-        Game Game { get; set; }
         /// <summary>
         /// Only live cars count, so a team whose cars are all destroyed, or one with no cars, is
         /// not surviving.

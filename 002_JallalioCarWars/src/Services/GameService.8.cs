@@ -144,11 +144,11 @@ public partial class GameService : Service, IDisposable
         });
 
         foreach (var card in actor.Object.State.Active().Select(o => new
-                     { CardStatus = o.Value, Rules = o.Value.Card.GetRules(RoundSequence.MovementDrive) })
+                     { Side = o.Key, CardStatus = o.Value, Rules = o.Value.Card.GetRules(RoundSequence.MovementDrive) })
                      .Where(o => o.Rules.IsApplicableMovement(maneuver) && o.Rules.ExtraMovementDice.TotalDice > 0)
                      .OrderBy(o => o.CardStatus.Card.Id))
         {
-            Log.Line(() => $"({card.CardStatus.Side}) Added \"{card.Rules.ExtraMovementDice}\" to Maneuver \"{maneuver.ToNameValue()} (D{(int)maneuver})\" because of \"{card.CardStatus.Card.NameTitleString}\".");
+            Log.Line(() => $"({card.Side}) Added \"{card.Rules.ExtraMovementDice}\" to Maneuver \"{maneuver.ToNameValue()} (D{(int)maneuver})\" because of \"{card.CardStatus.Card.NameTitleString}\".");
 
             dice += card.Rules.ExtraMovementDice;
             // This assigns rather than sets to true, so a card without single use per round clears

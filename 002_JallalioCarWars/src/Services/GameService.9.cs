@@ -146,7 +146,7 @@ public partial class GameService : Service, IDisposable
 	/// Rolls speed-based defence dice plus extra and card dice, then rerolls non-shield faces while
 	/// the attack still has defendable results.
 	/// </summary>
-	private RollResult RollForDefense(Actor<Car> actor, Sides side, WeaponCard weaponCard, AttackResult attack, RollRequest extraDefense, int rerollsForDistance)
+	private RollResult RollForDefense(Actor<Car> actor, Sides side, WeaponCard weaponCard, AttackResult attack, RollRequest extraDefense, int rerollsForDistance, float distance)
 	{
 		var isOutOfControl = false;
 		if (actor.Object.Dashboard.ControlTokenCount < 1)
@@ -161,8 +161,8 @@ public partial class GameService : Service, IDisposable
 
 		foreach (var u in actor.Object.State.Active()
 			.Select(o => (CardStatus: o.Value, Sides: o.Key, Rules: o.Value.Card.GetRules(RoundSequence.CombatDefense)))
-			.Where(o => IsDefendSide(o.Sides, side) && o.Rules.IsApplicableWeapon(weaponCard) && o.Rules.IsApplicableDistance(attack.HeadOn))
-			.Select(o => (o.CardStatus, o.Rules, ExtraDice: o.Rules.ExtraDefenseDice(o.CardStatus.Card)))
+			.Where(o => (!o.Rules.IsSideSpecific || IsDefendSide(o.Sides, side)) && o.Rules.IsApplicableWeapon(weaponCard) && o.Rules.IsApplicableDistance(distance))
+			.Select(o => (o.CardStatus, o.Rules, ExtraDice: o.Rules.ExtraDefenseDiceOverride(actor.Object, side, weaponCard) ?? o.Rules.ExtraDefenseDice))
 			.Where(o => o.ExtraDice.TotalDice > 0)
 			.OrderBy(o => o.CardStatus.Card.Id))
 		{
@@ -193,7 +193,7 @@ public partial class GameService : Service, IDisposable
 
 		var statsShield = rollRequest.GetQuickStatistics().SkidShield;
 
-		Log.Line(() => $"- Rolling {rollRequest.ToMarkdownString()} to defend ([{statsShield.Min}..{statsShield.Max}] ~{statsShield.Mean:0.0##} {Cards.Icon.DisplayShield})...");
+		Log.Line(() => $"- Rolling {rollRequest.ToMarkdownString()} to defend ([{statsShield.Min}..{statsShield.Max}] ~{statsShield.Mean:0.0##} !{Icon.Result.SkidShield})...");
 		using (Log.Indent)
 		{
 			var result = Roller.Roll(rollRequest);
@@ -255,6 +255,11 @@ public partial class GameService : Service, IDisposable
 			return result;
 		}
 	}
+
+	/// <summary>
+	/// A side-specific card defends only against attacks on the side it is mounted on.
+	/// </summary>
+	private static bool IsDefendSide(Sides cardSide, Sides attackedSide) => (cardSide & attackedSide) != 0;
 
 	#endregion
 

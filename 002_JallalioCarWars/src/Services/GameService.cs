@@ -58,9 +58,9 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
 
     /// <summary>
     /// This is built lazily because the card lookup needs the browser and builder; it always
-    /// targets Side1.
+    /// sits under Sides.None.
     /// </summary>
-    private Lazy<KeyValuePair<Sides, CardStatus>> HandCannon { get; } = new(() => KeyValuePair.Create(Sides.Side1, new CardStatus(browser[builder.HandCannon])));
+    private Lazy<KeyValuePair<Sides, CardStatus>> HandCannon { get; } = new(() => KeyValuePair.Create(Sides.None, new CardStatus(browser[builder.HandCannon])));
 
     public SemaphoreSlim SimSemaphore { get; } = new SemaphoreSlim(1, 1);
 
@@ -109,10 +109,10 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
 
         var bd = new Box2DSharp.Dynamics.BodyDef() { BodyType = Box2DSharp.Dynamics.BodyType.StaticBody, Position = new(0, 0), UserData = "World" };
         var playground = World.CreateBody(ref bd);
-        playground.AddWallOffsetFromCenter(new() { Label = "bottom" }, tableSize, 0, -1, 1, 0, 8);
-        playground.AddWallOffsetFromCenter(new() { Label = "top" }, tableSize, 0, 1, 1, 0, 8);
-        playground.AddWallOffsetFromCenter(new() { Label = "left" }, tableSize, -1, 0, 0, 1, 8);
-        playground.AddWallOffsetFromCenter(new() { Label = "right" }, tableSize, 1, 0, 0, 1, 8);
+        playground.AddWallOffsetFromCenter(new Simulation.Wall { Label = "bottom" }, tableSize, 0, -1, 1, 0, 8);
+        playground.AddWallOffsetFromCenter(new Simulation.Wall { Label = "top" }, tableSize, 0, 1, 1, 0, 8);
+        playground.AddWallOffsetFromCenter(new Simulation.Wall { Label = "left" }, tableSize, -1, 0, 0, 1, 8);
+        playground.AddWallOffsetFromCenter(new Simulation.Wall { Label = "right" }, tableSize, 1, 0, 0, 1, 8);
 
         var placements = table.Placements(cars.Length);
 
@@ -311,25 +311,25 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
             // recorded here.
             if ((fixtureA.UserData is { } a and string sa) && (fixtureB.UserData is { } b and string sb))
             {
-                var corner = Corners.None;
+                var corner = Collision.Corners.None;
 #pragma warning disable CS0184
                 // A corner is set only when the skin sensor is fixture A. The reverse order, or
                 // any other pair of labels, records Corners.None.
                 if (a is "skin" && b is "front")
                 {
-                    corner = Corners.Front;
+                    corner = Collision.Corners.Front;
                 }
                 else if (a is "skin" && b is "back")
                 {
-                    corner = Corners.Back;
+                    corner = Collision.Corners.Back;
                 }
                 else if (a is "skin" && b is "left")
                 {
-                    corner = Corners.Left;
+                    corner = Collision.Corners.Left;
                 }
                 else if (a is "skin" && b is "right")
                 {
-                    corner = Corners.Right;
+                    corner = Collision.Corners.Right;
                 }
 #pragma warning restore CS0184
 
@@ -579,7 +579,7 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
 
         var defense = source.Object.State.Active()
                 .Select(c => new { CardStatus = c.Value, Rules = c.Value.Card.GetRules(RoundSequence.MovementDrive, null) })
-                .Select(c => new { c.CardStatus, ResolveCollisionRules(source, null, c.Rules).OtherDamage })
+                .Select(c => new { c.CardStatus, ResolveCollisionRules(source, affectedSideA, c.Rules).OtherDamage })
                 .Where(c => c.OtherDamage.Any())
                 .OrderBy(c => c.CardStatus.Card.Id)
                 ;

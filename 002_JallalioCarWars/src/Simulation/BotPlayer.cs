@@ -40,17 +40,17 @@ public class BotPlayer : Player
 
     /// <summary>
     /// Gives each maneuver's distance from its reference angle, using the absolute value so left
-    /// and right targets score alike. For example, a target at 40 degrees is 5 degrees from D3 and
-    /// 17.5 from D2.
+    /// and right targets score alike. For example, a target at 40 degrees is 5 degrees from D2 and
+    /// 17.5 from D1.
     /// </summary>
     internal static IEnumerable<(Maneuver, float)> sf(float target)
     {
         float t = Math.Abs(target);
-        yield return (Maneuver.Slight, Math.Abs(t - ToRadians(6)));
-        yield return (Maneuver.D2, Math.Abs(t - ToRadians(22.5f)));
-        yield return (Maneuver.D3, Math.Abs(t - ToRadians(45)));
-        yield return (Maneuver.D4, Math.Abs(t - ToRadians(67.5f)));
-        yield return (Maneuver.D5, Math.Abs(t - ToRadians(90)));
+        yield return (Maneuver.Slight, Math.Abs(t - MathUtility.ToRadians(6)));
+        yield return (Maneuver.D1, Math.Abs(t - MathUtility.ToRadians(22.5f)));
+        yield return (Maneuver.D2, Math.Abs(t - MathUtility.ToRadians(45)));
+        yield return (Maneuver.D3, Math.Abs(t - MathUtility.ToRadians(67.5f)));
+        yield return (Maneuver.D4, Math.Abs(t - MathUtility.ToRadians(90)));
     }
 
     /// <summary>
@@ -59,10 +59,10 @@ public class BotPlayer : Player
     /// </summary>
     private static Direction Decide(float angleToBody, Direction positive, Direction negative)
     {
-        if (angleToBody >= ToRadians(0.5f))
+        if (angleToBody >= MathUtility.ToRadians(0.5f))
             return positive;
 
-        if (angleToBody <= -ToRadians(0.5f))
+        if (angleToBody <= -MathUtility.ToRadians(0.5f))
             return negative;
 
         if (!Static<Random>.Do(o => o.Next(2) == 0))

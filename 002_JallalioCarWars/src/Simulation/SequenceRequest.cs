@@ -28,7 +28,7 @@ public class MovementResponse
     /// A Slight maneuver is written as D0, then Slight, then the direction. Direction.None prints
     /// only its own name.
     /// </summary>
-    public string ToMovementString() => Direction == Direction.None ? Direction.ToNameValue() : Maneuver == Maneuver.Slight ? $"{Direction.D0.ToNameValue()} {Maneuver.ToNameValue()} {Direction.ToNameValue()}" : $"{Maneuver.ToNameValue()} {Direction.ToNameValue()}";
+    public string ToMovementString() => Direction == Direction.None ? Direction.ToNameValue() : Maneuver == Maneuver.Slight ? $"{Maneuver.D0.ToNameValue()} {Maneuver.ToNameValue()} {Direction.ToNameValue()}" : $"{Maneuver.ToNameValue()} {Direction.ToNameValue()}";
 }
 public class ManageFiresResponse
 {
