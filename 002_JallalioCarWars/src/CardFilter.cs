@@ -14,6 +14,6 @@ public class CardFilter
 	/// The format picks "card" only when Length - 1 is zero, so a length of one reads singular and
 	/// any other count plural.
 	/// </summary>
-	public string? IncludedMessage => Included?.With(o => $"Using {o.Length.ToText()} {o.Length - 1:cards;cards;card}.");
-	public string? ExcludedMessage => Excluded?.With(o => $"Excluded {o.Length.ToText()} {o.Length - 1:cards;cards;card}.");
+	public string? IncludedMessage => Included?.X(o => $"Using {o.Length.ToText()} {o.Length - 1:cards;cards;card}.");
+	public string? ExcludedMessage => Excluded?.X(o => $"Excluded {o.Length.ToText()} {o.Length - 1:cards;cards;card}.");
 }

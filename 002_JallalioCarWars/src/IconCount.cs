@@ -19,7 +19,7 @@ public readonly struct IconCount
 	{
 		// A null input leaves every count at zero; an empty sequence is not guarded here and
 		// reaches Sum.
-		var sum = symbols?.Select(o => (IconCount)o).Interpret(o => Sum(o));
+		var sum = symbols?.Select(o => (IconCount)o).X(o => Sum(o));
 
 		IncludeZero = sum?.IncludeZero ?? default;
 		Hit = sum?.Hit ?? 0;
@@ -41,7 +41,7 @@ public readonly struct IconCount
 			if (symbol.Groups["icon"]!.Success)
 			{
 				// A missing count means one icon, so "*" reads as one hit.
-				yield return new(IconTypeMapping[symbol.Groups["icon"]!.Value], (symbol.Groups["count"]?.Value.NullIfWhitespace() ?? "1").Interpret(int.Parse));
+				yield return new(IconTypeMapping[symbol.Groups["icon"]!.Value], (symbol.Groups["count"]?.Value.NullIfWhitespace() ?? "1").X(int.Parse));
 			}
 			else if (symbol.Groups["count"]!.Success && symbol.Groups["count"]!.Value.NullIfWhitespace() is { } value2 && int.TryParse(value2, out var count))
 			{

@@ -19,6 +19,12 @@ partial class Card {
 	public static Card Unknown { get; } = new UnknownCard();
 	
 	/// <summary>
+	/// The card back is the 25 by 20 License.AsciiCard; without detail only its four title rows,
+	/// the height of a header card.
+	/// </summary>
+	public static string ToTextBack(bool detail) => detail ? License.AsciiCard : License.AsciiCard.SplitSingleLineBreak()[5..9].Join();
+	
+	/// <summary>
 	/// Shortens long names so they fit the card width.
 	/// </summary>
 	private static string? Abbreviate(string? value) {

@@ -149,7 +149,7 @@ public abstract partial class Card : IId<Card> {
 			.Where(o => !o.IsAbstract)
 			.Where(o => o.IsSubclassOf(typeof(Card)))
 			.Where(o => (o.Namespace ?? string.Empty).StartsWith(ns))
-			.Select(o => o.GetConstructor(Type.EmptyTypes)?.Invoke(null) as Card);
+			.Select(o => o.GetConstructor(System.Type.EmptyTypes)?.Invoke(null) as Card);
 		
 		// Types without a public parameterless constructor produce null and are skipped here.
 		foreach (var c in cards) {

@@ -212,6 +212,21 @@ namespace Jallalio
 
         public static string Join(this IEnumerable<string> @this, string delimiter) => string.Join(delimiter, @this);
 
+        private static readonly string[] NumberWords = ["zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine", "ten", "eleven", "twelve", "thirteen", "fourteen", "fifteen", "sixteen", "seventeen", "eighteen", "nineteen"];
+
+        private static readonly string[] TensWords = ["", "", "twenty", "thirty", "forty", "fifty", "sixty", "seventy", "eighty", "ninety"];
+
+        private static readonly (int Size, string Name)[] ScaleWords = [(1_000_000_000, "billion"), (1_000_000, "million"), (1_000, "thousand"), (100, "hundred")];
+
+        /// <summary>
+        /// The number in English words, e.g. 142 is "one hundred forty-two".
+        /// </summary>
+        public static string ToText(this int @this) =>
+            @this < 0 ? "minus " + (-@this).ToText()
+            : @this < 20 ? NumberWords[@this]
+            : @this < 100 ? TensWords[@this / 10] + (@this % 10 == 0 ? "" : "-" + NumberWords[@this % 10])
+            : ScaleWords.First(o => @this >= o.Size).X(o => (@this / o.Size).ToText() + " " + o.Name + (@this % o.Size == 0 ? "" : " " + (@this % o.Size).ToText()));
+
         public static IEnumerable<string> ToCellLines(this string[][] table, bool collapsed = false, string? cellLabel = null) => ToCellLines(table, collapsed, Border.Box, ContentAlign.Left, cellLabel);
 
         public static string ToCell(this string[][] table, bool collapsed = false, Border? border = null, ContentAlign alignment = ContentAlign.Left, string? cellLabel = null) => string.Join(Environment.NewLine, table.ToCellLines(collapsed, border ?? Border.None, alignment, cellLabel));

@@ -1,0 +1,64 @@
+using Jallalio.CarWars.Cards;
+using Jallalio.CarWars.Rules;
+using Jallalio.CarWars.Services;
+using McMaster.Extensions.CommandLineUtils;
+
+namespace Jallalio.CarWars.Commands;
+
+/// <summary>
+/// J2-J5: searches and filters the card catalogue and shows the cards as text, their rules, or the
+/// internal damage cards.
+/// </summary>
+[Command("cards", Description = "Search the card catalogue and show the cards as text.")]
+public class CardsCommand(CardBrowser browser)
+{
+    [Argument(0, Description = "Words that must all occur in a card's id, name, set, type or cost.")]
+    public string[] Words { get; set; } = [];
+
+    [Option("--search", Description = "Card id wildcards to include (* and ?, ';'-separated), or a tech level such as TL6.")]
+    public string[]? Search { get; set; }
+
+    [Option("--ignore", Description = "Card id wildcards to leave out (* and ?, ';'-separated).")]
+    public string[]? Ignore { get; set; }
+
+    [Option("--exclude-incomplete", Description = "Leave out cards whose simulation rules are incomplete.")]
+    public bool ExcludeIncomplete { get; set; }
+
+    [Option("--include-custom", Description = "Include the custom and playtest cards.")]
+    public bool IncludeCustom { get; set; }
+
+    [Option("--detail", Description = "Show the whole card, not only its header.")]
+    public bool Detail { get; set; }
+
+    [Option("--tech", Description = "Show the tech level: None, Basic or Detail.")]
+    public TechDisplay Tech { get; set; }
+
+    [Option("--code", Description = "Show the card code.")]
+    public bool Code { get; set; }
+
+    [Option("--rules", Description = "Show the rules of the matching cards as a table, by phase.")]
+    public bool Rules { get; set; }
+
+    [Option("--damage", Description = "Show the internal damage cards.")]
+    public bool Damage { get; set; }
+
+    private int OnExecute()
+    {
+        if (Damage)
+        {
+            Console.WriteLine(InternalDamageCard.Cards.Select(o => o.ToTextCard().WrapBorder(Border.Box)).Join());
+            return 0;
+        }
+
+        var filter = browser.GetCardFilter(Search, Ignore, ExcludeIncomplete, IncludeCustom);
+        var cards = browser.Search(string.Join(' ', Words))
+            .Where(o => filter.Included?.Contains(o.Id) ?? true)
+            .Where(o => !(filter.Excluded?.Contains(o.Id) ?? false))
+            .ToArray();
+
+        Console.WriteLine(cards.Length == 0 ? "No card matches."
+            : Rules ? browser.ToRuleDisplayTable(cards).ToCell(true, Border.Box)
+            : cards.Select(o => o.ToTextCard(Detail, Tech, Code).WrapBorder(Border.Box)).Join());
+        return 0;
+    }
+}
