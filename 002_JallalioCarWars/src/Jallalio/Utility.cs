@@ -130,6 +130,11 @@ namespace Jallalio
         public static int ToOdd(this int @this) => @this + (@this + 1) % 2;
 
         /// <summary>
+        /// The ordinal: 1st, 2nd, 3rd, 4th, 11th, 12th, 13th, 21st.
+        /// </summary>
+        public static string ToPlaceString(this int @this) => $"{@this}{(Math.Abs(@this) % 100 is 11 or 12 or 13 || Math.Abs(@this) % 10 is 0 or > 3 ? "th" : StringUtility.NumericalPlaceSuffix().ElementAt(Math.Abs(@this) % 10 - 1))}";
+
+        /// <summary>
         /// Yields count values in 0..@this-1 that alternate even and odd, starting from a random
         /// skew. Even positions count up from the skew; odd positions mirror from the top end.
         /// </summary>
@@ -211,6 +216,21 @@ namespace Jallalio
         public static string Join(params string[] lines) => lines.AsEnumerable().Join();
 
         public static string Join(this IEnumerable<string> @this, string delimiter) => string.Join(delimiter, @this);
+
+        private static readonly string[] NumberWords = ["zero", "one", "two", "three", "four", "five", "six", "seven", "eight", "nine", "ten", "eleven", "twelve", "thirteen", "fourteen", "fifteen", "sixteen", "seventeen", "eighteen", "nineteen"];
+
+        private static readonly string[] TensWords = ["", "", "twenty", "thirty", "forty", "fifty", "sixty", "seventy", "eighty", "ninety"];
+
+        private static readonly (int Size, string Name)[] ScaleWords = [(1_000_000_000, "billion"), (1_000_000, "million"), (1_000, "thousand"), (100, "hundred")];
+
+        /// <summary>
+        /// The number in English words, e.g. 142 is "one hundred forty-two".
+        /// </summary>
+        public static string ToText(this int @this) =>
+            @this < 0 ? "minus " + (-@this).ToText()
+            : @this < 20 ? NumberWords[@this]
+            : @this < 100 ? TensWords[@this / 10] + (@this % 10 == 0 ? "" : "-" + NumberWords[@this % 10])
+            : ScaleWords.First(o => @this >= o.Size).X(o => (@this / o.Size).ToText() + " " + o.Name + (@this % o.Size == 0 ? "" : " " + (@this % o.Size).ToText()));
 
         public static IEnumerable<string> ToCellLines(this string[][] table, bool collapsed = false, string? cellLabel = null) => ToCellLines(table, collapsed, Border.Box, ContentAlign.Left, cellLabel);
 
