@@ -260,7 +260,7 @@ public class Dashboard
         {
             // Every enum member must carry a KeyAttribute, and keys must be unique ignoring case.
             // Otherwise Add throws and the static initialiser fails, which breaks every Dashboard.
-            var key = AttributeUtility.GetAttribute<KeyAttribute>(type.GetMember(name, System.Reflection.BindingFlags.GetField).First()).Value;
+            var key = AttributeUtility.GetAttribute<KeyAttribute>(type.GetMember(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).First()).Value;
             var value = Enum.Parse<TEnum>(name);
             dict.Add(key, value);
         }

@@ -5,4 +5,5 @@ public enum TechDisplay : byte
     None,
     Basic,
     Detail,
+    Auto,
 }
