@@ -1,4 +1,5 @@
 using McMaster.Extensions.CommandLineUtils;
+using Jallalio.CarWars.Services;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Jallalio.CarWars;
@@ -7,11 +8,12 @@ namespace Jallalio.CarWars;
 /// The start: the root command shows the title; the subcommands reach the program's jobs.
 /// </summary>
 [Command("cwsim")]
+[Subcommand(typeof(Commands.SimCommand))]
 public class Program
 {
     public static int Main(string[] args)
     {
-        using var services = new ServiceCollection().BuildServiceProvider();
+        using var services = new ServiceCollection().RegisterServices().BuildServiceProvider();
         var app = new CommandLineApplication<Program>();
         app.Conventions.UseDefaultConventions().UseConstructorInjection(services);
         try
