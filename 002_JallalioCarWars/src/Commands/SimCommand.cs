@@ -95,7 +95,8 @@ public class SimCommand(CarBuilder builder, AutoBuild autoBuild, GameService gam
         {
             for (var i = 0; i < runs; i++)
             {
-                game.Setup(Seed!, Out, Table, Cars(builds));
+                // A .csv path: no GIF per game, and Play() writes its CSV rows to it.
+                game.Setup(Seed!, Path.ChangeExtension(Out, ".csv"), Table, Cars(builds));
                 statistics.Add(game.Play());
             }
         }
