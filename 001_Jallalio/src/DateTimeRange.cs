@@ -60,7 +60,7 @@ namespace Jallalio
         {
             get
             {
-                var days = (End.Day >= Start.Day) ? (End.Day - Start.Day) : (Start.FirstDayOfMonth(1) - Start.Date).Days + End.Day;
+                var days = (End.Day >= Start.Day) ? (End.Day - Start.Day) : Math.Max(0, (End.FirstDayOfMonth() - End.FirstDayOfMonth(-1)).Days - Start.Day) + End.Day;
                 if (days > 0)
                 {
                     if (End.TimeOfDay < Start.TimeOfDay)

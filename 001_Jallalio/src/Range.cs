@@ -9,7 +9,7 @@ namespace Jallalio
 		public static IEnumerable<Range<uint>> Chunk(this Range<uint> @this, uint chunkSize)
 		{
 			for (var count = @this.Start; count <= @this.End; count += chunkSize)
-				yield return new(count, count + Math.Min(@this.End - count, chunkSize) - 1);
+				yield return new(count, count + Math.Min(@this.End - count + 1, chunkSize) - 1);
 		}
 	}
 
