@@ -30,7 +30,7 @@ public static class JsonUtility
 
 	public static double GetNamedNumberOrNaN(this JToken @this, string name)
 	{
-		return @this.Value<double>(name);
+		return @this.Value<double?>(name) ?? double.NaN;
 	}
 
 	public static JArray GetNamedArrayOrNull(this JToken @this, string name)

@@ -1,0 +1,70 @@
+using System.Diagnostics;
+
+namespace Jallalio.CarWars.Tests.Library;
+
+// L6 async and concurrency primitives
+public class AsyncTests
+{
+    [Fact]
+    public void RetryStopsAtTheFirstSuccessOrAfterMaxAttempts()
+    {
+        var calls = 0;
+        Assert.Equal("ok", Retry.Method(() => ++calls < 3 ? throw new IOException() : "ok"));
+        Assert.Equal(3, calls);
+        calls = 0;
+        Assert.Throws<IOException>(() => Retry.Method<int>(() => { calls++; throw new IOException(); }, 4));
+        Assert.Equal(4, calls);
+        var seen = new List<(int, int)>();
+        Assert.False(Retry.Method((attempt, max) => { seen.Add((attempt, max)); return false; }));
+        Assert.Equal(new[] { (1, 3), (2, 3), (3, 3) }, seen);
+    }
+
+    [Fact]
+    public async Task RateLimiterWaitsOutTheWindow()
+    {
+        var limiter = RateLimiter.Parse("2/00:00:00.3");
+        Assert.Equal("2/00:00:00.3000000", limiter.ToString());
+        Assert.Throws<ArgumentException>(() => RateLimiter.Parse("/00:00:01"));
+        var watch = Stopwatch.StartNew();
+        await limiter.WaitAsync();
+        await limiter.WaitAsync();
+        Assert.True(watch.ElapsedMilliseconds < 250);
+        await limiter.WaitAsync();
+        Assert.InRange(watch.ElapsedMilliseconds, 280, 2000);
+    }
+
+    [Fact]
+    public async Task EventsSemaphoresAndTokens()
+    {
+        var reset = new AsyncManualResetEvent();
+        var waiting = reset.WaitAsync();
+        Assert.False(waiting.IsCompleted);
+        reset.Set();
+        await waiting;
+        reset.Reset();
+        Assert.False(reset.WaitAsync().IsCompleted);
+
+        var semaphore = new SemaphoreSlim(1, 1);
+        using (var held = await semaphore.ObtainAsync())
+        {
+            Assert.NotNull(held);
+            Assert.Null(await semaphore.ObtainAsync());
+        }
+        Assert.Equal(1, semaphore.CurrentCount);
+
+        var log = new List<string>();
+        using (DisposableToken.Create("car", o => log.Add($"start {o}"), o => log.Add($"stop {o}")))
+            log.Add("body");
+        using (DisposableToken.Create(() => "made", o => log.Add($"dispose {o}")))
+            log.Add("body");
+        Assert.Equal(new[] { "start car", "body", "stop car", "body", "dispose made" }, log);
+
+        var awaiter = new EventAwaiter<EventArgs>();
+        EventHandler<EventArgs> handler = awaiter.Subscription;
+        handler(this, EventArgs.Empty);
+        Assert.Same(EventArgs.Empty, await awaiter.Task);
+
+        using (var mutex = DisposableMutex.Obtain("jallalio-test"))
+            Assert.NotNull(mutex);
+    }
+}
