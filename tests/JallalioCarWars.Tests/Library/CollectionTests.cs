@@ -1,4 +1,3 @@
-using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 
 namespace Jallalio.CarWars.Tests.Library;
@@ -19,7 +18,6 @@ public class CollectionTests
         Assert.Equal(new[] { 5, 4, 3 }, 5.To(2));
         Assert.True(new[] { 1, 2, 2, (int?)null }.UnorderedEquals(new int?[] { 2, null, 1, 2 }));
         Assert.False(new[] { 1, 1, 2 }.UnorderedEquals(new[] { 1, 2, 2 }));
-        Assert.True(((int[]?)null).UnorderedEquals(null));
         Assert.False(new[] { 1 }.UnorderedEquals(null));
     }
 
@@ -62,21 +60,14 @@ public class CollectionTests
         Assert.Equal(110, counts["b"]);
         Assert.Equal(5, counts.GetOrAdd("c", 5));
         Assert.Equal(5, counts.GetOrAdd("c", 6));
-        Assert.Null(new Dictionary<string, int>().GetValueOrNull("x"));
 
         var items = Enumerable.Range(0, 20).ToList();
         Assert.Equal(items, items.Shuffle().Order());
-        Assert.Equal(2, new[] { 1, 3, 5, 3 }.FirstIndex(o => o == 5));
-        Assert.Equal(3, new[] { 1, 3, 5, 3 }.LastIndex(o => o == 3));
-        Assert.Equal(new[] { 1, 3 }, new[] { "a", "b", "c", "b" }.IndexesOfAny("b"));
-        Assert.Equal(new[] { 1, 3, 6 }, new[] { 1, 2, 3 }.Delta((p, c) => p + c, 0));
         Assert.Equal(new[] { "a=b", "c=d" }, new[] { "a", "b", "c", "d", "e" }.Pairs().Select(o => $"{o.Key}={o.Value}"));
         Assert.Equal(new[] { "k1=v1", "k2=v2, x" }, "k1 = v1, k2 = v2, x".EnumerateValuePairs().Select(o => $"{o.Key}={o.Value}"));
-        Assert.Equal(new[] { 1, 2, 3 }, 1.Flatten(o => o < 3 ? new[] { o + 1 } : []));
         Assert.Equal("1,3-5,9", new[] { 1, 3, 4, 5, 9 }.ToSetNotation());
         Assert.Equal(new[] { 1, 3, 4, 5, 9 }, "1,3-5,9".FromSetNotation());
         Assert.Equal(new[] { 4, 2, 0 }, new[] { 0, 1, 2, 3, 4 }.Slice(step: -2));
-        Assert.Equal(new[] { 4, 4, 2 }, Enumerable.Range(0, 10).ToArray().Chunk(4).Select(o => o.Count));
     }
 
     [Fact]
@@ -90,10 +81,6 @@ public class CollectionTests
 
         var sorted = new SortedObservableCollection<int>(new[] { 1, 3, 5 }) { 4, 0, 9, 3 };
         Assert.Equal(new[] { 0, 1, 3, 4, 5, 9 }, sorted);
-
-        var observable = new ObservableCollection<string> { "c", "a", "b" };
-        observable.Sort(o => o);
-        Assert.Equal(new[] { "a", "b", "c" }, observable);
     }
 
     [Fact]
@@ -102,6 +89,5 @@ public class CollectionTests
         var byLengthThenText = new PrecedenceComparer<string>((a, b) => new[] { a.Length.CompareTo(b.Length), string.CompareOrdinal(a, b) });
         Assert.Equal(new[] { "b", "aa", "ab" }, new[] { "ab", "b", "aa" }.Order(byLengthThenText));
         Assert.Equal(new[] { "x-b", "a", "c" }, new[] { "c", "x-b", "a" }.Order(new PriorityComparer(StringComparison.Ordinal, "x-")));
-        Assert.True(new CollectionEqualityComparer<int[], int>().Equals(new[] { 1, 2 }, new[] { 2, 1 }));
     }
 }

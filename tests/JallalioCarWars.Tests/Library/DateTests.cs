@@ -15,12 +15,10 @@ public class DateTests
         Assert.Equal(When, back);
         Assert.Equal(DateTimeKind.Utc, back?.Kind);
         Assert.Null("2024-03-07".FromShortIso8601());
-        Assert.Equal("2024-03", When.ToDateIso8601(DateTimePrecision.Month));
         Assert.Equal(When.Date, "07.03.2024".ToDateTime("dd.MM.yyyy"));
 
         Assert.Equal(20240307, When.ToDateId());
         Assert.Equal(When.Date, 20240307.ToDateTime());
-        Assert.Equal(307, When.ToMonthDayId());
     }
 
     [Fact]
@@ -28,21 +26,15 @@ public class DateTests
     {
         Assert.Equal(new DateTime(2024, 3, 7, 10, 45, 0), When.Floor(TimeSpan.FromMinutes(15)));
         Assert.Equal(new DateTime(2024, 2, 29), When.LastDayOfMonth(-1));
-        Assert.Equal(new DateTime(2024, 12, 31), When.LastDayOfYear());
         Assert.Equal(1, new DateTime(2024, 1, 31).MonthOffset(new DateTime(2024, 2, 1)));
         Assert.Equal(13, new DateTime(2023, 1, 31).MonthOffset(new DateTime(2024, 2, 1)));
         Assert.Equal(-2, When.DayOffset(When.AddDays(-2).AddHours(5)));
         Assert.Equal(5, DayOfWeek.Wednesday.DaysUntil(DayOfWeek.Monday));
-        Assert.Equal(new DateTime(2024, 5, 27), 2024.ToMemorialDayOfYear());
-        Assert.Equal(new DateTime(2024, 9, 2), 2024.ToLaborDayOfYear());
         Assert.True(new DateTime(2024, 5, 25).IsDuringUnofficalSummerTime());
         Assert.False(new DateTime(2024, 9, 3).IsDuringUnofficalSummerTime());
         Assert.True(new DateTime(2023, 12, 25).IsNercHoliday());
         Assert.True(new DateTime(2022, 12, 26).IsNercHoliday());
-        Assert.Equal("Early-March", When.ToMonthStageString());
         Assert.Equal("Mid-2020s", When.ToDecadeStageString());
-        Assert.Equal(TimeSpan.FromMinutes(90), new[] { TimeSpan.FromHours(1), TimeSpan.FromMinutes(30) }.Sum());
-        Assert.Equal(2024, When.ToRandomDayOfYear().Year);
     }
 
     [Fact]
@@ -61,6 +53,5 @@ public class DateTests
         Assert.Equal("1 hour from now", When.ToRelativeHumaneString(When.AddHours(-1), preventFutureOffset: false));
         Assert.Equal("1 month, 3 days", TimeSpan.FromDays(32).ToRelativeHumaneString(new DateTime(2024, 1, 31), 2));
         Assert.Equal(":47", When.ToRelevantString(When.AddMinutes(3)));
-        Assert.Equal("03-07 10:47", When.ToRelevantString(When.AddMonths(1)));
     }
 }

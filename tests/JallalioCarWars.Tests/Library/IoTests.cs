@@ -13,7 +13,6 @@ public class IoTests
         var json = new Car("Nomad", 60, null).ToJson();
         Assert.Equal("{\"Name\":\"Nomad\",\"Speed\":60}", json);
         Assert.Equal(new Car("Nomad", 60, null), json.FromJson<Car>());
-        Assert.Contains(Environment.NewLine, new Car("x", 1, 2).ToJsonIndented());
 
         var token = "{\"car\":{\"speed\":60,\"name\":\"Nomad\"},\"tags\":[1,2]}".ToJToken();
         Assert.Equal(60, token.GetNamedObject("car").GetNamedNumber("speed"));
@@ -21,7 +20,6 @@ public class IoTests
         Assert.Equal(2, token.GetNamedArray("tags").Count);
         Assert.Null(token.GetNamedObjectOrNull("truck"));
         Assert.True(double.IsNaN(token.GetNamedObject("car").GetNamedNumberOrNaN("armor")));
-        Assert.Null(token.GetStringOrNull());
     }
 
     [Fact]

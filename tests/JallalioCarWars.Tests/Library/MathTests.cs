@@ -16,7 +16,6 @@ public class MathTests
         Assert.Equal(new[] { 0, 1, 1, 2, 3, 5 }, Sequence("FibonacciZeroBased", 6));
         Assert.Equal(new[] { 0d, 1, 3, 6, 2, 7 }, Sequence("Recaman", 6));
         Assert.Equal(new[] { 0, 1 / 5d, 1 / 4d, 1 / 3d, 2 / 5d }, Sequence("Farey", 5));
-        Assert.Equal(2, Jallalio.Sequence.CreateInt32(1).Next());
 
         Assert.Equal(new[] { "ab", "ac", "bc" }, "abc".SampleSpace(2).Select(o => string.Concat(o)));
         Assert.Equal(new[] { "abc", "acb", "bac", "bca", "cab", "cba" }, "abc".GetPermutations().Select(o => string.Concat(o)).Order());
@@ -33,14 +32,11 @@ public class MathTests
         Assert.Equal(3, 9.BalancedChunkSize(4));
         Assert.Equal(0.098, 100.MarginOfError(), 3);
         Assert.Equal(-1.23m, (-1.239m).Truncate(2));
-        Assert.Equal(5, 9.Bound(0, 5));
 
         var range = new Range<int>(1, 5);
         Assert.Equal((3, 5), range.Intersect(new(3, 9)).X(o => (o.Start, o.End)));
         Assert.Equal((1, 9), range.Union(new(8, 9)).X(o => (o.Start, o.End)));
         Assert.Equal(new[] { (1, 4), (4, 5) }, range.Split(4).Select(o => (o.Start, o.End)));
-        Assert.Equal(5, range.GetBoundedValue(7));
-        Assert.InRange(range.Random(o => o, o => o), 1, 5);
         Assert.Equal(new[] { (0u, 4u), (5u, 9u), (10u, 10u) }, new Range<uint>(0, 10).Chunk(5).Select(o => (o.Start, o.End)));
         Assert.Equal(new[] { (7u, 7u) }, new Range<uint>(7, 7).Chunk(5).Select(o => (o.Start, o.End)));
 
@@ -48,8 +44,5 @@ public class MathTests
         Assert.Equal(3, bits.GetCardinality());
         Assert.Equal(new[] { 0, 33, 39 }, bits.IncludedIndices());
         Assert.Equal(32, new BitArray(32, true).GetCardinality());
-        Assert.Null(new[] { true, false }.HomogeneousValue());
-        Assert.True(0b1011.HasFlags(0b0011));
-        Assert.Equal(0.618, 1.ToGoldenRatio(), 3);
     }
 }

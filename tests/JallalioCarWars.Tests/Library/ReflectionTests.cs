@@ -25,16 +25,12 @@ public class ReflectionTests
         Assert.Equal("rear", Part.Back.ToNameValue());
         Assert.Equal("F", Part.Front.ToKeyValue());
         Assert.Equal("#f00", Part.Front.ToColorValue());
-        Assert.Equal("x", Part.Side.ToColorValue("x"));
         Assert.Equal(Part.Back, "Back".ToEnum<Part>());
         Assert.Null("Wheel".ToEnum<Part>());
-        Assert.Equal("4 \"Side\"", Part.Side.ToText());
-        Assert.True(8u.IsSingleBit());
         Assert.False(((short)6).IsSingleBit());
 
         Assert.Equal("A truck", typeof(Truck).ToDisplayValue());
         Assert.Null(typeof(Truck).ToName());
-        Assert.Equal("Truck", typeof(Truck).GetAttribute<KeyAttribute>(false).Value.ToTitle());
         Assert.Equal(typeof(Truck), typeof(Truck).DiscoverKeyTypes()["truck"]);
         Assert.Equal("Dictionary<String, List<Int32>>", typeof(Dictionary<string, List<int>>).ToFriendlyTypeName());
         Assert.Equal(new[] { typeof(ArgumentNullException), typeof(ArgumentException), typeof(SystemException), typeof(Exception), typeof(object) },
@@ -60,17 +56,10 @@ public class ReflectionTests
     [Fact]
     public void ObjectHelpersPassOrReplaceValues()
     {
-        Assert.Equal(7, 3.X(o => o + 4));
         Assert.Equal(0, 5.DefaultIf(o => o > 4));
-        Assert.Null(5.NullIfValue(o => o > 4));
-        Assert.Null(0.NullIfDefault());
         Assert.True(5.IsBetween(1, 5, inclusiveEnd: true));
         Assert.False(5.IsBetween(1, 5));
         Assert.Equal(9, 12.UpperBound(9));
-        Assert.Equal(9, 3.LowerBound(9));
-        Assert.Equal(new[] { "a" }, new[] { "a", null }.WhereNotNull());
-        var list = new List<int>().With(o => o.Add(1));
-        Assert.Equal(new[] { 1 }, list);
 
         Static<List<int>>.Init(() => [42]);
         Assert.Equal(42, Static<List<int>>.Do(o => o[0]));

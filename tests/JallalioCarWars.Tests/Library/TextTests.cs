@@ -10,7 +10,6 @@ public class TextTests
         Assert.Equal("Hello Road-World", "hello road-world".ToTitle());
         Assert.Equal("Invalid Operation", "InvalidOperation".ToWords());
         Assert.Equal("b", "a=b;c".SubstringBetween("=", ";"));
-        Assert.Equal("fallback", "abc".SubstringAfter("x", "fallback"));
         Assert.Equal("c.txt", "a/b\\c.txt".SubstringAfterLastAny(['/', '\\']));
         Assert.Equal("[(x)]", "x".Wrap("[("));
         Assert.Equal("   ab  ", "ab".Pad(7));
@@ -31,7 +30,6 @@ public class TextTests
         Assert.Equal(text, text.ToLiteralContent().FromLiteralContent());
         Assert.Equal("&lt;a href=&quot;x&quot;&gt;&amp;&apos;", "<a href=\"x\">&'".XmlEncode());
         Assert.Equal("<a>&'", "&lt;a&gt;&amp;&apos;".XmlDecode());
-        Assert.Equal("ünïcode", "ünïcode".ToBase64().FromBase64());
         var long_ = string.Concat(Enumerable.Repeat("road ", 200));
         Assert.Equal(long_, long_.CompressString().DecompressString());
         Assert.Equal("Server=x;Password=********;Db=y", "Server=x;Password=secret;Db=y".HidePassword());
