@@ -39,7 +39,7 @@ reset.Set();
 await reset.WaitAsync();
 var total = Locked.Create(new List<int>());
 await Task.WhenAll(Enumerable.Range(1, 4).Select(n => Task.Run(() => total.WithLock(o => o.Add(n)))));
-Console.WriteLine($"L6 async: retry {retried} after {attempts} attempts, 3 calls at {limiter} took >= {(DateTime.UtcNow - started).TotalMilliseconds >= 190}, event set, locked sum={total.WithLock(o => o.Sum())}");
+Console.WriteLine($"L6 async: retry {retried} after {attempts} attempts, 3 calls at {limiter} waited out the window: {(DateTime.UtcNow - started).TotalMilliseconds >= 190}, event set, locked sum={total.WithLock(o => o.Sum())}");
 
 // L7 JSON, XML, streams and files
 var json = new Car("Nomad", 60, null).ToJson();
@@ -55,7 +55,7 @@ var elapsed = TimeSpan.Zero;
 using (new DiagnosticsTimer(o => elapsed = o))
     Thread.Sleep(5);
 var error = new InvalidOperationException("", new IOException("disk")).SetErrorCode(42);
-Console.WriteLine($"L8 diagnostics: timer >= 5 ms {elapsed.TotalMilliseconds >= 5}, \"{error.GetSimpleMessage()}\" code {error.GetErrorCode()} inner {error.InnerExceptions().Count()}, {Inspector.ToString(new[] { 1, 2 }).Replace(Environment.NewLine, " ")}, text on Blue: {ConsoleColor.Blue.ToTextForegroundColor()}, complement {ConsoleColor.Blue.ToComplementary()}");
+Console.WriteLine($"L8 diagnostics: timer >= 5 ms {elapsed.TotalMilliseconds >= 5}, \"{error.GetSimpleMessage()}\" code {error.GetErrorCode()} inner {error.InnerExceptions().Count()}, {Inspector.ToString(new[] { 1, 2 }).Replace(Environment.NewLine, " ").Replace("\t", "")}, text on Blue: {ConsoleColor.Blue.ToTextForegroundColor()}, complement {ConsoleColor.Blue.ToComplementary()}");
 
 // L9 commands and property-change objects
 var presses = 0;
