@@ -1,3 +1,4 @@
+using System.Numerics;
 using System.Reflection;
 using Jallalio.CarWars.Cards;
 using Jallalio.CarWars.Services;
@@ -6,38 +7,50 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace Jallalio.CarWars.Tests;
 
-public class SimulationRuleTests
+/// <summary>
+/// GameService's steps that Play() calls, reached by reflection while Play is out of the build.
+/// </summary>
+public class SimulationRuleTests : IDisposable
 {
+    private readonly ServiceProvider services = new ServiceCollection().RegisterServices().BuildServiceProvider();
+    private GameService Service => services.GetRequiredService<GameService>();
+    private int read;
+
+    public void Dispose() => services.Dispose();
+
+    private Card Get(string id) => services.GetRequiredService<CardBrowser>()[(Id<Card>)id];
+
+    private static Car NewCar(string name, int number, CarConstruction build, BotRules rules = default) =>
+        new(new BotPlayer { Name = name, Number = number, Team = new Team { Name = name }, BotRules = rules }, Car.Red, build);
+
+    private IReadOnlyList<Actor<Car>> Setup(params Car[] cars)
+    {
+        Service.Setup("seed", Path.Combine(Directory.CreateTempSubdirectory().FullName, "game.md"), GameTableSize.Playmat3x3, cars);
+        var game = (Game)typeof(GameService).GetProperty("Game", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(Service)!;
+        return cars.Select(o => game.Table.Cars.Single(oo => oo.Object == o)).ToArray();
+    }
+
     /// <summary>
-    /// GameService.RollForDefense (Play's defense step, reached here by reflection while Play is out of
-    /// the build): a side-specific plate adds its die only on its own side, the driver on every side, and
-    /// a card's ExtraDefenseDiceOverride is read.
+    /// Calls the private step and returns what it added to the log.
     /// </summary>
+    private string Step(string method, params object[] arguments)
+    {
+        typeof(GameService).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(Service, arguments);
+        Service.FlushLogFile();
+        var text = File.ReadAllText(Service.LogFile)[read..];
+        read += text.Length;
+        return text;
+    }
+
     [Fact]
     public void SideSpecificCardsDefendOnlyTheirSide()
     {
-        using var services = new ServiceCollection().RegisterServices().BuildServiceProvider();
-        var browser = services.GetRequiredService<CardBrowser>();
-        var game = services.GetRequiredService<GameService>();
-        Card Get(string id) => browser[(Id<Card>)id];
         var build = new CarConstruction();
         build.Add(Sides.Front, Get("Core.StandardSteelPlate"));
         build.Add(Sides.None, Get("Core.LegendDriver"));
         build.Add(Sides.None, Get("Armory.EMDistortionField"));
-        var car = new Car(new BotPlayer { Name = "A", Number = 1, Team = new Team { Name = "A" } }, Car.Red, build);
-        var other = new Car(new BotPlayer { Name = "B", Number = 2, Team = new Team { Name = "B" } }, Car.Blue, new CarConstruction());
-        game.Setup("seed", Path.Combine(Directory.CreateTempSubdirectory().FullName, "game.md"), GameTableSize.Playmat3x3, car, other);
-        var actor = ((Game)typeof(GameService).GetProperty("Game", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(game)!).Table.Cars.Single(o => o.Object == car);
-        var read = 0;
-        string Defend(Sides side)
-        {
-            typeof(GameService).GetMethod("RollForDefense", BindingFlags.NonPublic | BindingFlags.Instance)!
-                .Invoke(game, [actor, side, (WeaponCard)Get("Core.HandCannon"), AttackResult.Basic, RollRequest.None, 0, 1f]);
-            game.FlushLogFile();
-            var text = File.ReadAllText(game.LogFile)[read..];
-            read += text.Length;
-            return text;
-        }
+        var actor = Setup(NewCar("A", 1, build), NewCar("B", 2, new CarConstruction()))[0];
+        string Defend(Sides side) => Step("RollForDefense", actor, side, (WeaponCard)Get("Core.HandCannon"), AttackResult.Basic, RollRequest.None, 0, 1f);
 
         var front = Defend(Sides.Front);
         var back = Defend(Sides.Back);
@@ -48,28 +61,46 @@ public class SimulationRuleTests
     }
 
     /// <summary>
+    /// A car driving into another stops, both roll into the collision, and the mover's bumper spikes
+    /// (RuleResult.CollisionOnSide on its front) add their damage.
+    /// </summary>
+    [Fact]
+    public void DrivingIntoACarIsACollision()
+    {
+        var build = new CarConstruction();
+        build.Add(Sides.None, Get("Set1.BumperSpikes"));
+        build.Add(Sides.None, Get("Core.RookieDriver"));
+        var other = new CarConstruction();
+        other.Add(Sides.None, Get("Core.RookieDriver"));
+        var cars = Setup(NewCar("A", 1, build), NewCar("B", 2, other));
+        var position = cars[0].Body.GetPosition();
+        var angle = cars[0].Body.GetAngle();
+        cars[1].Body.SetTransform(position + angle.ToNormalVectorFromRadians() * 1.3f * Car.Length, angle + MathF.PI / 2);
+
+        var log = Step("PerformMovement", cars[0], new MovementResponse { Direction = Direction.None, Maneuver = Maneuver.Slight }, true);
+
+        Assert.Contains("Movement forward stopped", log);
+        Assert.Contains("Processing", log);
+        Assert.Contains("**Bumper Spikes**", log);
+    }
+
+    /// <summary>
     /// BotPlayer's maneuver bands match Car.TurnDegree: a target 25 degrees off the nose is nearest
     /// D1 (22.5), 50 degrees nearest D2 (45).
     /// </summary>
     [Fact]
     public void AggressiveBotTurnsByTheNearestManeuverBand()
     {
-        using var services = new ServiceCollection().RegisterServices().BuildServiceProvider();
-        var game = services.GetRequiredService<GameService>();
-        var bot = new BotPlayer { Name = "A", Number = 1, Team = new Team { Name = "A" }, BotRules = BotRules.Aggressive };
-        var car = new Car(bot, Car.Red, new CarConstruction());
-        var other = new Car(new BotPlayer { Name = "B", Number = 2, Team = new Team { Name = "B" } }, Car.Blue, new CarConstruction());
-        game.Setup("seed", Path.Combine(Directory.CreateTempSubdirectory().FullName, "game.md"), GameTableSize.Playmat3x3, car, other);
-        var cars = ((Game)typeof(GameService).GetProperty("Game", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(game)!).Table.Cars;
-        var actor = cars.Single(o => o.Object == car);
-        bot.Process(new SequenceRequest { Sequence = SequenceOfPlay.StartOfRound, Actor = actor });
+        var car = NewCar("A", 1, new CarConstruction(), BotRules.Aggressive);
+        var cars = Setup(car, NewCar("B", 2, new CarConstruction()));
+        car.Player.Process(new SequenceRequest { Sequence = SequenceOfPlay.StartOfRound, Actor = cars[0] });
         car.Dashboard.ControlTokenCount = 5;
-        Maneuver Turn(float degrees) => bot.Process(new SequenceRequest
+        Maneuver Turn(float degrees) => car.Player.Process(new SequenceRequest
         {
             Sequence = SequenceOfPlay.Movement,
             MovementCount = 1,
-            Actor = actor,
-            Targets = [new Target { Actor = cars.Single(o => o.Object == other), RelativeAngleToBody = degrees.ToRadians(), FromSides = Sides.Left }],
+            Actor = cars[0],
+            Targets = [new Target { Actor = cars[1], RelativeAngleToBody = degrees.ToRadians(), FromSides = Sides.Left }],
         }).Movement.Maneuver;
 
         Assert.Equal(Maneuver.D1, Turn(25));

@@ -299,16 +299,14 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
 
         var processCallback = (Box2DSharp.Dynamics.Contacts.Contact contact) =>
         {
-            // The list is created on the first contact of any kind, so it can exist and still be
-            // empty. This is why the checks use Any() and not just a null test.
+            // The list is created on the first contact.
             collisions ??= [];
 
             var fixtureA = contact.FixtureA;
             var fixtureB = contact.FixtureB;
 
-            // Only contacts where both fixture user data values are strings are recorded. Car body
-            // fixtures carry the car object as user data, so contacts between them are not
-            // recorded here.
+            // Every contact the listener reports (solid fixtures: car bodies and walls) is recorded
+            // with its fixtures; sensor labels (both user data values strings) also give a corner.
             if ((fixtureA.UserData is { } a and string sa) && (fixtureB.UserData is { } b and string sb))
             {
                 var corner = Collision.Corners.None;
@@ -333,7 +331,11 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
                 }
 #pragma warning restore CS0184
 
-                collisions.Add(new() { Corner = corner, A = sa, B = sb, ContactA = ContactDescription.Describe(fixtureA, fixtureB), ContactB = ContactDescription.Describe(fixtureB, fixtureA) });
+                collisions.Add(new() { FixtureA = fixtureA, FixtureB = fixtureB, Corner = corner, A = sa, B = sb, ContactA = ContactDescription.Describe(fixtureA, fixtureB), ContactB = ContactDescription.Describe(fixtureB, fixtureA) });
+            }
+            else
+            {
+                collisions.Add(new() { FixtureA = fixtureA, FixtureB = fixtureB });
             }
         };
 
