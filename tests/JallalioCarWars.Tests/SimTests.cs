@@ -24,7 +24,7 @@ public class SimTests
         Assert.Contains("Log: " + Path.Combine(dir, "g.md"), output);
 
         var log = File.ReadAllText(Path.Combine(dir, "g.md"));
-        Assert.All(new[] { "### Seed", "j13", "\"Player 1\"", "\"Player 2\"", "## Round 1", "## End of Simulation" }, o => Assert.Contains(o, log));
+        Assert.All(new[] { "### Seed", "j13", "\"Bot A\"", "\"Bot B\"", "## Round 1", "## End of Simulation" }, o => Assert.Contains(o, log));
         using (var gif = Image.Load(Path.Combine(dir, "g.gif")))
             Assert.True(gif.Frames.Count > 10);
         Assert.True(Image.Identify(Path.Combine(dir, "s.png")).Width > 0);

@@ -122,9 +122,10 @@ public class SimCommand(CarBuilder builder, AutoBuild autoBuild, GameService gam
             : throw new ArgumentException($"No division {division}: divisions run from 1 to 20.");
 
     /// <summary>
-    /// A fresh car per build for each game: a standard bot on its own team, in its own colour.
+    /// A fresh car per build for each game: a standard bot on its own team, in its own colour. Bots
+    /// are named by letter, as the pictures number the cars by their seats at the table.
     /// </summary>
     private static Car[] Cars(CarConstruction[] builds) => builds
-        .Select((o, i) => new Car(new BotPlayer { Name = $"Player {i + 1}", Number = i + 1, Team = new Team { Name = $"Player {i + 1}" }, BotRules = BotRules.Standard }, Colors[i % Colors.Length], o))
+        .Select((o, i) => new Car(new BotPlayer { Name = $"Bot {(char)('A' + i)}", Number = i + 1, Team = new Team { Name = $"Bot {(char)('A' + i)}" }, BotRules = BotRules.Standard }, Colors[i % Colors.Length], o))
         .ToArray();
 }

@@ -510,7 +510,9 @@ public partial class GameService : Service, IDisposable
                                 Game.Records.GetOrAdd(actor.Object).MaxTargetDistance += distanceStack.Max;
                                 Game.Records.GetOrAdd(actor.Object).AvgTargetDistance += distanceStack.Mean;
 
-                                var targetMapping = targets.ToDictionary(x => x.Actor, x => x.FromSides);
+                                // FromSides holds the arcs of the one who looks, so the target's sides
+                                // facing the attacker come from the target's own view.
+                                var targetMapping = targets.ToDictionary(x => x.Actor, x => targetMap[x.Actor].First(y => y.Actor == actor).FromSides);
                                 
                                 if (targets.Any())
                                 {
@@ -538,7 +540,7 @@ public partial class GameService : Service, IDisposable
                                     if (wt is null)
                                         continue;
 
-                                    // Of the target sides the attacker can reach, the one with the
+                                    // Of the target's sides facing the attacker, the one with the
                                     // lowest armor level is chosen; ties go in BasicSides order.
                                     var side = ObjectUtility.X(targetMapping[wt.Value.Item3.Actor], sides => Car.BasicSides.Where(y => sides.HasFlag(y)))
                                         .OrderBy(x => wt.Value.Item3.Actor.Object.Dashboard.Armor[x])
