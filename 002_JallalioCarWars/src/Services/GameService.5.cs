@@ -330,7 +330,7 @@ public partial class GameService : Service, IDisposable
 
                                     // The ray check below only runs when the body is already
                                     // pushing a wall fixture.
-                                    var pushingWalls = actor.Body.Pushing().Where(x => x.Body.UserData == "Wall").ToArray();
+                                    var pushingWalls = actor.Body.Pushing().Where(x => x.UserData is Wall).ToArray();
 
                                     if (pushingWalls.Any())
                                     {
@@ -359,8 +359,8 @@ public partial class GameService : Service, IDisposable
 
                                         // Hits from both corner rays are merged and sorted by
                                         // distance from `from`, so the nearest wall comes first.
-                                        var testResults = World.CastRay(car, carTo, x => x.UserData == "Wall")
-                                            .Concat(World.CastRay(doz, dmzTo, x => x.UserData == "Wall")).OrderBy(x => Box2DUtility.Distance(from, x.Point)).ToArray();
+                                        var testResults = World.CastRay(car, carTo, x => x.UserData is Wall)
+                                            .Concat(World.CastRay(doz, dmzTo, x => x.UserData is Wall)).OrderBy(x => Box2DUtility.Distance(from, x.Point)).ToArray();
 
                                         if (Log.Verbose)
                                             Log.Debug($"- Ray cast {from.ToXY()} → {to.ToXY()} {MathUtility.FromRadians(Box2DUtility.Angle(Box2DUtility.Normalize(to - from))).ToDeg()} hits {testResults.Length}.");
@@ -376,7 +376,7 @@ public partial class GameService : Service, IDisposable
                                                 }
                                             }
 
-                                            var wallHit = testResults.FirstOrDefault(x => x.Fixture.Body.UserData == "Wall");
+                                            var wallHit = testResults.FirstOrDefault(x => x.Fixture.UserData is Wall);
 
                                             if (wallHit.Fixture is not null)
                                             {
