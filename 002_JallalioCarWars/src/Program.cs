@@ -7,11 +7,12 @@ namespace Jallalio.CarWars;
 /// The start: the root command shows the title; the subcommands reach the program's jobs.
 /// </summary>
 [Command("cwsim")]
+[Subcommand(typeof(Commands.CardsCommand))]
 public class Program
 {
     public static int Main(string[] args)
     {
-        using var services = new ServiceCollection().BuildServiceProvider();
+        using var services = new ServiceCollection().AddSingleton<Services.CardBrowser>().BuildServiceProvider();
         var app = new CommandLineApplication<Program>();
         app.Conventions.UseDefaultConventions().UseConstructorInjection(services);
         try
