@@ -8,11 +8,12 @@ namespace Jallalio.CarWars;
 /// </summary>
 [Command("cwsim")]
 [Subcommand(typeof(Commands.CardsCommand))]
+[Subcommand(typeof(Commands.DiceCommand))]
 public class Program
 {
     public static int Main(string[] args)
     {
-        using var services = new ServiceCollection().AddSingleton<Services.CardBrowser>().BuildServiceProvider();
+        using var services = new ServiceCollection().AddSingleton<Services.CardBrowser>().AddSingleton<Services.DiceRoller>().BuildServiceProvider();
         var app = new CommandLineApplication<Program>();
         app.Conventions.UseDefaultConventions().UseConstructorInjection(services);
         try

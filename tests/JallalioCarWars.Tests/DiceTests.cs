@@ -1,0 +1,46 @@
+using System.Globalization;
+using System.Text.RegularExpressions;
+
+namespace Jallalio.CarWars.Tests;
+
+public class DiceTests
+{
+    [Fact]
+    public void OneRedDieShowsItsFacesProbabilitiesRollAndStatistics()
+    {
+        var (code, output) = Cli.Run("dice", "1R");
+        Assert.Equal(0, code);
+        var rows = Regex.Matches(output, @"│ (\S+) +│ ([\d.]+)%").ToDictionary(o => o.Groups[1].Value, o => double.Parse(o.Groups[2].Value, CultureInfo.InvariantCulture));
+        Assert.Equal(new Dictionary<string, double> { ["1[$]"] = 50.00, ["1[*]"] = 33.33, ["1[X]"] = 16.67 }, rows);
+
+        Assert.Matches(@"R\[[1-6]\] .*\n= 1\[[*$X]\]", Cli.Run("dice", "1R", "--roll").Out.ReplaceLineEndings("\n"));
+        Assert.Contains("0.500 ±0.500", Cli.Run("dice", "1R", "--stats").Out);
+    }
+
+    [Fact]
+    public void ParseTakesBracketsCountsFlatHitsAndMergesColours()
+    {
+        Assert.Equal("3[*] + [2dR]", RollRequest.Parse("[2dR] + 3").ToString());
+        Assert.Equal("[3dR] + [1dY]", RollRequest.Parse("1y 2R+r").ToString());
+        Assert.Equal("[1dG] + [1dK]", RollRequest.Parse("[dk] g").ToString());
+        Assert.Equal(2, RollRequest.Parse("2 + 1W").Plus);
+    }
+
+    [Fact]
+    public void MalformedRequestIsNamedAndFails()
+    {
+        var (code, output) = Cli.Run("dice", "2Q");
+        Assert.Equal(1, code);
+        Assert.Contains("'Q' is not a colour", output);
+    }
+
+    [Fact]
+    public void IconCountParsesTargetsAndMatchesOrMore()
+    {
+        var target = IconCount.Parse("2* 1$ X");
+        Assert.Equal((2, 1, 1), ((int)target.Hit, (int)target.SkidShield, (int)target.Wrench));
+        Assert.Equal(2, IconCount.Parse("2d").Hit);
+        Assert.True(IconCount.Parse("3* 1$ 1X").IsMatchOrMore(target));
+        Assert.False(IconCount.Parse("3* 1$").IsMatchOrMore(target));
+    }
+}
