@@ -9,11 +9,12 @@ namespace Jallalio.CarWars;
 [Command("cwsim")]
 [Subcommand(typeof(Commands.CardsCommand))]
 [Subcommand(typeof(Commands.DiceCommand))]
+[Subcommand(typeof(Commands.BuildCommand))]
 public class Program
 {
     public static int Main(string[] args)
     {
-        using var services = new ServiceCollection().AddSingleton<Services.CardBrowser>().AddSingleton<Services.DiceRoller>().BuildServiceProvider();
+        using var services = new ServiceCollection().AddSingleton<Services.CardBrowser>().AddSingleton<Services.DiceRoller>().AddSingleton<Services.CarBuilder>().AddSingleton<AutoBuild>().BuildServiceProvider();
         var app = new CommandLineApplication<Program>();
         app.Conventions.UseDefaultConventions().UseConstructorInjection(services);
         try
