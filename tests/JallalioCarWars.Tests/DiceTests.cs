@@ -14,6 +14,8 @@ public class DiceTests
         Assert.Equal(new Dictionary<string, double> { ["1[$]"] = 50.00, ["1[*]"] = 33.33, ["1[X]"] = 16.67 }, rows);
 
         Assert.Matches(@"R\[[1-6]\] .*\n= 1\[[*$X]\]", Cli.Run("dice", "1R", "--roll").Out.ReplaceLineEndings("\n"));
+        // A flat bonus adds its hits to every outcome, as it does to a roll.
+        Assert.Contains("│ 2[*] 1[$] │ 50.00%", Cli.Run("dice", "2 + 1R").Out);
         Assert.Contains("0.500 ±0.500", Cli.Run("dice", "1R", "--stats").Out);
     }
 

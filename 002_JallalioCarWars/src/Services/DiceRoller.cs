@@ -57,7 +57,7 @@ public class DiceRoller : Service
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 total.Next();
-                IconCount score = request.Score(outcome);
+                IconCount score = GetIconCount(request, outcome);
                 outcomes.AddOrUpdate(score, 1, PlusOne);
             });
             return outcomes.ToDictionary(o => o.Key, c => (double)c.Value / total.Value);
