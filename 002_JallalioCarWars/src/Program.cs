@@ -10,11 +10,12 @@ namespace Jallalio.CarWars;
 [Subcommand(typeof(Commands.CardsCommand))]
 [Subcommand(typeof(Commands.DiceCommand))]
 [Subcommand(typeof(Commands.BuildCommand))]
+[Subcommand(typeof(Commands.DashboardCommand))]
 public class Program
 {
     public static int Main(string[] args)
     {
-        using var services = new ServiceCollection().AddSingleton<Services.CardBrowser>().AddSingleton<Services.DiceRoller>().AddSingleton<Services.CarBuilder>().AddSingleton<AutoBuild>().BuildServiceProvider();
+        using var services = new ServiceCollection().AddSingleton<Services.CardBrowser>().AddSingleton<Services.DiceRoller>().AddSingleton<Services.CarBuilder>().AddSingleton<AutoBuild>().AddSingleton<Services.Renderer>().BuildServiceProvider();
         var app = new CommandLineApplication<Program>();
         app.Conventions.UseDefaultConventions().UseConstructorInjection(services);
         try

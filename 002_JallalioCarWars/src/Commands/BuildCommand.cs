@@ -8,7 +8,7 @@ namespace Jallalio.CarWars.Commands;
 /// J7, J8, J10: reads, checks, shows, saves, edits and auto-builds cars.
 /// </summary>
 [Command("build", Description = "Read car builds (tokens or .tcwb files), show their cost and cards, save, edit or auto-build them.")]
-public class BuildCommand(CardBrowser browser, CarBuilder builder, AutoBuild autoBuild)
+public class BuildCommand(CardBrowser browser, CarBuilder builder, AutoBuild autoBuild, Renderer renderer)
 {
     [Argument(0, Description = "Build tokens (tcwb…z[/name]) or .tcwb files.")]
     public string[] Builds { get; set; } = [];
@@ -61,6 +61,21 @@ public class BuildCommand(CardBrowser browser, CarBuilder builder, AutoBuild aut
     [Option("--include-custom", Description = "Include the custom and playtest cards.")]
     public bool IncludeCustom { get; set; }
 
+    [Option("--render", Description = "Draw each build's cards into this PNG.")]
+    public string? Render { get; set; }
+
+    [Option("--binder-layout", Description = "Draw the build in its binder layout when it has one.")]
+    public bool BinderLayout { get; set; }
+
+    [Option("--caption", Description = "Put the build's name and cost above the image.")]
+    public bool Caption { get; set; }
+
+    [Option("--printable", Description = "Draw the cards for printing, without their shading.")]
+    public bool Printable { get; set; }
+
+    [Option("--bg", Description = "The image's background colour (hex).")]
+    public string? Bg { get; set; }
+
     private int OnExecute()
     {
         try
@@ -78,6 +93,11 @@ public class BuildCommand(CardBrowser browser, CarBuilder builder, AutoBuild aut
                 }
                 Console.WriteLine(Utility.Join(cc.GetLabelWithFallbackName(), cc.ToToken(), cc.GetCost().ToString(), builder.ToVehicleGuideTableText(cc, false)));
                 if (Text) Console.WriteLine(builder.ToTextDisplay(cc, false, TechDisplay.None, false).Join());
+                if (Render is not null)
+                {
+                    renderer.Render(cc, false, TechDisplay.None, BinderLayout, Caption, Bg?.X(SixLabors.ImageSharp.Color.ParseHex), Render, Printable);
+                    Console.WriteLine("Wrote " + Render);
+                }
                 if (Save is not null)
                 {
                     var path = Path.Combine(Save, cc.ToFileName() + ".tcwb");

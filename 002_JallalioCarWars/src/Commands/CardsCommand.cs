@@ -10,7 +10,7 @@ namespace Jallalio.CarWars.Commands;
 /// internal damage cards.
 /// </summary>
 [Command("cards", Description = "Search the card catalogue and show the cards as text.")]
-public class CardsCommand(CardBrowser browser)
+public class CardsCommand(CardBrowser browser, Renderer renderer)
 {
     [Argument(0, Description = "Words that must all occur in a card's id, name, set, type or cost.")]
     public string[] Words { get; set; } = [];
@@ -42,6 +42,9 @@ public class CardsCommand(CardBrowser browser)
     [Option("--damage", Description = "Show the internal damage cards.")]
     public bool Damage { get; set; }
 
+    [Option("--render", Description = "Write one PNG per matching card into this directory.")]
+    public string? Render { get; set; }
+
     private int OnExecute()
     {
         if (Damage)
@@ -59,6 +62,7 @@ public class CardsCommand(CardBrowser browser)
         Console.WriteLine(cards.Length == 0 ? "No card matches."
             : Rules ? browser.ToRuleDisplayTable(cards).ToCell(true, Border.Box)
             : cards.Select(o => o.ToTextCard(Detail, Tech, Code).WrapBorder(Border.Box)).Join());
+        foreach (var card in Render is null ? [] : cards) renderer.Render(card, Detail, Tech, Code, Path.Combine(Render, card.Id + ".png"));
         return 0;
     }
 }
