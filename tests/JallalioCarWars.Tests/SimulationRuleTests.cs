@@ -27,7 +27,7 @@ public class SimulationRuleTests
         var car = new Car(new BotPlayer { Name = "A", Number = 1, Team = new Team { Name = "A" } }, Car.Red, build);
         var other = new Car(new BotPlayer { Name = "B", Number = 2, Team = new Team { Name = "B" } }, Car.Blue, new CarConstruction());
         game.Setup("seed", Path.Combine(Directory.CreateTempSubdirectory().FullName, "game.md"), GameTableSize.Playmat3x3, car, other);
-        var actor = ((Game)typeof(GameService).GetProperty("Game", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(game)!).Table.Cars.Single(o => o.Object == car);
+        var actor = game.Game!.Table.Cars.Single(o => o.Object == car);
         var read = 0;
         string Defend(Sides side)
         {
@@ -60,7 +60,7 @@ public class SimulationRuleTests
         var car = new Car(bot, Car.Red, new CarConstruction());
         var other = new Car(new BotPlayer { Name = "B", Number = 2, Team = new Team { Name = "B" } }, Car.Blue, new CarConstruction());
         game.Setup("seed", Path.Combine(Directory.CreateTempSubdirectory().FullName, "game.md"), GameTableSize.Playmat3x3, car, other);
-        var cars = ((Game)typeof(GameService).GetProperty("Game", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(game)!).Table.Cars;
+        var cars = game.Game!.Table.Cars;
         var actor = cars.Single(o => o.Object == car);
         bot.Process(new SequenceRequest { Sequence = SequenceOfPlay.StartOfRound, Actor = actor });
         car.Dashboard.ControlTokenCount = 5;
