@@ -1,4 +1,5 @@
 using McMaster.Extensions.CommandLineUtils;
+using Jallalio.CarWars.Services;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Jallalio.CarWars;
@@ -11,11 +12,12 @@ namespace Jallalio.CarWars;
 [Subcommand(typeof(Commands.DiceCommand))]
 [Subcommand(typeof(Commands.BuildCommand))]
 [Subcommand(typeof(Commands.DashboardCommand))]
+[Subcommand(typeof(Commands.SimCommand))]
 public class Program
 {
     public static int Main(string[] args)
     {
-        using var services = new ServiceCollection().AddSingleton<Services.CardBrowser>().AddSingleton<Services.DiceRoller>().AddSingleton<Services.CarBuilder>().AddSingleton<AutoBuild>().AddSingleton<Services.Renderer>().BuildServiceProvider();
+        using var services = new ServiceCollection().RegisterServices().BuildServiceProvider();
         var app = new CommandLineApplication<Program>();
         app.Conventions.UseDefaultConventions().UseConstructorInjection(services);
         try
