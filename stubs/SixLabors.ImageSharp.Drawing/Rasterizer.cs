@@ -51,21 +51,37 @@ internal class FillProcessor : IImageProcessor
         {
             var coverage = fill.Coverage(source.Width, source.Height);
             var blender = PixelOperations<TPixel>.Instance.GetPixelBlender(fill.options);
+            var colors = new TPixel[source.Width];
+            var amounts = new float[source.Width];
+            var solid = fill.brush is SolidBrush;
+            if (solid)
+            {
+                colors[0].FromVector4(fill.brush.ColorAt(0, 0));
+                colors.AsSpan().Fill(colors[0]);
+            }
             for (var f = 0; f < source.Frames.Count; f++)
             {
                 source.Frames[f].ProcessPixelRows(rows =>
                 {
                     foreach (var (y, left, cover) in coverage)
                     {
-                        var colors = new TPixel[cover.Length];
-                        var amounts = new float[cover.Length];
                         for (var i = 0; i < cover.Length; i++)
                         {
-                            colors[i].FromVector4(fill.brush.ColorAt(left + i + 0.5f, y + 0.5f));
                             amounts[i] = (fill.options.Antialias ? cover[i] : cover[i] >= 0.5f ? 1 : 0) * fill.options.BlendPercentage;
+                            if (!solid)
+                            {
+                                colors[i].FromVector4(fill.brush.ColorAt(left + i + 0.5f, y + 0.5f));
+                            }
                         }
+                        // Only the runs of covered pixels are blended.
                         var row = rows.GetRowSpan(y).Slice(left, cover.Length);
-                        blender.Blend(configuration, row, row, colors, amounts);
+                        for (int start = 0, end = 0; start < cover.Length; start = end)
+                        {
+                            for (; start < cover.Length && amounts[start] == 0; start++) { }
+                            for (end = start; end < cover.Length && amounts[end] > 0; end++) { }
+                            var run = row.Slice(start, end - start);
+                            blender.Blend(configuration, run, run, colors.AsSpan(start, end - start), amounts.AsSpan(start, end - start));
+                        }
                     }
                 });
             }
