@@ -33,6 +33,13 @@ public partial class PlayfieldDrawer
         GifImage.Metadata.GetGifMetadata().RepeatCount = 0;
     }
 
+    /// <summary>The table as it stands, drawn as a frame is.</summary>
+    internal Image<Rgba32> Snapshot()
+    {
+        DrawFrame();
+        return Image;
+    }
+
     /// <summary>The car's dashboard image; a wrecked car's colour is darkened as its car is.</summary>
     private static Image<Rgba32> CreateImage(Dashboard dashboard, System.Drawing.Color color, bool wrecked, string label, int width) =>
         Renderer.CreateImage(dashboard, (wrecked ? ColorUtility.Mix(color, System.Drawing.Color.Black, 0.618034f) : color).To6(), label, width);

@@ -1059,6 +1059,7 @@ public class Renderer : Service
         image.Mutate(o =>
         {
             var origin = new Point(padding + bwidth + padding, padding + dheight + padding);
+            o.DrawImage(playfield.Snapshot(), origin, 1f);
 
             foreach (var item in dashboards.Indexed())
             {
