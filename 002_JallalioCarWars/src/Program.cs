@@ -8,6 +8,10 @@ namespace Jallalio.CarWars;
 /// The start: the root command shows the title; the subcommands reach the program's jobs.
 /// </summary>
 [Command("cwsim")]
+[Subcommand(typeof(Commands.CardsCommand))]
+[Subcommand(typeof(Commands.DiceCommand))]
+[Subcommand(typeof(Commands.BuildCommand))]
+[Subcommand(typeof(Commands.DashboardCommand))]
 [Subcommand(typeof(Commands.SimCommand))]
 public class Program
 {

@@ -8,7 +8,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Jallalio.CarWars.Tests;
 
 /// <summary>
-/// GameService's steps that Play() calls, reached by reflection while Play is out of the build.
+/// GameService's private steps that Play() calls, reached by reflection.
 /// </summary>
 public class SimulationRuleTests : IDisposable
 {
@@ -26,8 +26,7 @@ public class SimulationRuleTests : IDisposable
     private IReadOnlyList<Actor<Car>> Setup(params Car[] cars)
     {
         Service.Setup("seed", Path.Combine(Directory.CreateTempSubdirectory().FullName, "game.md"), GameTableSize.Playmat3x3, cars);
-        var game = (Game)typeof(GameService).GetProperty("Game", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(Service)!;
-        return cars.Select(o => game.Table.Cars.Single(oo => oo.Object == o)).ToArray();
+        return cars.Select(o => Service.Game!.Table.Cars.Single(oo => oo.Object == o)).ToArray();
     }
 
     /// <summary>
