@@ -1,5 +1,7 @@
 using System.Numerics;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using Jallalio.CarWars.Cards;
 using Jallalio.CarWars.Services;
 using Jallalio.CarWars.Simulation;
 using Microsoft.Extensions.DependencyInjection;
@@ -91,6 +93,31 @@ public class SimTests
         Assert.Contains("**COLLISION!!!**", log);
         Assert.True(stats.Records.Values.Sum(o => o.Collisions) > 0);
         Assert.True(stats.Records.Values.Sum(o => o.CollisionsInitiated) > 0);
+    }
+
+    /// <summary>
+    /// A front Range 1 weapon is chosen only for a target in its arc and within range; the hand
+    /// cannon fires only to the side arcs.
+    /// </summary>
+    [Fact]
+    public void AttacksOutOfRangeOrArcAreNotMade()
+    {
+        using var services = new ServiceCollection().RegisterServices().BuildServiceProvider();
+        var (game, browser, builder) = (services.GetRequiredService<GameService>(), services.GetRequiredService<CardBrowser>(), services.GetRequiredService<CarBuilder>());
+        var build = new CarConstruction();
+        build.Add(Sides.Front, browser[(Id<Card>)"Set3.Brushcutter"]);
+        build.Add(Sides.None, browser[(Id<Card>)"Core.RookieDriver"]);
+        var cars = new[] { build, builder.ParseToken("tcwbxxxx39e5r36z") }.Select((o, i) => new Car(new BotPlayer { Name = $"P{i}", Number = i, Team = new Team { Name = $"P{i}" } }, Car.Red, o)).ToArray();
+        game.Setup("arc", Path.Combine(Directory.CreateTempSubdirectory().FullName, "g.md"), GameTableSize.Playmat3x3, cars);
+        var (attacker, target) = (game.Game!.Table.Cars.Single(o => o.Object == cars[0]), game.Game.Table.Cars.Single(o => o.Object == cars[1]));
+        string? Weapon(Sides from, float distance) =>
+            (((Sides, CardStatus Status, Target)?)typeof(GameService).GetMethod("ChooseWeaponTarget", BindingFlags.NonPublic | BindingFlags.Instance)!
+                .Invoke(game, [attacker, new[] { new Target { Actor = target, FromSides = from, DistanceToBody = distance } }, browser[(Id<Card>)"Core.RookieDriver"]]))?.Status.Card.Id.ToString();
+
+        Assert.Equal("Set3.Brushcutter", Weapon(Sides.Front, 0.5f));
+        Assert.Null(Weapon(Sides.Front, 1.5f));
+        Assert.Null(Weapon(Sides.Back, 0.5f));
+        Assert.Equal("Core.HandCannon", Weapon(Sides.Left, 1.5f));
     }
 
     private static (GameStatistics, string) PlaySetUp(GameService game, string seed, Vector2 a, float angleA, Vector2 b, float angleB)
