@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using Jallalio.CarWars.Services;
 using Jallalio.CarWars.Simulation;
 using McMaster.Extensions.CommandLineUtils;
@@ -28,13 +29,13 @@ public class SimCommand(CarBuilder builder, AutoBuild autoBuild, GameService gam
     [Option("--seed", Description = "Any text; the same seed and cars play the same game.")]
     public string? Seed { get; set; }
 
-    [Option("--max-rounds", Description = "Stop after this many rounds.")]
+    [Option("--max-rounds", Description = "Stop after this many rounds."), Range(1, int.MaxValue)]
     public int MaxRounds { get; set; } = 100;
 
     [Option("--snapshot", Description = "Draw the final table to this PNG.")]
     public string? Snapshot { get; set; }
 
-    [Option("--runs", Description = "Play this many games (no log or GIF) and print the statistics; a CSV row per car per game.")]
+    [Option("--runs", Description = "Play this many games (no log or GIF) and print the statistics; a CSV row per car per game."), Range(1, int.MaxValue)]
     public int? Runs { get; set; }
 
     private int OnExecute()
