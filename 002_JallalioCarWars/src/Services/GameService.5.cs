@@ -941,6 +941,8 @@ public partial class GameService : Service, IDisposable
 
         if (IsOutputGif)
         {
+            // A blank line ends the footer's HTML block, so the link definition is read as Markdown.
+            Log.Line();
             Log.Line(
                 $"[:Gameplay:]: {System.IO.Path.GetFileNameWithoutExtension(OutputPath)}.gif \"Gameplay recording\""
             );
