@@ -80,8 +80,6 @@ public class Fixture
                 normals[i] = xf.Rotate(polygon.Normals[i]);
                 (lower, upper) = (Vector2.Min(lower, vertices[i]), Vector2.Max(upper, vertices[i]));
             }
-
-            center = xf.Position;
         }
 
         bounds = new AABB(ref lower, ref upper);

@@ -1,23 +1,17 @@
 // A stand-in for the Box2DSharp physics engine: the callbacks a world makes to the program.
 using System.Numerics;
-using Box2DSharp.Collision.Collider;
 using Box2DSharp.Dynamics.Contacts;
 
 namespace Box2DSharp.Dynamics;
 
 /// <summary>
-/// Called inside World.Step: BeginContact when two shapes start to overlap, EndContact when they stop,
-/// PreSolve and PostSolve around each push that separates two solid fixtures.
+/// Called inside World.Step: BeginContact when two shapes start to overlap, EndContact when they stop.
 /// </summary>
 public interface IContactListener
 {
     void BeginContact(Contact contact);
 
     void EndContact(Contact contact);
-
-    void PreSolve(Contact contact, in Manifold oldManifold);
-
-    void PostSolve(Contact contact, in ContactImpulse impulse);
 }
 
 /// <summary>

@@ -281,7 +281,6 @@ public class World
                 continue;
             }
 
-            listener?.PreSolve(contact, contact.Manifold);
             if (a.InverseMass > 0)
             {
                 a.MoveTo(a.Position - normal * (correction * a.InverseMass / inverseMass), a.Angle);
@@ -291,8 +290,6 @@ public class World
             {
                 b.MoveTo(b.Position + normal * (correction * b.InverseMass / inverseMass), b.Angle);
             }
-
-            listener?.PostSolve(contact, default);
         }
     }
 }
