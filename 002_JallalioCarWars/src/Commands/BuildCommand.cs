@@ -8,7 +8,7 @@ namespace Jallalio.CarWars.Commands;
 /// J7, J8, J10: reads, checks, shows, saves, edits and auto-builds cars.
 /// </summary>
 [Command("build", Description = "Read car builds (tokens or .tcwb files), show their cost and cards, save, edit or auto-build them.")]
-public class BuildCommand(CardBrowser browser, CarBuilder builder, AutoBuild autoBuild, Renderer renderer)
+public class BuildCommand(CardBrowser browser, CarBuilder builder, AutoBuild autoBuild, Renderer renderer) : FilterCommand
 {
     [Argument(0, Description = "Build tokens (tcwb…z[/name]) or .tcwb files.")]
     public string[] Builds { get; set; } = [];
@@ -48,18 +48,6 @@ public class BuildCommand(CardBrowser browser, CarBuilder builder, AutoBuild aut
 
     [Option("--verbose", Description = "Tell each choice --auto makes.")]
     public bool Verbose { get; set; }
-
-    [Option("--search", Description = "Card id wildcards --auto may use (';'-separated).")]
-    public string[]? Search { get; set; }
-
-    [Option("--ignore", Description = "Card id wildcards --auto leaves out (';'-separated).")]
-    public string[]? Ignore { get; set; }
-
-    [Option("--exclude-incomplete", Description = "Leave out cards whose simulation rules are incomplete.")]
-    public bool ExcludeIncomplete { get; set; }
-
-    [Option("--include-custom", Description = "Include the custom and playtest cards.")]
-    public bool IncludeCustom { get; set; }
 
     [Option("--render", Description = "Draw each build's cards into this PNG.")]
     public string? Render { get; set; }

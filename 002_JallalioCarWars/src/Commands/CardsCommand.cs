@@ -10,22 +10,10 @@ namespace Jallalio.CarWars.Commands;
 /// internal damage cards.
 /// </summary>
 [Command("cards", Description = "Search the card catalogue and show the cards as text.")]
-public class CardsCommand(CardBrowser browser, Renderer renderer)
+public class CardsCommand(CardBrowser browser, Renderer renderer) : FilterCommand
 {
     [Argument(0, Description = "Words that must all occur in a card's id, name, set, type or cost.")]
     public string[] Words { get; set; } = [];
-
-    [Option("--search", Description = "Card id wildcards to include (* and ?, ';'-separated), or a tech level such as TL6.")]
-    public string[]? Search { get; set; }
-
-    [Option("--ignore", Description = "Card id wildcards to leave out (* and ?, ';'-separated).")]
-    public string[]? Ignore { get; set; }
-
-    [Option("--exclude-incomplete", Description = "Leave out cards whose simulation rules are incomplete.")]
-    public bool ExcludeIncomplete { get; set; }
-
-    [Option("--include-custom", Description = "Include the custom and playtest cards.")]
-    public bool IncludeCustom { get; set; }
 
     [Option("--detail", Description = "Show the whole card, not only its header.")]
     public bool Detail { get; set; }
