@@ -26,11 +26,10 @@ public class AsyncTests
         Assert.Equal("2/00:00:00.3000000", limiter.ToString());
         Assert.Throws<ArgumentException>(() => RateLimiter.Parse("/00:00:01"));
         var watch = Stopwatch.StartNew();
+        Assert.True(limiter.WaitAsync().IsCompleted);
+        Assert.True(limiter.WaitAsync().IsCompleted);
         await limiter.WaitAsync();
-        await limiter.WaitAsync();
-        Assert.True(watch.ElapsedMilliseconds < 250);
-        await limiter.WaitAsync();
-        Assert.InRange(watch.ElapsedMilliseconds, 280, 2000);
+        Assert.True(watch.ElapsedMilliseconds >= 280);
     }
 
     [Fact]

@@ -65,10 +65,12 @@ public class CommandTests
         Assert.Equal(1, marshalled);
 
         var loaded = new TaskCompletionSource<string?>();
-        var lazy = Prop.Create(() => "loaded");
+        using var looked = new ManualResetEventSlim();
+        var lazy = Prop.Create(() => { looked.Wait(); return "loaded"; });
         lazy.PropertyChanged += (_, e) => { if (e.PropertyName == "Value") loaded.TrySetResult(lazy.Value); };
         Assert.Null(lazy.Value);
-        Assert.Equal("loaded", await loaded.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+        looked.Set();
+        Assert.Equal("loaded", await loaded.Task);
         Assert.True(lazy.HasValue);
         lazy.SetRefresh(null);
         lazy.Reset();
