@@ -259,9 +259,9 @@ public class RollRequest
 
 	public Icon<Statistics> GetStatistics()
 	{
-		// This is the number of faces times the number of dice, so each mean below is the average
-		// icon count per die.
-		var total = (float)Die.Possibilites.Count() * TotalDice;
+		// This is the number of faces, so each mean below is the sum of the dice's average icon
+		// counts: the mean of the whole roll.
+		var total = (float)Die.Possibilites.Count();
 		var diceColors = Dice.SelectMany(o => Enumerable.Repeat(o.Type, o.Count ?? 1)).ToArray();
 
 		// Every face of every die is weighted equally.

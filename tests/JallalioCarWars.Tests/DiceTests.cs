@@ -17,6 +17,8 @@ public class DiceTests
         // A flat bonus adds its hits to every outcome, as it does to a roll.
         Assert.Contains("│ 2[*] 1[$] │ 50.00%", Cli.Run("dice", "2 + 1R").Out);
         Assert.Contains("0.500 ±0.500", Cli.Run("dice", "1R", "--stats").Out);
+        // Independent dice: 2R+1Y hits have mean 2/3 + 5/6 and variance 2 × 2/9 + 17/36, so σ is 0.957.
+        Assert.Contains("1.500 ±0.957", Cli.Run("dice", "2R+1Y", "--stats").Out);
     }
 
     [Fact]
