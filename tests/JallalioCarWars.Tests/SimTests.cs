@@ -6,6 +6,7 @@ using Jallalio.CarWars.Services;
 using Jallalio.CarWars.Simulation;
 using Microsoft.Extensions.DependencyInjection;
 using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.PixelFormats;
 
 namespace Jallalio.CarWars.Tests;
 
@@ -27,8 +28,13 @@ public class SimTests
 
         var log = File.ReadAllText(Path.Combine(dir, "g.md"));
         Assert.All(new[] { "### Seed", "j13", "\"Bot A\"", "\"Bot B\"", "## Round 1", "## End of Simulation" }, o => Assert.Contains(o, log));
-        using (var gif = Image.Load(Path.Combine(dir, "g.gif")))
+        using (var gif = Image.Load<Rgba32>(Path.Combine(dir, "g.gif")))
+        {
             Assert.True(gif.Frames.Count > 10);
+            // The first frame is the drawn table, not a blank picture of one colour.
+            var first = gif.Frames.RootFrame;
+            Assert.Contains(Enumerable.Range(0, first.Height).SelectMany(y => Enumerable.Range(0, first.Width).Select(x => first[x, y])), o => o != first[0, 0]);
+        }
         Assert.True(Image.Identify(Path.Combine(dir, "s.png")).Width > 0);
     }
 

@@ -282,7 +282,8 @@ public partial class PlayfieldDrawer : IDisposable, IDrawFrameStepper
             Directory.CreateDirectory(directory);
         }
 
-        // concatenate the images
+        // concatenate the images; the blank root frame that GifImage was made with goes
+        GifImage.Frames.RemoveFrame(0);
         var gf = Path.Combine(directory, Path.GetFileNameWithoutExtension(path) ?? "");
         GifImage.SaveAsGif($"{gf}.gif");
 
