@@ -29,6 +29,9 @@ public class CardsTests
         var output = Cli.Run("cards", "--search", "Set3.*", "--rules").Out;
         Assert.Contains("TAKE CONTROL", output);
         Assert.Contains("+ 4 [A]", output);
+        // A card without phase rules says so.
+        var (code, none) = Cli.Run("cards", "ravager", "--rules");
+        Assert.Equal((0, "No rules."), (code, none.Trim()));
     }
 
     [Fact]

@@ -48,7 +48,7 @@ public class CardsCommand(CardBrowser browser, Renderer renderer) : FilterComman
             .ToArray();
 
         Console.WriteLine(cards.Length == 0 ? "No card matches."
-            : Rules ? browser.ToRuleDisplayTable(cards).ToCell(true, Border.Box)
+            : Rules ? browser.ToRuleDisplayTable(cards).X(o => o.Length == 0 ? "No rules." : o.ToCell(true, Border.Box))
             : cards.Select(o => o.ToTextCard(Detail, Tech, Code).WrapBorder(Border.Box)).Join());
         foreach (var card in Render is null ? [] : cards) renderer.Render(card, Detail, Tech, Code, Path.Combine(Render, card.Id + ".png"));
         return 0;
