@@ -17,8 +17,7 @@ public readonly struct IconCount
 
 	private IconCount(IEnumerable<Counter<IconType>>? symbols)
 	{
-		// A null input leaves every count at zero; an empty sequence is not guarded here and
-		// reaches Sum.
+		// A null input, like an empty sequence, leaves every count at zero.
 		var sum = symbols?.Select(o => (IconCount)o).X(o => Sum(o));
 
 		IncludeZero = sum?.IncludeZero ?? default;
@@ -33,7 +32,7 @@ public readonly struct IconCount
 	{
 		// Count is zero to two digits and the icon is optional, so a bare number such as "3" also
 		// matches with no icon.
-		var matches = Regex.Matches(value!, $@"(?:(^|\s*\+?)\s*\[?)(?<count>\d{{0,2}})(?:\s*)((?<icon>[{StringUtility.EscapeRegexPattern(string.Concat(IconTypeMapping.Keys))}]))?(?:($|\]?\s*))", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+		var matches = Regex.Matches(value ?? "", $@"(?:(^|\s*\+?)\s*\[?)(?<count>\d{{0,2}})(?:\s*)((?<icon>[{StringUtility.EscapeRegexPattern(string.Concat(IconTypeMapping.Keys))}]))?(?:($|\]?\s*))", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
 		foreach (var symbol in matches
 			.Where(static o => o.Success))
@@ -123,7 +122,7 @@ public readonly struct IconCount
 			};
 
 	public static IconCount Sum(IEnumerable<IconCount> values) =>
-		values.Aggregate(static (a, b) => a + b);
+		values.Aggregate(None, static (a, b) => a + b);
 
 	#endregion
 	#region Per-Entity

@@ -217,15 +217,15 @@ public class RollRequest
 			SkidShieldOrWrench = a.Mean.SkidShieldOrWrench + (b.SkidShield.Mean + b.Wrench.Mean)
 		}));
 
-		// Only the hit-based totals get a minimum, and that minimum is the flat bonus. The other
-		// minimums keep their default.
+		// Only the hit-based totals get a minimum, and that minimum is the flat bonus, which they
+		// also add to their maximum and mean. The other minimums keep their default.
 		return new Icon<Statistics>
 		{
 			Hit = new Statistics
 			{
 				Min = Plus ?? default,
-				Max = quickStatistics.Max.Hit,
-				Mean = quickStatistics.Mean.Hit,
+				Max = quickStatistics.Max.Hit + (Plus ?? 0),
+				Mean = quickStatistics.Mean.Hit + (Plus ?? 0),
 			},
 			SkidShield = new Statistics
 			{
@@ -240,14 +240,14 @@ public class RollRequest
 			HitOrSkidShield = new Statistics
 			{
 				Min = Plus ?? default,
-				Max = quickStatistics.Max.HitOrSkidShield,
-				Mean = quickStatistics.Mean.HitOrSkidShield,
+				Max = quickStatistics.Max.HitOrSkidShield + (Plus ?? 0),
+				Mean = quickStatistics.Mean.HitOrSkidShield + (Plus ?? 0),
 			},
 			HitOrWrench = new Statistics
 			{
 				Min = Plus ?? default,
-				Max = quickStatistics.Max.HitOrWrench,
-				Mean = quickStatistics.Mean.HitOrWrench,
+				Max = quickStatistics.Max.HitOrWrench + (Plus ?? 0),
+				Mean = quickStatistics.Mean.HitOrWrench + (Plus ?? 0),
 			},
 			SkidShieldOrWrench = new Statistics
 			{
@@ -260,14 +260,14 @@ public class RollRequest
 	public Icon<Statistics> GetStatistics()
 	{
 		// This is the number of faces, so each mean below is the sum of the dice's average icon
-		// counts: the mean of the whole roll.
+		// counts, and the flat bonus for hits: the mean of the whole roll.
 		var total = (float)Die.Possibilites.Count();
 		var diceColors = Dice.SelectMany(o => Enumerable.Repeat(o.Type, o.Count ?? 1)).ToArray();
 
 		// Every face of every die is weighted equally.
-		var means = diceColors.SelectMany(o => Die.Possibilites.Select(oo => DiceType.Count(o, oo.Value))).AsParallel().Aggregate((a, b) => a + b).X(o => new Icon<float>
+		var means = diceColors.SelectMany(o => Die.Possibilites.Select(oo => DiceType.Count(o, oo.Value))).AsParallel().Aggregate(IconCount.None, (a, b) => a + b).X(o => new Icon<float>
 		{
-			Hit = o.Hit / total,
+			Hit = o.Hit / total + (Plus ?? 0),
 			SkidShield = o.SkidShield / total,
 			Wrench = o.Wrench / total,
 		});
@@ -277,8 +277,9 @@ public class RollRequest
 		// quickly with TotalDice.
 		var resu = Die.Possibilites.Select(o => o.Value).CreateProbability(true).SampleSpace(TotalDice).AsParallel().Select(o =>
 		{
-			// The outcome values are matched to dice colours by position, in Dice order.
-			return o.Zip(diceColors, (side, type) => DiceType.Count(type, side)).Aggregate((a, b) => a + b);
+			// The outcome values are matched to dice colours by position, in Dice order, and every
+			// outcome holds the flat bonus's hits.
+			return o.Zip(diceColors, (side, type) => DiceType.Count(type, side)).Aggregate(new IconCount { Hit = (sbyte)(Plus ?? 0) }, (a, b) => a + b);
 		}).Select(o => new
 		{
 			Value = o,
@@ -294,9 +295,9 @@ public class RollRequest
 		// spread over an exhaustive space.
 		var result = resu.Aggregate((Count: 0, Min: new Icon<int>
 		{
-			Hit = 0,
-			SkidShield = 0,
-			Wrench = 0,
+			Hit = int.MaxValue,
+			SkidShield = int.MaxValue,
+			Wrench = int.MaxValue,
 		}, Max: new Icon<int>
 		{
 			Hit = 0,
