@@ -52,9 +52,10 @@ public partial class GameService : Service, IDisposable
 			return RollResult.None;
 		}
 
+		// The hit statistics hold the cards' flat bonus already.
 		var stats = rollRequest.GetQuickStatistics();
 
-		var statsDamage = weaponCard.GetDamageStatistics(stats, rollRequest.Plus.GetValueOrDefault(0) * AttackResult.Basic);
+		var statsDamage = weaponCard.GetDamageStatistics(stats, AttackResult.None);
 
 		// The special mean is the part of the expected damage above plain hits plus the basic
 		// bonus; it is shown only when nonzero and the weapon has a wrench special.
@@ -186,9 +187,16 @@ public partial class GameService : Service, IDisposable
 			return RollResult.None;
 		}
 
-		// Defence rerolls from every active card are summed without checking side, weapon or
-		// distance.
-		var allExtraResult = actor.Object.State.Active().Sum(o => o.Value.Card.GetRules(RoundSequence.CombatDefense).ExtraReRolls);
+		// Defence rerolls come from the active cards that defend this side against this weapon at
+		// this distance, as the dice above; a single-use card is marked Used.
+		var allExtraResult = actor.Object.State.Active()
+			.Select(o => (CardStatus: o.Value, Sides: o.Key, Rules: o.Value.Card.GetRules(RoundSequence.CombatDefense)))
+			.Where(o => (!o.Rules.IsSideSpecific || IsDefendSide(o.Sides, side)) && o.Rules.IsApplicableWeapon(weaponCard) && o.Rules.IsApplicableDistance(distance) && o.Rules.ExtraReRolls > 0)
+			.Sum(o =>
+			{
+				o.CardStatus.Used = o.Rules.SingleUsePerRound;
+				return o.Rules.ExtraReRolls;
+			});
 		var rerolls = rerollsForDistance + allExtraResult;
 
 		var statsShield = rollRequest.GetQuickStatistics().SkidShield;
