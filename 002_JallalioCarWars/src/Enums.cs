@@ -68,10 +68,10 @@ public readonly struct GameSize
     }
 
     /// <summary>
-    /// Without an override, anything above 24 BP is Large, so division 6 and up are Large and
+    /// Without an override, anything from 24 BP up is Large, so division 6 and up are Large and
     /// division 1 to 5 Small.
     /// </summary>
-    public GameSizeType Size => SizeOverride ?? (Build > (4 * 6)
+    public GameSizeType Size => SizeOverride ?? (Build >= (4 * 6)
         ? GameSizeType.Large
         : GameSizeType.Small);
     public string BoxColorPlayerOne => Size == GameSizeType.Small ? "D51202" : "00AFD6";
