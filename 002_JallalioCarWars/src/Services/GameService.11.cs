@@ -45,9 +45,9 @@ public partial class GameService : Service, IDisposable
         Log.Line(() => $"- Rotating ![{angleDegree:0}] relative to ![ID:{actor.Object.Player.Number}] position.");
         using (Log.Indent)
         {
-            // The total angle is divided by MovementMass, not MovementIncrements, so the per-step
-            // rotation only sums to angleDegree when the two values are equal.
-            var rotationPerIncrement = angleDegree / MovementMass;
+            // The total angle is divided over the increments, so the per-step rotations sum to
+            // angleDegree.
+            var rotationPerIncrement = angleDegree / MovementIncrements;
             // Fore assumes the car is at Angle=0.
             var fore = new Vector2(
                 actor.Object.Size.Height / 2,
@@ -124,11 +124,9 @@ public partial class GameService : Service, IDisposable
                             actor.Object.Dashboard.Speed = SpeedLevel.Zero;
                             if (actor.Object.Dashboard.ControlTokenCount > 0)
                             {
+                                actor.Object.Dashboard.ControlTokenCount--;
                                 Log.Line(() =>
                                     $"- Paid ![1] required to maintain control. -- ![{actor.Object.Dashboard.ControlTokenCount}] remain.");
-                                // All control tokens are cleared here, although the log reports
-                                // paying one.
-                                actor.Object.Dashboard.ControlTokenCount = 0;
                             }
 
                             Log.Line("- Moved car back 2 car lengths.");

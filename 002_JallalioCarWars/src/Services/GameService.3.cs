@@ -136,9 +136,9 @@ namespace Jallalio.CarWars.Services
             actor.Body.AngularDamping = 0f;
             var durationOfSpinInDegrees = actor.Object.TurnDegree(response.Direction, spin);
             var angularVelocity = MathUtility.NormalizeRadians(MathUtility.ToRadians(durationOfSpinInDegrees % 360f));
-            // Turn applied on each step. With a spin of 90 degrees and a MovementMass of 100, each
-            // step adds 0.9 degrees.
-            var spinPerStep = durationOfSpinInDegrees / MovementMass;
+            // Turn applied on each step. With a spin of 90 degrees and 1000 MovementIncrements, each
+            // step adds 0.09 degrees.
+            var spinPerStep = durationOfSpinInDegrees / MovementIncrements;
 
             // Pivot offset from the body position: half the car's height back and half its width
             // to the side, with the side chosen by the sign of the turn so a negative spin pivots

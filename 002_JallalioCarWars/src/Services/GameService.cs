@@ -409,7 +409,7 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
                 var rotation = (direction % 360).ToRadians().NormalizeRadians();
                 // This is the degrees added per increment. Across 1000 increments they sum to the
                 // full turn, so a 45° turn adds 0.045° per step.
-                var movementScale = direction / MovementMass;
+                var movementScale = direction / MovementIncrements;
 
                 // The pivot is a front corner of the car. The sign of the turn picks the side, so
                 // positive turns pivot on the negative-width side.
@@ -450,7 +450,7 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
                             // This is the fraction of the turn completed before contact.
                             // DegreeTurn maps it back to a maneuver, which may be smaller than the
                             // one requested.
-                            var dir = direction * i / MovementMass;
+                            var dir = direction * i / MovementIncrements;
                             var m = actor.Object.DegreeTurn(dir);
                             if (m != response.Maneuver)
                             {

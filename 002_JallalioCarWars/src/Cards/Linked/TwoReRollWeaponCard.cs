@@ -14,8 +14,8 @@ namespace Jallalio.CarWars.Cards.Linked
         {
             if (phase  == RoundSequence.CombatAttack)
             {
-                // IsApplicableCrew compares against this card instance.
-                return new RuleResult { Text = new[] { BodyText[0].Replace(" this ", " your " + NameString + " ") }, ExtraReRolls = 2, IsApplicableCrew = (o) => o == this };
+                // IsApplicableWeapon compares against this card instance.
+                return new RuleResult { Text = new[] { BodyText[0].Replace(" this ", " your " + NameString + " ") }, ExtraReRolls = 2, IsApplicableWeapon = (o) => o == this };
             }
             return RuleResult.None;
         }
