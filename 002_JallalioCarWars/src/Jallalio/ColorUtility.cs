@@ -288,7 +288,7 @@ public static class ColorUtility
     /// a helpful tool (exhibit A, the color "maize" given above).
     /// </summary>
     /// <returns></returns>
-    public static string ToHexNameString(this Color @this) => $"#{@this.ToArgbHexString()} \"{@this.FindClosestName()}\"";
+    public static string ToHexNameString(this Color @this) => $"#{@this.ToRgbHexString()} \"{@this.FindClosestName()}\"";
 
     public static string FindClosestName(this Color @this)
     {
@@ -415,7 +415,7 @@ public static class ColorUtility
     /// <returns>a <see cref="Color"/>.</returns>
     public static Color FromHsv(double h, double s, double v)
     {
-        // h is expected in [0, 1). The % 6 makes h = 1 wrap to sextant 0.
+        // h is expected in [0, 1). The % 6 makes h = 1 wrap to sextant 0. A channel of 1 is 255.
         var hi = (int)(h * 6) % 6;
         var f = h * 6 - hi;
         var p = v * (1 - s);
@@ -424,12 +424,12 @@ public static class ColorUtility
 
         return hi switch
         {
-            0 => Color.FromArgb(255, (byte)((v * 256) % 256), (byte)((t * 256) % 256), (byte)((p * 256) % 256)),
-            1 => Color.FromArgb(255, (byte)((q * 256) % 256), (byte)((v * 256) % 256), (byte)((p * 256) % 256)),
-            2 => Color.FromArgb(255, (byte)((p * 256) % 256), (byte)((v * 256) % 256), (byte)((t * 256) % 256)),
-            3 => Color.FromArgb(255, (byte)((p * 256) % 256), (byte)((q * 256) % 256), (byte)((v * 256) % 256)),
-            4 => Color.FromArgb(255, (byte)((t * 256) % 256), (byte)((p * 256) % 256), (byte)((v * 256) % 256)),
-            5 => Color.FromArgb(255, (byte)((v * 256) % 256), (byte)((p * 256) % 256), (byte)((q * 256) % 256)),
+            0 => Color.FromArgb(255, (byte)Math.Min(v * 256, 255), (byte)Math.Min(t * 256, 255), (byte)Math.Min(p * 256, 255)),
+            1 => Color.FromArgb(255, (byte)Math.Min(q * 256, 255), (byte)Math.Min(v * 256, 255), (byte)Math.Min(p * 256, 255)),
+            2 => Color.FromArgb(255, (byte)Math.Min(p * 256, 255), (byte)Math.Min(v * 256, 255), (byte)Math.Min(t * 256, 255)),
+            3 => Color.FromArgb(255, (byte)Math.Min(p * 256, 255), (byte)Math.Min(q * 256, 255), (byte)Math.Min(v * 256, 255)),
+            4 => Color.FromArgb(255, (byte)Math.Min(t * 256, 255), (byte)Math.Min(p * 256, 255), (byte)Math.Min(v * 256, 255)),
+            5 => Color.FromArgb(255, (byte)Math.Min(v * 256, 255), (byte)Math.Min(p * 256, 255), (byte)Math.Min(q * 256, 255)),
             _ => Color.FromArgb(0, 255, 255, 255)
         };
     }
@@ -482,9 +482,12 @@ public static class ColorUtility
         // a1 is @this.A halved, rounding up. For example, 255 becomes 128.
         var a1 = (@this.A + 1) / 2;
         var a2 = color.A;
-        var r = (byte)((@this.R * a1 / 255) + (color.R * a2 * (255 - a1) / 65025));
-        var g = (byte)((@this.G * a1 / 255) + (color.G * a2 * (255 - a1) / 65025));
-        var b = (byte)((@this.B * a1 / 255) + (color.B * a2 * (255 - a1) / 65025));
+        // Each channel is the two colours' alpha-weighted average, that is the premultiplied sum
+        // divided by the output alpha.
+        var weight = Math.Max((a1 * 255) + (a2 * (255 - a1)), 1);
+        var r = (byte)(((@this.R * a1 * 255) + (color.R * a2 * (255 - a1))) / weight);
+        var g = (byte)(((@this.G * a1 * 255) + (color.G * a2 * (255 - a1))) / weight);
+        var b = (byte)(((@this.B * a1 * 255) + (color.B * a2 * (255 - a1))) / weight);
         var a = (byte)(a1 + (a2 * (255 - a1) / 255));
         return Color.FromArgb(a, r, g, b);
     }

@@ -178,7 +178,7 @@ public partial class PlayfieldDrawer : IDisposable, IDrawFrameStepper
 
         border.Mutate(o => o.CropToCard(o.GetCurrentSize(), padding));
 
-        var inside = border.Clone(o => o.Resize(border.Width - 4, border.Height - 4));
+        using var inside = border.Clone(o => o.Resize(border.Width - 4, border.Height - 4));
 
         border.Mutate(o =>
         {

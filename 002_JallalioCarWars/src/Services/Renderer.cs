@@ -168,7 +168,7 @@ public class Renderer : Service
 
             if (label != null)
             {
-                var p = new PointF(CardPadding, CardPadding);
+                var p = new PointF(2, 2);
 
                 labelImage?.Mutate(o =>
                 {
@@ -994,7 +994,7 @@ public class Renderer : Service
         });
         // A copy shrunk by 4 pixels is punched out of the centre with DestOut, leaving a ring
         // about 2 pixels wide.
-        var inside = border.Clone(o =>
+        using var inside = border.Clone(o =>
         {
             o.Resize(border.Width - 4, border.Height - 4);
         });
@@ -1028,7 +1028,8 @@ public class Renderer : Service
                 // Dashboards are laid out by index, and the switch below places only four, so a
                 // fifth car throws.
                 return CreateImage(o.Value.Object.Dashboard!, o.Value.Object.Color.To6(), $"Player {o.Index + 1}", dashboardWidth);
-            });
+            })
+            .ToArray();
 
         var builds = table.Cars
             .EmptyIf(_ => !includeBuilds)
@@ -1036,7 +1037,8 @@ public class Renderer : Service
             .Select(o =>
             {
                 return CreateImage(o.Value.Object.Build, detail: false, TechDisplay.Auto, includeCaption: true, bgOverride: null, buildWidth);
-            });
+            })
+            .ToArray();
 
         // build the final image
 
@@ -1044,9 +1046,8 @@ public class Renderer : Service
         // Append(0) keeps Max from throwing when dashboards or builds are disabled and the
         // sequences are empty.
         var dheight = dashboards.Select(o => o.Height).Append(0).Max();
-        // The dashboard and build queries are lazy: each pass over them rebuilds the images. The
-        // sizes here and the drawing below therefore use separate instances, and none are
-        // disposed.
+        // The dashboard and build images are made once, measured here, drawn below and disposed
+        // after saving.
         var bwidth  = builds.Select(o => o!.Width).Append(0).Max();
 
         // Builds sit to the left and right of the playfield, and dashboards above and below it, so
@@ -1092,6 +1093,10 @@ public class Renderer : Service
         });
         EnsureDirectoryForPath(path);
         image.SaveAsPng(path);
+        foreach (var item in dashboards.Concat(builds))
+        {
+            item?.Dispose();
+        }
     }
 
     public void Render(Dashboard dashboard, Color color, string path)
