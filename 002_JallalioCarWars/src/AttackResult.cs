@@ -129,13 +129,13 @@ namespace Jallalio.CarWars
         /// Only single fire, blast and paint hits are turned into icons; larger counts keep their
         /// bracketed text.
         /// </summary>
-        public string? ToNerdFontString() => this.ToString()
+        public string? ToNerdFontString() => (" " + this.ToString())
             .Replace("[*]", "\uDB81\uDCCE")
             .Replace("[T]", "\uDB83\uDC4D")
-            .Replace("1[&]", "\uDB80\uDE38")
-            .Replace("1[@]", "\uDB80\uDC4C")
-            .Replace("1[P]", "\uEB2A")
-            .NullIfWhitespace();
+            .Replace(" 1[&]", " \uDB80\uDE38")
+            .Replace(" 1[@]", " \uDB80\uDC4C")
+            .Replace(" 1[P]", " \uEB2A")
+            .NullIfWhitespace()?.TrimStart();
 
         /// <summary>
         /// Negative counts do not count as a hit here.

@@ -188,9 +188,9 @@ namespace Jallalio.CarWars
                 if (split.Length == 2)
                 {
                     var id = split[0];
-                    // float.TryParse uses the current culture, so the decimal separator depends on
-                    // the machine running it.
-                    if (!float.TryParse(split[1], out float weight)) throw new ArgumentException($"Not a valid factor (\"{split[1]}\")");
+                    // The factor is read in the invariant culture, so its decimal separator is a
+                    // point on every machine.
+                    if (!float.TryParse(split[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float weight)) throw new ArgumentException($"Not a valid factor (\"{split[1]}\")");
                     yield return KeyValuePair.Create(id, weight);
                 }
                 else

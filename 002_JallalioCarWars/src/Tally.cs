@@ -4,9 +4,9 @@ public class Tally
 {
     /// <summary>
     /// The extreme start values let the first Add replace both Min and Max; Mean is NaN until Count
-    /// is above zero.
+    /// is above zero. Each read gives a new tally, so adding to it never changes the next seed.
     /// </summary>
-    public static readonly Tally Seed = new Tally() { Min = float.MaxValue, Max = float.MinValue, Sum = 0, Count = 0 };
+    public static Tally Seed => new Tally() { Min = float.MaxValue, Max = float.MinValue, Sum = 0, Count = 0 };
     public float Min { get; private set; }
     public float Max { get; private set; }
     public float Sum { get; private set; }

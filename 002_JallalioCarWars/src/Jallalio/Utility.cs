@@ -15,10 +15,10 @@ namespace Jallalio
         public static IReadOnlyDictionary<string, T> CreateMap<T>(this Func<T, string> key, params T[] values) => values.Select(o => KeyValuePair.Create(key(o), o)).X(o => new ConcurrentDictionary<string, T>(o));
 
         /// <summary>
-        /// A pattern holding '*' or '.' becomes an anchored case-insensitive regex; any other
-        /// pattern is compared whole, ignoring case. A lone '?' alone does not switch to regex.
+        /// A pattern holding '*' or '?' becomes an anchored case-insensitive regex; any other
+        /// pattern is compared whole, ignoring case.
         /// </summary>
-        public static Predicate<string> AsWildcardMatch(this string @this) => @this.ContainsAny('*', '.') ? new Regex(@this.FromWildcardToRegexPattern(), RegexOptions.CultureInvariant | RegexOptions.IgnoreCase).X(o => new Predicate<string>(oo => o.IsMatch(oo))) : new Predicate<string>(o => string.Equals(o, @this, StringComparison.OrdinalIgnoreCase));
+        public static Predicate<string> AsWildcardMatch(this string @this) => @this.ContainsAny('*', '?') ? new Regex(@this.FromWildcardToRegexPattern(), RegexOptions.CultureInvariant | RegexOptions.IgnoreCase).X(o => new Predicate<string>(oo => o.IsMatch(oo))) : new Predicate<string>(o => string.Equals(o, @this, StringComparison.OrdinalIgnoreCase));
 
         private static string FromWildcardToRegexPattern(this string @this)
         {
@@ -147,9 +147,8 @@ namespace Jallalio
                 var max = o + skew;
 
                 // With @this 8, skew 0 and o 0: (0 + 7/4) % 8 = 1, raised to 2. With o 1: (1 + 1)
-                // % 8 = 2, mirrored to 5, already odd. Rounding up can reach @this itself, one
-                // past the range.
-                yield return (o % 2 == 0 ? (max + (@this - 1) / 4).X(oo => oo % @this).ToEven() : ((max + (@this - 1) / 4).X(oo => oo % @this).X(oo => @this - 1 - oo).ToOdd()));
+                // % 8 = 2, mirrored to 5, already odd. Rounding up to @this itself wraps to 0.
+                yield return (o % 2 == 0 ? (max + (@this - 1) / 4).X(oo => oo % @this).ToEven() % @this : ((max + (@this - 1) / 4).X(oo => oo % @this).X(oo => @this - 1 - oo).ToOdd() % @this));
             }
         }
 
@@ -271,7 +270,7 @@ namespace Jallalio
             var nRows = cells.Length;
             var nColumns = cells.Min(o => o.Length);
             var maxColumnWidths = Enumerable.Range(0, nColumns).Select(c => Enumerable.Range(0, nRows).Max(r => cells[r][c] is { } and var l ? l.DefaultIfEmpty().Max(line => line?.Length ?? 0) : 0)).ToArray();
-            var maxRowHeights = Enumerable.Range(0, nRows).Select(r => Enumerable.Range(0, nColumns).Max(c => cells[r][c].Length)).ToArray();
+            var maxRowHeights = Enumerable.Range(0, nRows).Select(r => Enumerable.Range(0, nColumns).Select(c => cells[r][c].Length).DefaultIfEmpty().Max()).ToArray();
             var cellLabelOffset = 0;
             var cellLabelBottom = "";
 
