@@ -87,6 +87,7 @@ public class BuildTests
     public void DivisionsGiveFourBuildPointsEach()
     {
         Assert.Equal((5, 20, 5, GameSizeType.Small), Size(GameSize.Division[5]));
+        Assert.Equal((6, 24, 6, GameSizeType.Large), Size(GameSize.Division[6]));
         Assert.Equal((7, 28, 7, GameSizeType.Large), Size(GameSize.Division[7]));
         Assert.Equal("Division 5 [5 AP, 20 BP, 5 CP] (Small)", GameSize.Division[5].ToString());
     }

@@ -54,6 +54,9 @@ public class CardsTests
     }
 
     [Fact]
+    public void TableRowWithNoCellsRendersNothing() => Assert.Equal("", Array.Empty<string>().ToSingleCellRow());
+
+    [Fact]
     public void FreeTextNeedsEveryWord()
     {
         var browser = new CardBrowser();

@@ -84,6 +84,10 @@ public class SimTests
         Assert.Equal((3, 2 / 3f), (statistics.Records[SimStat.Win][1].Count, statistics.Records[SimStat.Win][1].Mean));
         Assert.Equal(1 / 3f, statistics.Records[SimStat.Win][2].Mean);
         Assert.Equal(2, statistics.Records[SimStat.LeftoverControl][1].Mean);
+
+        // Adding to the seed tally leaves the next seed empty.
+        Tally.Seed.Add(5);
+        Assert.Equal((0, float.MaxValue), (Tally.Seed.Count, Tally.Seed.Min));
     }
 
     /// <summary>

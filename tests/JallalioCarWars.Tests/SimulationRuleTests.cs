@@ -84,6 +84,26 @@ public class SimulationRuleTests : IDisposable
     }
 
     /// <summary>
+    /// A car turning off the top wall while it already touches the right wall is stuck, and pays one
+    /// control token of its three.
+    /// </summary>
+    [Fact]
+    public void StuckWhileTurningOffAWallPaysOneControlToken()
+    {
+        var actor = Setup(NewCar("A", 1, new CarConstruction()), NewCar("B", 2, new CarConstruction()))[0];
+        var world = (Box2DSharp.Dynamics.World)typeof(GameService).GetProperty("World", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(Service)!;
+        var top = world.Bodies().SelectMany(o => o.Fixtures()).Single(o => o.UserData is Wall { Label: "top" });
+        actor.Body.SetTransform(new Vector2(Table.Playmat3x3.Width / 2 - 0.4f, 0), 0);
+        actor.Object.Dashboard.ControlTokenCount = 3;
+
+        var log = Step("PerformWallReposition", actor, MathF.PI / 2, top);
+
+        Assert.Contains("**STUCK!**", log);
+        Assert.Equal(2, actor.Object.Dashboard.ControlTokenCount);
+        Assert.Contains("![2] remain.", log);
+    }
+
+    /// <summary>
     /// BotPlayer's maneuver bands match Car.TurnDegree: a target 25 degrees off the nose is nearest
     /// D1 (22.5), 50 degrees nearest D2 (45).
     /// </summary>

@@ -65,6 +65,15 @@ public class ImageTests
         Assert.True(colors > 20);
     }
 
+    [Fact]
+    public void ColoursKeepFullChannelsAndBlendUndarkened()
+    {
+        Assert.Equal(System.Drawing.Color.FromArgb(255, 255, 255, 255), ColorUtility.FromHsv(0, 0, 1));
+        Assert.Equal(System.Drawing.Color.FromArgb(255, 255, 0, 0), ColorUtility.FromHsv(0, 1, 1));
+        // White over nothing stays white, half covering.
+        Assert.Equal(System.Drawing.Color.FromArgb(128, 255, 255, 255), System.Drawing.Color.White.Blend(System.Drawing.Color.Transparent));
+    }
+
     [Theory]
     [InlineData("XYZ")]
     [InlineData("A4444A2")]
