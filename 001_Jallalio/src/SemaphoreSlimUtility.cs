@@ -4,9 +4,8 @@ public static class SemaphoreSlimUtility
 {
     public static async Task<IDisposable> ObtainAsync(this SemaphoreSlim @this)
     {
-        // A timeout of zero never waits. It returns null right away when the semaphore is taken,
-        // so callers must check for null.
-        if(await @this.WaitAsync(0)) {
+        // With no timeout this waits until the semaphore is free, so the token always holds it.
+        if(await @this.WaitAsync(Timeout.Infinite)) {
             return new ObtainedToken(@this);
         }
 

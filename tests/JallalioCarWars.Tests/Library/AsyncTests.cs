@@ -44,11 +44,15 @@ public class AsyncTests
         Assert.False(reset.WaitAsync().IsCompleted);
 
         var semaphore = new SemaphoreSlim(1, 1);
+        Task<IDisposable> next;
         using (var held = await semaphore.ObtainAsync())
         {
             Assert.NotNull(held);
-            Assert.Null(await semaphore.ObtainAsync());
+            next = semaphore.ObtainAsync();
+            Assert.False(next.IsCompleted);
         }
+        using (var second = await next)
+            Assert.NotNull(second);
         Assert.Equal(1, semaphore.CurrentCount);
 
         var log = new List<string>();
