@@ -62,8 +62,9 @@ public class Command<T> : IAsyncCommand<T>
             }
             catch (Exception)
             {
-                // Exceptions from execute are not rethrown, and the returned task still completes.
+                // Exceptions from execute are rethrown, so the returned task fails with them.
                 Debugger.Break();
+                throw;
             }
             finally
             {

@@ -32,7 +32,7 @@ public class CommandTests
         Assert.Equal(new[] { false, true }, changes);
 
         var failing = Command.Create(() => throw new InvalidOperationException());
-        await failing.ExecuteAsync();
+        await Assert.ThrowsAsync<InvalidOperationException>(() => failing.ExecuteAsync());
         Assert.True(failing.CanExecute(null));
     }
 
