@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Jallalio.ComponentModel;
@@ -76,6 +77,12 @@ namespace Jallalio
 		private SemaphoreSlim Semaphore { get; } = new(1, 1);
 
 
+		/// <summary>
+		/// The failure of the last background load, until a read of Value rethrows it.
+		/// </summary>
+		private ExceptionDispatchInfo? Failure { get; set; }
+
+
 		internal Prop(Func<Task<T>>? refreshValue)
 		{
 			InternalValue = default;
@@ -139,6 +146,13 @@ namespace Jallalio
 				// through the Value change notification.
 				if (InternalValue is null)
 				{
+					// A failed load is rethrown to the next reader, once; the read after that loads
+					// again.
+					if (Failure is { } failure)
+					{
+						Failure = null;
+						failure.Throw();
+					}
 					// If RefreshValue != null AND can enter semaphore.
 					if (RefreshValue != null && Semaphore.Wait(0))
 					{
@@ -152,9 +166,10 @@ namespace Jallalio
 								if (RefreshValue?.Invoke() is { } refreshing)
 									Value = await refreshing;
 							}
-							catch
+							catch (Exception e)
 							{
-								throw;
+								// Nothing awaits this task, so the failure is kept for the next read.
+								Failure = ExceptionDispatchInfo.Capture(e);
 							}
 							finally
 							{

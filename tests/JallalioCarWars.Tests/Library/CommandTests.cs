@@ -75,5 +75,12 @@ public class CommandTests
         lazy.SetRefresh(null);
         lazy.Reset();
         Assert.False(lazy.HasValue);
+
+        var failing = Prop.Create<string>(() => Task.FromException<string>(new InvalidOperationException()));
+        var idle = new TaskCompletionSource();
+        failing.PropertyChanged += (_, e) => { if (e.PropertyName == "IsBusy" && !failing.IsBusy) idle.TrySetResult(); };
+        Assert.Null(failing.Value);
+        await idle.Task;
+        Assert.Throws<InvalidOperationException>(() => failing.Value);
     }
 }
