@@ -44,21 +44,23 @@ namespace Jallalio
 		public async Task WaitAsync()
 		{
 			var now = DateTime.UtcNow;
+			var wait = TimeSpan.Zero;
 
-			History.Enqueue(now);
-
-			// Once more entries than RequestsPerInterval are queued, the oldest is dropped; if it
-			// is younger than Interval the caller waits out the rest, so with 2/00:00:10 a third
-			// call 4 s after the first waits 6 s.
-			if (History.Count > RequestsPerInterval
-				&& History.TryDequeue(out var oldest)
-				&& (now - oldest) is { } diff
-				&& diff < Interval)
+			// Once RequestsPerInterval entries are queued, the oldest is dropped; if it is younger
+			// than Interval the caller waits out the rest, so with 2/00:00:10 a third call 4 s
+			// after the first waits 6 s. Each caller queues the time it goes ahead, not the time it
+			// called, so callers waiting at once are spaced out: a fifth call at 4 s goes 10 s
+			// after the third.
+			lock (History)
 			{
-				await Task.Delay(Interval - diff);
-				History.Enqueue(DateTime.UtcNow);
-				History.TryDequeue(out _);
+				if (History.Count >= RequestsPerInterval
+					&& History.TryDequeue(out var oldest)
+					&& (now - oldest) is { } diff
+					&& diff < Interval)
+					wait = Interval - diff;
+				History.Enqueue(now + wait);
 			}
+			await Task.Delay(wait);
 		}
 
 		public override string ToString() => $"{RequestsPerInterval}/{Interval}";

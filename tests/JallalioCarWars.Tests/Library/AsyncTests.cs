@@ -28,8 +28,13 @@ public class AsyncTests
         var watch = Stopwatch.StartNew();
         Assert.True(limiter.WaitAsync().IsCompleted);
         Assert.True(limiter.WaitAsync().IsCompleted);
-        await limiter.WaitAsync();
+        var third = limiter.WaitAsync();
+        var fourth = limiter.WaitAsync();
+        var fifth = limiter.WaitAsync();
+        await Task.WhenAll(third, fourth);
         Assert.True(watch.ElapsedMilliseconds >= 280);
+        await fifth;    // the third and fourth went at the end of the window, so the fifth waits a window more
+        Assert.True(watch.ElapsedMilliseconds >= 580);
     }
 
     [Fact]
