@@ -23,8 +23,8 @@ public class CollectionEqualityComparer<T, TElement> : EqualityComparer<T> where
 
     public override int GetHashCode(T obj)
     {
-        // Uses the collection's own hash, not its contents. Collections that are equal here can
-        // therefore hash differently, so this is unsuitable as a dictionary key comparer.
-        return obj.GetHashCode();
+        // The element hashes are summed, so the order does not count and collections that are
+        // equal here hash alike.
+        return obj.Aggregate(0, (hash, o) => hash + (o is null ? 0 : (Comparer ?? EqualityComparer<TElement>.Default).GetHashCode(o)));
     }
 }

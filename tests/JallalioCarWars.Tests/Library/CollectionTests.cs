@@ -19,6 +19,7 @@ public class CollectionTests
         Assert.True(new[] { 1, 2, 2, (int?)null }.UnorderedEquals(new int?[] { 2, null, 1, 2 }));
         Assert.False(new[] { 1, 1, 2 }.UnorderedEquals(new[] { 1, 2, 2 }));
         Assert.False(new[] { 1 }.UnorderedEquals(null));
+        Assert.Contains(new[] { 2, 1, 2 }, new HashSet<int[]>(CollectionEqualityComparer<int[], int>.Instance) { new[] { 1, 2, 2 } });
     }
 
     [Fact]
