@@ -68,8 +68,9 @@ namespace Jallalio
             var sortedItems = @this.OrderBy(keySelector).ToList();
             for (int i = 0; i < sortedItems.Count; i++)
             {
-                // IndexOf rescans the list for every item, so the cost is quadratic in the count.
-                @this.Move(@this.IndexOf(sortedItems[i]), i);
+                // The search starts at i, so an equal item already placed before i stays there.
+                // It rescans the list for every item, so the cost is quadratic in the count.
+                @this.Move(@this.Skip(i).FirstIndex(o => EqualityComparer<TSource>.Default.Equals(o, sortedItems[i])) + i, i);
             }
         }
 

@@ -82,6 +82,10 @@ public class CollectionTests
 
         var sorted = new SortedObservableCollection<int>(new[] { 1, 3, 5 }) { 4, 0, 9, 3 };
         Assert.Equal(new[] { 0, 1, 3, 4, 5, 9 }, sorted);
+
+        var numbers = new System.Collections.ObjectModel.ObservableCollection<int> { 2, 1, 2, 1 };
+        numbers.Sort(o => o);
+        Assert.Equal(new[] { 1, 1, 2, 2 }, numbers);
     }
 
     [Fact]
