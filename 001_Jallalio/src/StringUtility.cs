@@ -1249,13 +1249,13 @@ namespace Jallalio
             string[] result = RegexCsvFieldSeparators.Value.Split( @this );
             for ( int i = 0; i < result.Length; i++ )
             {
-                // Doubled quotes are collapsed before the surrounding quotes are stripped. A field
-                // that is just "" becomes a single quote and is left as it is.
-                result[ i ] = result[ i ].Replace( "\"\"", "\"" );
+                // The surrounding quotes are stripped before doubled quotes are collapsed, so ""
+                // decodes to an empty field and """" to a single quote.
                 if ( result[ i ].StartsWith( "\"" ) && result[ i ].EndsWith( "\"" ) )
                     result[ i ] = result[ i ].Substring( 1, result[ i ].Length - 2 );
                 else if ( result[ i ].StartsWith( ",\"" ) && result[ i ].EndsWith( "\"" ) )
                     result[ i ] = result[ i ].Substring( 2, result[ i ].Length - 3 );
+                result[ i ] = result[ i ].Replace( "\"\"", "\"" );
             }
 
             return result;

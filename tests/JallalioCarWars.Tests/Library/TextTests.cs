@@ -24,6 +24,7 @@ public class TextTests
         var record = new[] { "plain", "say \"hi\"", "a,b", "" };
         Assert.Equal("plain,\"say \"\"hi\"\"\",\"a,b\",", StringUtility.CsvEncode(record));
         Assert.Equal(record, StringUtility.CsvEncode(record).CsvDecode());
+        Assert.Equal(new[] { "a", "", "\"" }, "a,\"\",\"\"\"\"".CsvDecode());
 
         var text = "tab\there \"quoted\" \\ back\n";
         Assert.Equal("\"tab\\there \\\"quoted\\\" \\\\ back\\n\"", text.ToLiteral());
