@@ -60,7 +60,9 @@ namespace Jallalio
         {
             get
             {
-                var days = (End.Day >= Start.Day) ? (End.Day - Start.Day) : Math.Max(0, (End.FirstDayOfMonth() - End.FirstDayOfMonth(-1)).Days - Start.Day) + End.Day;
+                // On the same day of the month, an earlier time of day has not yet ended the month
+                // that Months counts one less, so the days are counted across it.
+                var days = (End.Day > Start.Day || End.Day == Start.Day && End.TimeOfDay >= Start.TimeOfDay) ? (End.Day - Start.Day) : Math.Max(0, (End.FirstDayOfMonth() - End.FirstDayOfMonth(-1)).Days - Start.Day) + End.Day;
                 if (days > 0)
                 {
                     if (End.TimeOfDay < Start.TimeOfDay)

@@ -43,7 +43,7 @@ public class DateTests
         var range = new DateTimeRange(new DateTime(2023, 11, 10, 12, 0, 0), new DateTime(2025, 2, 5, 12, 0, 0));
         Assert.Equal((1, 2, 26), (range.Years, range.Months, range.Days));
         var early = new DateTimeRange(new DateTime(2023, 3, 7, 12, 0, 0), new DateTime(2024, 3, 7, 11, 0, 0));
-        Assert.Equal((0, 11, 0), (early.Years, early.Months, early.Days));
+        Assert.Equal((0, 11, 28), (early.Years, early.Months, early.Days));
         var spring = new DateTimeRange(new DateTime(2024, 3, 15), new DateTime(2024, 5, 10));
         Assert.Equal((0, 1, 25), (spring.Years, spring.Months, spring.Days));
 
