@@ -119,13 +119,14 @@ namespace Jallalio
 				yield return value;
 			}
 		}
-		private IEnumerable<IEnumerable<T>> CreateSample(byte n, byte depth)
+		private IEnumerable<IEnumerable<T>> CreateSample(byte n, int depth)
 		{
 			if (n > 0)
 			{
-				// Without replacement, level depth skips the first depth elements of the set.
-				foreach (var outer in Set.Skip(WithReplacement ? 0 : depth))
-					foreach (var inner in CreateSample((byte)(n - 1), (byte)(depth + 1)))
+				// Without replacement, each level starts after the element taken by the level above,
+				// so {a,b,c} with n 2 gives ab, ac, bc.
+				foreach (var (outer, index) in Set.Select((o, i) => (o, i)).Skip(WithReplacement ? 0 : depth))
+					foreach (var inner in CreateSample((byte)(n - 1), index + 1))
 						yield return Prepend(outer, inner);
 			}
 			else

@@ -20,7 +20,7 @@ public class MathTests
         Assert.Equal(new[] { "ab", "ac", "bc" }, "abc".SampleSpace(2).Select(o => string.Concat(o)));
         Assert.Equal(new[] { "abc", "acb", "bac", "bca", "cab", "cba" }, "abc".GetPermutations().Select(o => string.Concat(o)).Order());
         Assert.Equal(new[] { "aa", "ab", "ba", "bb" }, "ab".CreateProbability().SampleSpace(2).Select(o => string.Concat(o)));
-        Assert.Equal(new[] { "ab", "bb" }, "ab".CreateProbability(false).SampleSpace(2).Select(o => string.Concat(o)));
+        Assert.Equal(new[] { "ab", "ac", "bc" }, "abc".CreateProbability(false).SampleSpace(2).Select(o => string.Concat(o)));
     }
 
     [Fact]
