@@ -1,3 +1,4 @@
+using System.Diagnostics.Tracing;
 using Jallalio.Diagnostics;
 using Microsoft.Extensions.Logging;
 
@@ -14,6 +15,12 @@ public class DiagnosticsTests
             Add($"{logLevel} {formatter(state, exception)}");
     }
 
+    private class Listener : EventListener
+    {
+        public List<EventWrittenEventArgs> Events { get; } = new();
+        protected override void OnEventWritten(EventWrittenEventArgs eventData) => Events.Add(eventData);
+    }
+
     [Fact]
     public void LoggerWritesCallerFileAndLine()
     {
@@ -25,6 +32,13 @@ public class DiagnosticsTests
         Assert.Equal($"Warning LoggerWritesCallerFileAndLine: low fuel [DiagnosticsTests.cs:{line}]", logger[0]);
         Assert.Matches(@"^Debug LoggerWritesCallerFileAndLine: turn /\d+ms/ \[DiagnosticsTests.cs:\d+\]$", logger[1]);
         Assert.EndsWith("\n###\n### Round 1\n###", logger[2]);
+
+        using var source = new DefaultEventSource();
+        using var listener = new Listener();
+        listener.EnableEvents(source, EventLevel.Verbose);
+        source.Trace("low fuel");
+        var traced = Assert.Single(listener.Events, o => o.EventId == 1);
+        Assert.Matches(@"^\d{5} low fuel$", Assert.IsType<string>(Assert.Single(traced.Payload!)));
     }
 
     [Fact]
