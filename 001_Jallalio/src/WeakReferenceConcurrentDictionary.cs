@@ -28,8 +28,9 @@ public class WeakReferenceConcurrentDictionary<TKey, TValue> : IReferenceConcurr
         {
             if (target.TryGetTarget(out value))
                 return true;
-            // Drops the dead entry so that a later TryAdd for this key can succeed.
-            Cache.TryRemove(key, out target);
+            // Drops the dead entry so that a later TryAdd for this key can succeed; a live value
+            // stored meanwhile under the key is kept.
+            Cache.TryRemove(KeyValuePair.Create(key, target));
         }
 
         value = default;
@@ -71,7 +72,7 @@ public class WeakReferenceConcurrentDictionary<TKey, TValue> : IReferenceConcurr
             var key = keys[i];
             if (Cache.TryGetValue(key, out var target))
                 if (!target.TryGetTarget(out var item) || item is null)
-                    Cache.TryRemove(key, out target);
+                    Cache.TryRemove(KeyValuePair.Create(key, target));
         }
 
         // Entries may die again immediately after this count is taken.
