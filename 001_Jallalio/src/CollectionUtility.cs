@@ -21,7 +21,7 @@ namespace Jallalio
             itemToString ??= o => o?.ToString();
             // Writes a count header, then one item per line. Items that are null, or whose
             // formatter returns null, print as "<NULL>".
-            return $"Count: {@this?.Count}{Environment.NewLine}{string.Join(Environment.NewLine, @this?.Select(o => itemToString?.Invoke(o) ?? "<NULL>"))}";
+            return $"Count: {@this?.Count}{Environment.NewLine}{string.Join(Environment.NewLine, @this?.Select(o => itemToString?.Invoke(o) ?? "<NULL>") ?? Enumerable.Empty<string>())}";
         }
 
         #endregion
@@ -81,14 +81,16 @@ namespace Jallalio
         /// <summary>
         /// Returns at once, before any item is added. The factory and the enumeration run on a
         /// thread-pool thread, and each Add is posted to the SynchronizationContext captured here,
-        /// so the collection is only changed on the calling context.
+        /// so the collection is only changed on the calling context. Without a context, as in a
+        /// console app, each Add is made on the thread-pool thread.
         /// </summary>
         public static void LoadChunks<T>(this ObservableCollection<T> @this, Func<IEnumerable<T>> items, CancellationToken cancellationToken = default)
         {
             var context = SynchronizationContext.Current;
             Task.Run(async () => await items().Do((item) =>
             {
-                context.Post((_) =>
+                if (context is null) @this.Add(item);
+                else context.Post((_) =>
                 {
                     @this.Add(item);
                 }, null);
@@ -103,7 +105,8 @@ namespace Jallalio
             var context = SynchronizationContext.Current;
             Task.Run(async () => await items.Do((item) =>
             {
-                context.Post((_) =>
+                if (context is null) @this.Add(item);
+                else context.Post((_) =>
                 {
                     @this.Add(item);
                 }, null);
