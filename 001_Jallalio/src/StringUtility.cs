@@ -919,7 +919,7 @@ namespace Jallalio
         public static string ToWhiteSpaceForNonAlphaNumeric( this string @this )
         {
             return Regex.Replace( @this, @"[^A-Za-z0-9]+", " ", RegexOptions.Compiled | RegexOptions.CultureInvariant )
-                .Trim( '-' );
+                .Trim( ' ' );
         }
 
         public static string ToUnique( this string @this, ICollection<string> items )
@@ -1169,7 +1169,7 @@ namespace Jallalio
         {
             // Runs of dashes or equals signs ending in '>' or '»', and standalone underscores,
             // become a spaced arrow.
-            return Regex.Replace( @this, @"((\s*\=*\-*(\p{Pd})*[\>|\xC2\xBB]+\s*)|(\s+_\s+)|(\s*_$))+", " → ",
+            return Regex.Replace( @this, @"((\s*\=*\-*(\p{Pd})*[\>\xBB]+\s*)|(\s+_\s+)|(\s*_$))+", " → ",
                 RegexOptions.Compiled | RegexOptions.CultureInvariant ).Trim();
         }
 
@@ -1526,7 +1526,7 @@ namespace Jallalio
             }
 
             if ( again )
-                result = result.ToUniqueStrings();
+                result = result.ToUniqueStrings( firstDuplicateFormat, additionalDuplicateFormat );
 
             return result;
         }
