@@ -95,7 +95,8 @@ namespace Jallalio
         /// <summary>
         /// Lines are written without newlines. Padding each one with spaces to a multiple of the
         /// width both wraps it and fills whole rows with the background colour. A 100-character
-        /// line at width 80 gets 60 spaces. TrimEnd also removes a '\r' left by the split.
+        /// line at width 80 gets 60 spaces, and an empty line a whole row. TrimEnd also removes a
+        /// '\r' left by the split.
         /// </summary>
         public static void WriteConsoleMessage(this string @this, ConsoleColor fg, ConsoleColor bg)
         {
@@ -108,7 +109,7 @@ namespace Jallalio
             {
                 Console.Write(line);
                 var mod = line.Length % width;
-                if (mod > 0)
+                if (mod > 0 || line.Length == 0)
                 {
                     Console.Write(new string(' ', width - mod));
                 }

@@ -93,8 +93,9 @@ namespace Jallalio
 		{
 			var start = convert(Start);
 			var end = convert(End);
-			// The span times a value in [0,1) is truncated, so 10..20 with 0.75 gives 17.
-			return result(((end - start) * Static<System.Random>.Do(o => o.NextDouble()) is { } diff ? (long)diff : default) + start);
+			// The span plus one times a value in [0,1) is truncated, so 10..20 with 0.75 gives 18,
+			// and End can come out, as with the int overload.
+			return result(((end - start + 1) * Static<System.Random>.Do(o => o.NextDouble()) is { } diff ? (long)diff : default) + start);
 		}
 
 

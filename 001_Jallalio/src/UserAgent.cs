@@ -20,7 +20,7 @@ public static class UserAgent
         static string version(Assembly assembly) =>
             null
             ?? Safe.Invoke(() => assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion)
-            ?? Safe.Invoke(() => assembly.GetCustomAttribute<AssemblyVersionAttribute>()?.Version)
+            ?? Safe.Invoke(() => assembly.GetName().Version?.ToString())
             ?? "0.0.0.0"
             ;
 
