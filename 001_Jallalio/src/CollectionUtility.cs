@@ -21,7 +21,7 @@ namespace Jallalio
             itemToString ??= o => o?.ToString();
             // Writes a count header, then one item per line. Items that are null, or whose
             // formatter returns null, print as "<NULL>".
-            return $"Count: {@this?.Count}{Environment.NewLine}{string.Join(Environment.NewLine, @this?.Select(o => itemToString?.Invoke(o) ?? "<NULL>"))}";
+            return $"Count: {@this?.Count}{Environment.NewLine}{string.Join(Environment.NewLine, @this?.Select(o => itemToString?.Invoke(o) ?? "<NULL>") ?? Enumerable.Empty<string>())}";
         }
 
         #endregion
@@ -68,8 +68,9 @@ namespace Jallalio
             var sortedItems = @this.OrderBy(keySelector).ToList();
             for (int i = 0; i < sortedItems.Count; i++)
             {
-                // IndexOf rescans the list for every item, so the cost is quadratic in the count.
-                @this.Move(@this.IndexOf(sortedItems[i]), i);
+                // The search starts at i, so an equal item already placed before i stays there.
+                // It rescans the list for every item, so the cost is quadratic in the count.
+                @this.Move(@this.Skip(i).FirstIndex(o => EqualityComparer<TSource>.Default.Equals(o, sortedItems[i])) + i, i);
             }
         }
 
@@ -80,14 +81,16 @@ namespace Jallalio
         /// <summary>
         /// Returns at once, before any item is added. The factory and the enumeration run on a
         /// thread-pool thread, and each Add is posted to the SynchronizationContext captured here,
-        /// so the collection is only changed on the calling context.
+        /// so the collection is only changed on the calling context. Without a context, as in a
+        /// console app, each Add is made on the thread-pool thread.
         /// </summary>
         public static void LoadChunks<T>(this ObservableCollection<T> @this, Func<IEnumerable<T>> items, CancellationToken cancellationToken = default)
         {
             var context = SynchronizationContext.Current;
             Task.Run(async () => await items().Do((item) =>
             {
-                context.Post((_) =>
+                if (context is null) @this.Add(item);
+                else context.Post((_) =>
                 {
                     @this.Add(item);
                 }, null);
@@ -102,7 +105,8 @@ namespace Jallalio
             var context = SynchronizationContext.Current;
             Task.Run(async () => await items.Do((item) =>
             {
-                context.Post((_) =>
+                if (context is null) @this.Add(item);
+                else context.Post((_) =>
                 {
                     @this.Add(item);
                 }, null);

@@ -919,7 +919,7 @@ namespace Jallalio
         public static string ToWhiteSpaceForNonAlphaNumeric( this string @this )
         {
             return Regex.Replace( @this, @"[^A-Za-z0-9]+", " ", RegexOptions.Compiled | RegexOptions.CultureInvariant )
-                .Trim( '-' );
+                .Trim( ' ' );
         }
 
         public static string ToUnique( this string @this, ICollection<string> items )
@@ -1169,7 +1169,7 @@ namespace Jallalio
         {
             // Runs of dashes or equals signs ending in '>' or '»', and standalone underscores,
             // become a spaced arrow.
-            return Regex.Replace( @this, @"((\s*\=*\-*(\p{Pd})*[\>|\xC2\xBB]+\s*)|(\s+_\s+)|(\s*_$))+", " → ",
+            return Regex.Replace( @this, @"((\s*\=*\-*(\p{Pd})*[\>\xBB]+\s*)|(\s+_\s+)|(\s*_$))+", " → ",
                 RegexOptions.Compiled | RegexOptions.CultureInvariant ).Trim();
         }
 
@@ -1249,13 +1249,13 @@ namespace Jallalio
             string[] result = RegexCsvFieldSeparators.Value.Split( @this );
             for ( int i = 0; i < result.Length; i++ )
             {
-                // Doubled quotes are collapsed before the surrounding quotes are stripped. A field
-                // that is just "" becomes a single quote and is left as it is.
-                result[ i ] = result[ i ].Replace( "\"\"", "\"" );
+                // The surrounding quotes are stripped before doubled quotes are collapsed, so ""
+                // decodes to an empty field and """" to a single quote.
                 if ( result[ i ].StartsWith( "\"" ) && result[ i ].EndsWith( "\"" ) )
                     result[ i ] = result[ i ].Substring( 1, result[ i ].Length - 2 );
                 else if ( result[ i ].StartsWith( ",\"" ) && result[ i ].EndsWith( "\"" ) )
                     result[ i ] = result[ i ].Substring( 2, result[ i ].Length - 3 );
+                result[ i ] = result[ i ].Replace( "\"\"", "\"" );
             }
 
             return result;
@@ -1526,7 +1526,7 @@ namespace Jallalio
             }
 
             if ( again )
-                result = result.ToUniqueStrings();
+                result = result.ToUniqueStrings( firstDuplicateFormat, additionalDuplicateFormat );
 
             return result;
         }

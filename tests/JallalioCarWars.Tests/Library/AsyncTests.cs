@@ -28,8 +28,13 @@ public class AsyncTests
         var watch = Stopwatch.StartNew();
         Assert.True(limiter.WaitAsync().IsCompleted);
         Assert.True(limiter.WaitAsync().IsCompleted);
-        await limiter.WaitAsync();
+        var third = limiter.WaitAsync();
+        var fourth = limiter.WaitAsync();
+        var fifth = limiter.WaitAsync();
+        await Task.WhenAll(third, fourth);
         Assert.True(watch.ElapsedMilliseconds >= 280);
+        await fifth;    // the third and fourth went at the end of the window, so the fifth waits a window more
+        Assert.True(watch.ElapsedMilliseconds >= 580);
     }
 
     [Fact]
@@ -44,11 +49,15 @@ public class AsyncTests
         Assert.False(reset.WaitAsync().IsCompleted);
 
         var semaphore = new SemaphoreSlim(1, 1);
+        Task<IDisposable> next;
         using (var held = await semaphore.ObtainAsync())
         {
             Assert.NotNull(held);
-            Assert.Null(await semaphore.ObtainAsync());
+            next = semaphore.ObtainAsync();
+            Assert.False(next.IsCompleted);
         }
+        using (var second = await next)
+            Assert.NotNull(second);
         Assert.Equal(1, semaphore.CurrentCount);
 
         var log = new List<string>();
