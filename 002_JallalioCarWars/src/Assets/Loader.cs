@@ -26,11 +26,11 @@ namespace Jallalio.CarWars.Assets
 			var collection = new FontCollection();
 			LoadedFontFamilies = new Dictionary<string, FontFamily>
 			{
-				 { FontName.HackMonoRegular, collection.Add(new MemoryStream(LoadFontBytes(FontName.HackMonoRegular)), out var description) }
-				,{ FontName.HackRegular, collection.Add(new MemoryStream(LoadFontBytes(FontName.HackRegular)), out description) }
-				,{ FontName.OverpassRegular, collection.Add(new MemoryStream(LoadFontBytes(FontName.OverpassRegular)), out description) }
-				,{ FontName.OverpassMonoRegular, collection.Add(new MemoryStream(LoadFontBytes(FontName.OverpassMonoRegular)), out description) }
-				,{ FontName.OverpassMonoBold, collection.Add(new MemoryStream(LoadFontBytes(FontName.OverpassMonoBold)), out description) }
+				 { FontName.HackMonoRegular, collection.Add(LoadFont(FontName.HackMonoRegular), out var description) }
+				,{ FontName.HackRegular, collection.Add(LoadFont(FontName.HackRegular), out description) }
+				,{ FontName.OverpassRegular, collection.Add(LoadFont(FontName.OverpassRegular), out description) }
+				,{ FontName.OverpassMonoRegular, collection.Add(LoadFont(FontName.OverpassMonoRegular), out description) }
+				,{ FontName.OverpassMonoBold, collection.Add(LoadFont(FontName.OverpassMonoBold), out description) }
 			};
 			FontCollection = collection;
 		}
@@ -45,9 +45,10 @@ namespace Jallalio.CarWars.Assets
 		}
 
 		/// <summary>
-		/// Font files live in the Fonts subfolder of the embedded assets.
+		/// Font files live in the Fonts subfolder of the embedded assets. The font is read into memory,
+		/// so the resource stream is released at once.
 		/// </summary>
-		public static Stream LoadFont(string name) => LoadAsset("Fonts."+name);
+		public static Stream LoadFont(string name) => new MemoryStream(LoadFontBytes(name));
 
 		public static byte[] LoadBytes(string name)
 		{
