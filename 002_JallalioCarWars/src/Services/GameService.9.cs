@@ -160,9 +160,13 @@ public partial class GameService : Service, IDisposable
 		var rollRequest = RollRequest.Parse(isOutOfControl == false ? $"{Math.Abs((int) actor.Object.Dashboard.Speed)}y" : "");
 		rollRequest += extraDefense;
 
-		foreach (var u in actor.Object.State.Active()
+		// The active cards that defend this side against this weapon at this distance; the query is
+		// lazy, so each use below sees the cards still active then.
+		var defenseCards = actor.Object.State.Active()
 			.Select(o => (CardStatus: o.Value, Sides: o.Key, Rules: o.Value.Card.GetRules(RoundSequence.CombatDefense)))
-			.Where(o => (!o.Rules.IsSideSpecific || IsDefendSide(o.Sides, side)) && o.Rules.IsApplicableWeapon(weaponCard) && o.Rules.IsApplicableDistance(distance))
+			.Where(o => (!o.Rules.IsSideSpecific || IsDefendSide(o.Sides, side)) && o.Rules.IsApplicableWeapon(weaponCard) && o.Rules.IsApplicableDistance(distance));
+
+		foreach (var u in defenseCards
 			.Select(o => (o.CardStatus, o.Rules, ExtraDice: o.Rules.ExtraDefenseDiceOverride(actor.Object, side, weaponCard) ?? o.Rules.ExtraDefenseDice))
 			.Where(o => o.ExtraDice.TotalDice > 0)
 			.OrderBy(o => o.CardStatus.Card.Id))
@@ -187,11 +191,10 @@ public partial class GameService : Service, IDisposable
 			return RollResult.None;
 		}
 
-		// Defence rerolls come from the active cards that defend this side against this weapon at
-		// this distance, as the dice above; a single-use card is marked Used.
-		var allExtraResult = actor.Object.State.Active()
-			.Select(o => (CardStatus: o.Value, Sides: o.Key, Rules: o.Value.Card.GetRules(RoundSequence.CombatDefense)))
-			.Where(o => (!o.Rules.IsSideSpecific || IsDefendSide(o.Sides, side)) && o.Rules.IsApplicableWeapon(weaponCard) && o.Rules.IsApplicableDistance(distance) && o.Rules.ExtraReRolls > 0)
+		// Defence rerolls come from the same defending cards as the dice; a single-use card is
+		// marked Used.
+		var allExtraResult = defenseCards
+			.Where(o => o.Rules.ExtraReRolls > 0)
 			.Sum(o =>
 			{
 				o.CardStatus.Used = o.Rules.SingleUsePerRound;
