@@ -1,33 +1,33 @@
-// The 001 library, one line per purpose (L1-L9): each calls the library and prints what came back.
+// The Jallalio library, one line per purpose: each calls the library and prints what came back.
 using System.Xml.Linq;
 using Jallalio;
 using Jallalio.ComponentModel;
 using Jallalio.Diagnostics;
 using Jallalio.Input;
 
-// L1 collections and caching
+// collections and caching
 var cache = new SmartCache<string, string>();
 var cached = cache.GetOrAdd("car", () => "Interceptor");
-Console.WriteLine($"L1 collections: 2.To(5)=[{string.Join(",", 2.To(5))}] unordered [1,2,2]==[2,1,2]: {new[] { 1, 2, 2 }.UnorderedEquals(new[] { 2, 1, 2 })}, cache[car]={cached}");
+Console.WriteLine($"collections: 2.To(5)=[{string.Join(",", 2.To(5))}] unordered [1,2,2]==[2,1,2]: {new[] { 1, 2, 2 }.UnorderedEquals(new[] { 2, 1, 2 })}, cache[car]={cached}");
 
-// L2 reflection, attributes and enums
-Console.WriteLine($"L2 reflection: {typeof(Dictionary<string, List<int>>).ToFriendlyTypeName()}, {Gear.Second.ToText()} shown as \"{Gear.Second.ToDisplayValue()}\", ordered [{string.Join(",", Enum<Gear>.OrderedValues)}]");
+// reflection, attributes and enums
+Console.WriteLine($"reflection: {typeof(Dictionary<string, List<int>>).ToFriendlyTypeName()}, {Gear.Second.ToText()} shown as \"{Gear.Second.ToDisplayValue()}\", ordered [{string.Join(",", Enum<Gear>.OrderedValues)}]");
 
-// L3 text
+// text
 var sorted = new[] { "car10", "car2", "car1" }.Order(NaturalStringComparer.OrdinalIgnoreCase);
 var query = new Uri("https://example.invalid/cars?name=road%20hog&speed=60").ParseQueryString();
-Console.WriteLine($"L3 text: natural [{string.Join(",", sorted)}], \"{"hello road world".ToTitle()}\", query name={query["name"]}, crc8={"Jallalio".AsSpan().ToCrc8()}, name={Names.Get(0.5f)}");
+Console.WriteLine($"text: natural [{string.Join(",", sorted)}], \"{"hello road world".ToTitle()}\", query name={query["name"]}, crc8={"Jallalio".AsSpan().ToCrc8()}, name={Names.Get(0.5f)}");
 
-// L4 math, sequences and probability
+// math, sequences and probability
 var pairs = new[] { 'a', 'b', 'c' }.SampleSpace(2).Select(o => string.Concat(o));
-Console.WriteLine($"L4 math: fib [{string.Join(",", MathUtility.Fibonacci(6))}], 10 in chunks of 4: {10.BalancedChunkSize(4)}, [{string.Join(",", pairs)}], [1,5]^[3,9]=[{new Jallalio.Range<int>(1, 5).Intersect(new(3, 9)).Start},{new Jallalio.Range<int>(1, 5).Intersect(new(3, 9)).End}], next={Sequence.CreateInt32(41).Next()}");
+Console.WriteLine($"math: fib [{string.Join(",", MathUtility.Fibonacci(6))}], 10 in chunks of 4: {10.BalancedChunkSize(4)}, [{string.Join(",", pairs)}], [1,5]^[3,9]=[{new Jallalio.Range<int>(1, 5).Intersect(new(3, 9)).Start},{new Jallalio.Range<int>(1, 5).Intersect(new(3, 9)).End}], next={Sequence.CreateInt32(41).Next()}");
 
-// L5 date and time
+// date and time
 var when = new DateTime(2024, 3, 7, 10, 47, 0, DateTimeKind.Utc);
 var span = new DateTimeRange(new DateTime(2023, 11, 10), new DateTime(2025, 2, 5));
-Console.WriteLine($"L5 date: {when.ToIso8601()} id={when.ToDateId()} floor15={when.Floor(TimeSpan.FromMinutes(15)):HH:mm} basic round trip={when.ToBasicIso8601().FromShortIso8601()?.ToBasicIso8601()}, {span.Years}y {span.Months}m {span.Days}d");
+Console.WriteLine($"date: {when.ToIso8601()} id={when.ToDateId()} floor15={when.Floor(TimeSpan.FromMinutes(15)):HH:mm} basic round trip={when.ToBasicIso8601().FromShortIso8601()?.ToBasicIso8601()}, {span.Years}y {span.Months}m {span.Days}d");
 
-// L6 async and concurrency primitives
+// async and concurrency primitives
 var attempts = 0;
 var retried = Retry.Method(() => ++attempts < 3 ? throw new IOException("busy") : "done");
 var limiter = RateLimiter.Parse("2/00:00:00.2");
@@ -39,25 +39,25 @@ reset.Set();
 await reset.WaitAsync();
 var total = Locked.Create(new List<int>());
 await Task.WhenAll(Enumerable.Range(1, 4).Select(n => Task.Run(() => total.WithLock(o => o.Add(n)))));
-Console.WriteLine($"L6 async: retry {retried} after {attempts} attempts, 3 calls at {limiter} waited out the window: {(DateTime.UtcNow - started).TotalMilliseconds >= 190}, event set, locked sum={total.WithLock(o => o.Sum())}");
+Console.WriteLine($"async: retry {retried} after {attempts} attempts, 3 calls at {limiter} waited out the window: {(DateTime.UtcNow - started).TotalMilliseconds >= 190}, event set, locked sum={total.WithLock(o => o.Sum())}");
 
-// L7 JSON, XML, streams and files
+// JSON, XML, streams and files
 var json = new Car("Nomad", 60, null).ToJson();
 var xml = "<car xmlns:x=\"urn:x\" x:kind=\"van\"><name>Nomad</name></car>".CleanXml();
 var file = FileUtility.CreateTempFile("txt", "example");
 File.WriteAllText(file, "first\nsecond");
 var lines = new MemoryStream(FileUtility.ReadAllBytes(file)).EnumerateLines().ToArray();
 File.Delete(file);
-Console.WriteLine($"L7 json/xml/files: {json} -> {json.FromJson<Car>()}, {xml}, {Path.GetExtension(file)} file lines [{string.Join(",", lines)}]");
+Console.WriteLine($"json/xml/files: {json} -> {json.FromJson<Car>()}, {xml}, {Path.GetExtension(file)} file lines [{string.Join(",", lines)}]");
 
-// L8 diagnostics, logging and console
+// diagnostics, logging and console
 var elapsed = TimeSpan.Zero;
 using (new DiagnosticsTimer(o => elapsed = o))
     Thread.Sleep(5);
 var error = new InvalidOperationException("", new IOException("disk")).SetErrorCode(42);
-Console.WriteLine($"L8 diagnostics: timer >= 5 ms {elapsed.TotalMilliseconds >= 5}, \"{error.GetSimpleMessage()}\" code {error.GetErrorCode()} inner {error.InnerExceptions().Count()}, {Inspector.ToString(new[] { 1, 2 }).Replace(Environment.NewLine, " ").Replace("\t", "")}, text on Blue: {ConsoleColor.Blue.ToTextForegroundColor()}, complement {ConsoleColor.Blue.ToComplementary()}");
+Console.WriteLine($"diagnostics: timer >= 5 ms {elapsed.TotalMilliseconds >= 5}, \"{error.GetSimpleMessage()}\" code {error.GetErrorCode()} inner {error.InnerExceptions().Count()}, {Inspector.ToString(new[] { 1, 2 }).Replace(Environment.NewLine, " ").Replace("\t", "")}, text on Blue: {ConsoleColor.Blue.ToTextForegroundColor()}, complement {ConsoleColor.Blue.ToComplementary()}");
 
-// L9 commands and property-change objects
+// commands and property-change objects
 var presses = 0;
 var command = Command.Create(() => presses++);
 await command.ExecuteAsync();
@@ -67,7 +67,7 @@ property.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
 property.Value = 5;
 property.Value = 5;
 var response = new Response<int> { Data = property.Value, Message = "ok" };
-Console.WriteLine($"L9 commands: pressed {presses}, can execute {command.CanExecute(null)}, changes [{string.Join(",", changed)}], response {response.Data} {response.Message}");
+Console.WriteLine($"commands: pressed {presses}, can execute {command.CanExecute(null)}, changes [{string.Join(",", changed)}], response {response.Data} {response.Message}");
 
 record Car(string Name, int Speed, int? Armor);
 

@@ -2,7 +2,7 @@ using System.Diagnostics;
 
 namespace Jallalio.CarWars.Tests.Library;
 
-// L6 async and concurrency primitives
+// async and concurrency primitives
 public class AsyncTests
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Collections.Specialized;
 
 namespace Jallalio.CarWars.Tests.Library;
 
-// L1 collections and caching
+// collections and caching
 public class CollectionTests
 {
     [Fact]

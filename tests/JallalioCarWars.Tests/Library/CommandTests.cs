@@ -4,7 +4,7 @@ using Jallalio.Input;
 
 namespace Jallalio.CarWars.Tests.Library;
 
-// L9 commands and property-change objects
+// commands and property-change objects
 public class CommandTests
 {
     [Fact]

@@ -1,6 +1,6 @@
 namespace Jallalio.CarWars.Tests.Library;
 
-// L5 date and time
+// date and time
 public class DateTests
 {
     private static readonly DateTime When = new(2024, 3, 7, 10, 47, 30, DateTimeKind.Utc);

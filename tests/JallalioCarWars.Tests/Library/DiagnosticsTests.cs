@@ -4,7 +4,7 @@ using Microsoft.Extensions.Logging;
 
 namespace Jallalio.CarWars.Tests.Library;
 
-// L8 diagnostics, logging and console
+// diagnostics, logging and console
 public class DiagnosticsTests
 {
     private class Logger : List<string>, ILogger

@@ -2,7 +2,7 @@ using System.Xml.Linq;
 
 namespace Jallalio.CarWars.Tests.Library;
 
-// L7 JSON, XML, streams and files
+// JSON, XML, streams and files
 public class IoTests
 {
     public record Car(string Name, int Speed, int? Armor);

@@ -2,10 +2,10 @@ using System.Collections;
 
 namespace Jallalio.CarWars.Tests.Library;
 
-// L4 math, sequences and probability
+// math, sequences and probability
 public class MathTests
 {
-    // 002 has its own Jallalio.MathUtility, so the library's plain statics are reached through its assembly.
+    // The program has its own Jallalio.MathUtility, so the library's plain statics are reached through its assembly.
     private static IEnumerable Sequence(string name, int count) =>
         (IEnumerable)typeof(Jallalio.Sequence).Assembly.GetType("Jallalio.MathUtility")!.GetMethod(name)!.Invoke(null, [count])!;
 

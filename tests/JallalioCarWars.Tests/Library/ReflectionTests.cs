@@ -1,6 +1,6 @@
 namespace Jallalio.CarWars.Tests.Library;
 
-// L2 reflection, attributes and enums
+// reflection, attributes and enums
 public class ReflectionTests
 {
     [Flags]

@@ -1,6 +1,6 @@
 namespace Jallalio.CarWars.Tests.Library;
 
-// L3 text
+// text
 public class TextTests
 {
     [Fact]
