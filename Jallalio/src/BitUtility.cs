@@ -72,8 +72,8 @@ public static class BitUtility
         return @this.Skip(1).Aggregate(new BitArray(@this.FirstOrDefault() ?? new BitArray(0)), (a, o) => a.And(o));
     }
 
-    public static bool IsAll(this BitArray array, bool @this) => array.Cast<bool>().All(o => o == @this);
-    public static bool IsAny(this BitArray array, bool @this) => array.Cast<bool>().Any(o => o == @this);
+    public static bool IsAll(this BitArray @this, bool value) => @this.Cast<bool>().All(o => o == value);
+    public static bool IsAny(this BitArray @this, bool value) => @this.Cast<bool>().Any(o => o == value);
 
     /// <summary>
     /// True only when every bit of value is set; value 0 is always true.
