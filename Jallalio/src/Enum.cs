@@ -52,7 +52,7 @@ public static class Enum<[DynamicallyAccessedMembers(DynamicallyAccessedMemberTy
 
         // Values without an Order attribute sort as order 0, with ties broken by their underlying
         // value.
-        OrderedValues = attributes.Keys.Cast<TEnum>().OrderBy(o => attributes[o].OrderAttribute?.Order ?? 0).ThenBy(o => o).ToArray();
+        OrderedValues = attributes.Keys.OrderBy(o => attributes[o].OrderAttribute?.Order ?? 0).ThenBy(o => o).ToArray();
         OrderCache = new Lazy<IReadOnlyDictionary<TEnum, int>>(() => OrderedValues.Indexed().ToDictionary(o => o.Value, o => o.Index));
         // Only values that carry the attribute are keys, so lookups for the others must use
         // TryGetValue.

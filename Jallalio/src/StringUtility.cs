@@ -306,17 +306,15 @@ namespace Jallalio
 
         public static string RemoveTrackPrefix( this string @this, bool useCommonPrefix, int trackNumber )
         {
-            @this = Regex.Replace( @this, useCommonPrefix ? RegexCommonTrackPrefix : RegexGenericTrackPrefix, "",
+            return Regex.Replace( @this, useCommonPrefix ? RegexCommonTrackPrefix : RegexGenericTrackPrefix, "",
                 RegexOptions.Compiled | RegexOptions.CultureInvariant );
-            return @this;
         }
 
         public static string NewLineBetweenWords( this string @this )
         {
             // A line break replaces whitespace only after a run of at least four non-space
             // characters, so short words stay joined to the next one.
-            @this = Regex.Replace( @this, @"(?<=\S{4})\s+", Environment.NewLine, RegexOptions.Compiled | RegexOptions.CultureInvariant );
-            return @this;
+            return Regex.Replace( @this, @"(?<=\S{4})\s+", Environment.NewLine, RegexOptions.Compiled | RegexOptions.CultureInvariant );
         }
 
         public static string RemoveAnyPrefix( this string @this, StringComparison comparison, params string[] prefixes )
@@ -704,9 +702,8 @@ namespace Jallalio
             // These alternatives cover byte sequences and replacement characters that appear when
             // quotes are decoded with the wrong encoding. Each run of them is replaced with one
             // apostrophe.
-            @this = Regex.Replace( @this, @"((\xC3\x82|\xC2\x92|\xC3\x83|\xC2\x83|\xC2\x82|\xEF\xBF\xBD|\uFFFD)+)", "'",
+            return Regex.Replace( @this, @"((\xC3\x82|\xC2\x92|\xC3\x83|\xC2\x83|\xC2\x82|\xEF\xBF\xBD|\uFFFD)+)", "'",
                 RegexOptions.Compiled | RegexOptions.CultureInvariant );
-            return @this;
         }
 
         public static string RemoveShnToolOutput( this string @this )
@@ -719,10 +716,9 @@ namespace Jallalio
             // "shntool result .flac"
             // "shntool length expanded size cdr .ape"
             // "shntool info .ape"
-            @this = Regex.Replace( @this,
+            return Regex.Replace( @this,
                 @"((\s|\r|\n)*)((shntool\s+(output|result|info|len))|(length\s+expanded\s+size\s+cdr\s+))((.|\r|\n)*)\(.*\d+\s+files.*\)((\s|\r|\n)*)",
                 Environment.NewLine + Environment.NewLine, options );
-            return @this;
         }
 
         public static string RemoveFlacFingerprints( this string @this )
@@ -1201,13 +1197,12 @@ namespace Jallalio
 
         public static string GetQueryStringValue( this string @this, string name )
         {
-            var value = (string) null;
             if ( !string.IsNullOrEmpty( @this ) )
                 foreach ( Match match in RegexQueryStringNameValuePair.Value.Matches( @this ) )
                     if ( Uri.UnescapeDataString( match.Groups[ "name" ].Value ) == name )
                         return Uri.UnescapeDataString( match.Groups[ "value" ].Value );
 
-            return value;
+            return null;
         }
 
         public static Uri ToUri( this string @this, UriKind uriKind = UriKind.RelativeOrAbsolute )

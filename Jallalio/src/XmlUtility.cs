@@ -32,7 +32,6 @@ public static class XmlUtility
         // Throws XmlException on malformed input.
         var xml = XDocument.Parse(@this);
         xml.RemoveAdditionalNamespaceAttributes();
-        var value = xml.ToString(SaveOptions.DisableFormatting);
-        return value;
+        return xml.ToString(SaveOptions.DisableFormatting);
     }
 }
