@@ -455,10 +455,10 @@ public static class DateTimeUtility
 
     public static bool IsDuringUnofficalSummerTime(this DateTime @this)
     {
-        var start = @this.Year;
+        var year = @this.Year;
         // The window runs from the Saturday before Memorial Day up to, but not including, the day
         // after Labor Day.
-        return @this.IsBetween(start.ToMemorialDayOfYear().AddDays(-2), start.ToLaborDayOfYear().AddDays(1), inclusiveStart: true, inclusiveEnd: false);
+        return @this.IsBetween(year.ToMemorialDayOfYear().AddDays(-2), year.ToLaborDayOfYear().AddDays(1), inclusiveStart: true, inclusiveEnd: false);
     }
 
     public static DateTime ToRandomDayOfYear(this int @this)

@@ -35,10 +35,10 @@ public static class EnumerableUtility
 		// Splits "k1 = v1, k2 = v2" on " = ", then cuts each middle chunk at its last ", " so a
 		// value ends there and the next key begins.
 		var items = @this.Split(new[] { " = " }, StringSplitOptions.RemoveEmptyEntries);
-		return items.Select((o, ai) =>
+		return items.Select((o, index) =>
 		{
 			// The last chunk holds only the final value, so it is not cut.
-			if (ai >= items.Length - 1)
+			if (index >= items.Length - 1)
 				return new[] { o };
 			var i = o.LastIndexOf(", ");
 			// A comma at index 0 is not treated as a separator, keeping the chunk whole.

@@ -84,7 +84,7 @@ public static class ObjectUtility
 	public static T? ToTarget<T>(this WeakReference<T> @this) where T : class
 	{
 		// Null once the target has been collected.
-		return @this.TryGetTarget(out var i) ? i : default;
+		return @this.TryGetTarget(out var target) ? target : default;
 	}
 
 	/// <summary>
@@ -123,17 +123,17 @@ public static class ObjectUtility
 	/// </summary>
 	public static TValue? TryGet<T, TValue>(this T @this, TryGetFunc<T, TValue?> tryGet, TValue? @default)
 	{
-		return tryGet(@this, out var i) ? i : @default;
+		return tryGet(@this, out var value) ? value : @default;
 	}
 	public static TResult? TryGet<T, TValue, TResult>(this T @this, TryGetFunc<T, TValue?> tryGet, TResult? @default) where TResult : TValue
 	{
-		return tryGet(@this, out var i) ? (TResult?)i : @default;
+		return tryGet(@this, out var value) ? (TResult?)value : @default;
 	}
 	/// <summary>
 	/// The fallback factory runs only on failure.
 	/// </summary>
 	public static TValue? TryGet<T, TValue>(this T @this, TryGetFunc<T, TValue?> tryGet, Func<TValue?> @default)
 	{
-		return tryGet(@this, out var i) ? i : @default();
+		return tryGet(@this, out var value) ? value : @default();
 	}
 }

@@ -8,8 +8,8 @@ namespace Jallalio
 	{
 		public static IEnumerable<Range<uint>> Chunk(this Range<uint> @this, uint chunkSize)
 		{
-			for (var count = @this.Start; count <= @this.End; count += chunkSize)
-				yield return new(count, count + Math.Min(@this.End - count + 1, chunkSize) - 1);
+			for (var start = @this.Start; start <= @this.End; start += chunkSize)
+				yield return new(start, start + Math.Min(@this.End - start + 1, chunkSize) - 1);
 		}
 	}
 
