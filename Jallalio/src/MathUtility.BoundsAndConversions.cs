@@ -47,14 +47,14 @@ public static partial class MathUtility
 		if (places > 28)
 			throw new ArgumentOutOfRangeException(nameof(places), "Value must be in range 0-28.");
 
-		var i = Math.Truncate(@this);
+		var whole = Math.Truncate(@this);
 
 		if (places is 0)
-			return i;
+			return whole;
 
 		// Built from a double power, which is exact for these powers of ten.
-		var j = (decimal)Math.Pow(10, places);
+		var scale = (decimal)Math.Pow(10, places);
 
-		return i + Math.Truncate((@this - i) * j) / j;
+		return whole + Math.Truncate((@this - whole) * scale) / scale;
 	}
 }

@@ -31,16 +31,16 @@ public static partial class MathUtility
 	}
 	public static int BalancedChunkSize(this int @this, int max)
 	{
-		var x = max;
+		var size = max;
 
-		var r = @this.DivRoundedUp(max);
+		var chunks = @this.DivRoundedUp(max);
 
 		// Shrinks the chunk while the number of chunks stays the same, e.g. 10 items with max 4
 		// needs 3 chunks and ends at 4; 9 items with max 4 ends at 3.
-		while (@this % x > 0 && @this.DivRoundedUp(x - 1) <= r)
-			x -= 1;
+		while (@this % size > 0 && @this.DivRoundedUp(size - 1) <= chunks)
+			size -= 1;
 
-		return x;
+		return size;
 	}
 
 	public static int DivRoundedUp(this int @this, int divisor)
