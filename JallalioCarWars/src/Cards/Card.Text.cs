@@ -10,7 +10,7 @@ partial class Card {
 		public const string DoesNotAffectSidearms = "This does not affect sidearms.";
 		
 		/// <summary>
-		/// Identical to the free-copy line printed in detailed cards; keep both in step.
+		/// The free-copy line printed in detailed cards.
 		/// </summary>
 		public const string AdditionalEquip = "*Take and equip a second copy of this for free.";
 		public const string Turret = "Place in your crew area. This is considered equipped to all firing arcs.";

@@ -45,7 +45,7 @@ partial class Card {
 		IEnumerable<string> GetBodyText() {
 			if (detail) {
 				if (FreeAdditional > 0) {
-					foreach (var item in StringUtility.WrapLines("*Take and equip a second copy of this for free.", CardWidth - 2)) {
+					foreach (var item in StringUtility.WrapLines(Text.AdditionalEquip, CardWidth - 2)) {
 						yield return item;
 					}
 					
