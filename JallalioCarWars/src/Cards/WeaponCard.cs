@@ -80,8 +80,8 @@ namespace Jallalio.CarWars.Cards
             plus = AttackPlus.Sum() + extra.Sum();
             // The tire bonus comes from matching the card's exact body text, so any change to that
             // wording drops the bonus from the stats.
-            if (BodyText?.Any(o => o.EqualsAny("When attacking with this, add 1 [T] tires.")) ?? false) { plus += 1; }
-            if (BodyText?.Any(o => o.EqualsAny("When attacking with this, add 2 [T] tires.")) ?? false) { plus += 2; }
+            if (BodyText?.Any(o => o.EqualsAny(Text.AddOneTireDamage)) ?? false) { plus += 1; }
+            if (BodyText?.Any(o => o.EqualsAny(Text.AddTwoTireDamage)) ?? false) { plus += 2; }
             // Wrenches only count toward damage when the card names a wrench damage type.
             damageDice = (WrenchDamage == null) ? roll.Hit : roll.HitOrWrench;
 
