@@ -19,9 +19,8 @@ public class ActiveCamouflage : Card
 			Text = [BodyText[0]],
 			ExtraDefenseDiceOverride = (Car car, Sides side, WeaponCard _) =>
 			{
-				// The armor value is cast to byte before comparing, so a side at zero armor gets
-				// no extra die. A null result means no extra defense dice.
-				if ((byte)car.Dashboard.Armor[side] < 1)
+				// A side at zero armor gets no extra die. A null result means no extra defense dice.
+				if (car.Dashboard.Armor[side] < ArmorLevel.One)
 				{
 					return null;
 				}

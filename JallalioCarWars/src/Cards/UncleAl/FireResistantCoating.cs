@@ -20,7 +20,7 @@ public class FireResistantCoating : Card
 			{
 				// The armor check runs before the weapon check, so even a FIRE attack on a bare
 				// side gets nothing.
-				if ((byte)car.Dashboard.Armor[side] < 1)
+				if (car.Dashboard.Armor[side] < ArmorLevel.One)
 				{
 					return null;
 				}

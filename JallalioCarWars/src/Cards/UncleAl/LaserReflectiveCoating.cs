@@ -20,7 +20,7 @@ protected override RuleResult GetRules(RoundSequence phase) => phase switch
 		ExtraDefenseDiceOverride = (Car car, Sides side, WeaponCard weaponCard) =>
 		{
 			// The same zero-armor rule as the other coatings; a null result means no extra dice.
-			if ((byte)car.Dashboard.Armor[side] < 1)
+			if (car.Dashboard.Armor[side] < ArmorLevel.One)
 			{
 				return null;
 			}
