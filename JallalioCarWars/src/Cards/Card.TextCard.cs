@@ -73,7 +73,7 @@ partial class Card {
 		}
 		
 		[SuppressMessage("Style", "IDE0057", Justification = "Stylistic preference.")]
-		IEnumerable<string> Lines() {
+		IEnumerable<string> LinesHeader() {
 			// With a surname, the surname goes on the first line and the name on the second.
 			var surname = Surname?.X(_ => Abbreviate(Name).ToUpperTitle());
 			
@@ -192,17 +192,17 @@ partial class Card {
 		}
 		
 		var bodyText = GetBodyText().ToArray();
-		var lines = Lines().ToArray();
+		var linesHeader = LinesHeader().ToArray();
 		var linesFooter = LinesFooter().ToArray();
 		
-		var length = bodyText.Length + lines.Length + linesFooter.Length;
+		var length = bodyText.Length + linesHeader.Length + linesFooter.Length;
 		
 		// Blank padding is split above and below the body to centre it in 20 lines; it is zero
 		// when the content overflows, and then the card grows taller.
 		var top = detail ? Math.Max(0, (CardHeight - length) / 2) : 0;
 		var end = detail ? Math.Max(0, CardHeight - length - top) : 0;
 		
-		var buffer = lines
+		var buffer = linesHeader
 			.Concat(Enumerable.Repeat(string.Empty, top))
 			.Concat(bodyText)
 			.Concat(Enumerable.Repeat(string.Empty, end))
