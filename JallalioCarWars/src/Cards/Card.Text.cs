@@ -1,214 +1,55 @@
-using System.Diagnostics.CodeAnalysis;
-using Jallalio.CarWars.Rules;
-
 namespace Jallalio.CarWars.Cards;
 
 partial class Card {
 	/// <summary>
-	/// Every rendered line is padded or cut to exactly 25 characters; body text wraps at 23.
+	/// Shared rule strings; IsTwoWrenchResultOneDamage and IsReRollTwoAttack match body text
+	/// against these exactly, so editing one changes those checks.
 	/// </summary>
-	private const int CardWidth = 25;
-	private const int CardHeight = 20;
-	
-	private static IReadOnlyDictionary<string, string> Abbreviations { get; } = new Dictionary<string, string> {
-		{ "Standard Recoilless", "Std. Recoilless" },
-	};
-	
-	private static string UnknownCardCode { get; } = new string('_', 4);
-	
-	public static Card Unknown { get; } = new UnknownCard();
-	
-	/// <summary>
-	/// The card back is the 25 by 20 License.AsciiCard; without detail only its four title rows,
-	/// the height of a header card.
-	/// </summary>
-	public static string ToTextBack(bool detail) => detail ? License.AsciiCard : License.AsciiCard.SplitSingleLineBreak()[5..9].Join();
-	
-	/// <summary>
-	/// Shortens long names so they fit the card width.
-	/// </summary>
-	private static string? Abbreviate(string? value) {
-		if (value is not null) {
-			foreach (var item in Abbreviations) {
-				value = value.Replace(item.Key, item.Value);
-			}
-		}
+	public static class Text {
+		// Weapon.
+		public const string DoesNotAffectSidearms = "This does not affect sidearms.";
 		
-		return value;
-	}
-	
-	private string ToTextCardContent(bool detail, TechDisplay tech, bool code) {
-		if (Id == Id<Card>.None) {
-			return ToTextBack(detail);
-		}
+		/// <summary>
+		/// The free-copy line printed in detailed cards.
+		/// </summary>
+		public const string AdditionalEquip = "*Take and equip a second copy of this for free.";
+		public const string Turret = "Place in your crew area. This is considered equipped to all firing arcs.";
+		public const string ReRollTwoDice = "When attacking with this weapon, you may re-roll 2 dice.";
+		public const string AceForReRollDie = "You may pay [A] to re-roll dice when attacking with this. Re-roll 1 die for each [A] spent.";
+		public const string TwoFewerRangeReRolls = "The defender gets 2 fewer range re-rolls when you attack with this weapon.";
 		
-		IEnumerable<string> GetBodyText() {
-			if (detail) {
-				if (FreeAdditional > 0) {
-					foreach (var item in StringUtility.WrapLines("*Take and equip a second copy of this for free.", CardWidth - 2)) {
-						yield return item;
-					}
-					
-					yield return string.Empty;
-				}
-				
-				if (CaveatText is not null) {
-					foreach (var item in StringUtility.WrapLines(CaveatText, CardWidth - 2)) {
-						yield return item;
-					}
-					
-					yield return string.Empty;
-				}
-				
-				if (BodyText is not null) {
-					foreach (var text in BodyText) {
-						foreach (var item in StringUtility.WrapLines(text, CardWidth - 2)) {
-							yield return item;
-						}
-						
-						yield return string.Empty;
-					}
-				}
-			}
-		}
+		public const string TwoWrenchDamage = "If you roll 2 [X], this takes 1 [!] after the attack is resolved.";
 		
-		[SuppressMessage("Style", "IDE0057", Justification = "Stylistic preference.")]
-		IEnumerable<string> Lines() {
-			// With a surname, the surname goes on the first line and the name on the second.
-			var surname = Surname?.X(_ => Abbreviate(Name).ToUpperTitle());
-			
-			var cost = CostString;
-			var name = Abbreviate(Surname) ?? Abbreviate(Name).ToUpperTitle();
-			
-			// Cards with a build cost put the name left and the cost right; all others mirror that
-			// layout.
-			if (BuildPointCost.HasValue) {
-				yield return $"{name.PadRight(CardWidth - cost.Length)}{cost}";
-				yield return $"{surname, -CardWidth}";
-				{
-					var value = TypeString?.NullIfWhitespace()?.Append(" ") ?? string.Empty;
-					
-					yield return value.PadRight(CardWidth, '─');
-				}
-			} else {
-				yield return $"{cost}{name.PadLeft(CardWidth - cost.Length)}";
-				yield return $"{surname, CardWidth}";
-				{
-					var value = TypeString?.NullIfWhitespace()?.Prepend(" ") ?? string.Empty;
-					
-					yield return value.PadLeft(CardWidth, '─');
-				}
-			}
-			
-			if (detail) {
-				yield return string.Empty;
-				
-				if (GetTextCardAttack(false) is {} att) {
-					yield return $"{att, -CardWidth}";
-					yield return string.Empty;
-				}
-			}
-		}
+		public const string AddOneTireDamage = "When attacking with this, add 1 [T] tires.";
+		public const string AddTwoTireDamage = "When attacking with this, add 2 [T] tires.";
 		
-		[SuppressMessage("Style", "IDE0053", Justification = "Stylistic preference.")]
-		IEnumerable<string> LinesFooter() {
-			// Restrictions, then tech level, then code fill the footer; the last entry shares the
-			// set line and the second-to-last shares the durability line.
-			var restrictions = Restrictions?.Select(o => EnumUtility.ToDisplayValue(o).ToUpperInvariant()).ToArray() ?? [];
-			
-			string? tl = null;
-			
-			if (tech != TechDisplay.None && Enum.IsDefined(TechLevel) && TechLevel != TechLevel.TL0) {
-				switch (tech) {
-					case TechDisplay.Basic: {
-						if (EnumUtility.ToKeyValue(TechLevel) is { } techLevelBasic) {
-							tl = techLevelBasic;
-							restrictions = restrictions.Append(techLevelBasic).ToArray();
-						}
-						
-						break;
-					}
-					case TechDisplay.Detail: {
-						var techLevel = TechLevel.ToString();
-						
-						if (TechCapabilities != default) {
-							// Only single-bit capability flags are listed, so combined flag values
-							// are not printed twice.
-							var capabilities = string.Concat(Enum.GetValues<TechCapabilities>().Where(o => EnumUtility.IsSingleBit((short)o) && TechCapabilities.HasFlag(o)).Select(EnumUtility.ToKeyValue).WhereNotNull());
-							
-							techLevel = $"{techLevel} ({capabilities})";
-						}
-						
-						tl = techLevel;
-						restrictions = restrictions.Append(techLevel).ToArray();
-						
-						break;
-					}
-				}
-			}
-			
-			if (code) {
-				restrictions = restrictions.Append($"[{Code}]").ToArray();
-			}
-			
-			if (detail) {
-				foreach (var item in ArrayUtility.Slice(restrictions, 0, Durability.HasValue ? -2 : -1, 1)) {
-					yield return $"{item, -CardWidth}";
-				}
-				
-				if (Durability.HasValue) {
-					var rest = ArrayUtility.Slice(restrictions, -2, null, 1).FirstOrDefault();
-					
-					yield return rest + Durability.ToString().Wrap('<').PadLeft(CardWidth - (rest?.Length ?? 0));
-				}
-				
-				{
-					var rest = ArrayUtility.Slice(restrictions, -1, null, 1).FirstOrDefault();
-					
-					yield return rest + SetString?.PadLeft(CardWidth - (rest?.Length ?? 0));
-				}
-			} else {
-				{
-					string? rest;
-					// Without detail the footer holds one item: the code if requested, else the
-					// tech level, else nothing.
-					switch(tech, code) {
-						case (_, true):
-							rest = $"[{Code}]";
-							break;
-						
-						case (<= TechDisplay.None, _):
-							rest = "";
-							break;
-						
-						default:
-							rest = tl ?? "";
-							break;
-					}
-					
-					yield return rest + SetString?.PadLeft(CardWidth - rest.Length);
-				}
-			}
-		}
+		public const string DefenderMustPayOneAceForReRoll = "When attacking with this weapon, each time the defender pays 1 or more [A] for a defense re-roll, they must pay 1 additional [A].";
 		
-		var bodyText = GetBodyText().ToArray();
-		var lines = Lines().ToArray();
-		var linesFooter = LinesFooter().ToArray();
+		public const string AddOneFireDamage = "When attacking with this, add 1 [&].";
 		
-		var length = bodyText.Length + lines.Length + linesFooter.Length;
+		public const string DamagePowerPlant = "When attacking with this weapon, the first item on all damage cards is: POWER PLANT (limit 1)";
+		public const string DamageTiresWhenWrench = "When attacking with this weapon and a [X] is rolled, the first item on all damage cards is: TIRES (limit 1)";
 		
-		// Blank padding is split above and below the body to centre it in 20 lines; it is zero
-		// when the content overflows, and then the card grows taller.
-		var top = detail ? Math.Max(0, (CardHeight - length) / 2) : 0;
-		var end = detail ? Math.Max(0, CardHeight - length - top) : 0;
+		public const string TargetArmorYellowAttack = "If your target has at least 1 armor point remaining on the targeted side, add [1dY] to your attack roll.";
 		
-		var buffer = lines
-			.Concat(Enumerable.Repeat(string.Empty, top))
-			.Concat(bodyText)
-			.Concat(Enumerable.Repeat(string.Empty, end))
-			.Concat(linesFooter);
+		// Countermeasure.
+		public const string WrenchOverloadOrBasic = "[X] = Targeted opponent must place one Overload card in their crew area if they do not currently have one. Otherwise, [X] = [*].";
 		
-		// Pad then slice to exactly CardWidth, so long lines are truncated.
-		return string.Join(Environment.NewLine, buffer.Select(line => line.Pad(CardWidth)[..CardWidth]));
+		// Equipment, restrictions.
+		public const string Unique = "[You may not equip more than one copy of this card.]";
+		
+		// Special attack, countermeasure.
+		public const string WrenchBasic = "[X] = [*]";
+		/// <summary>
+		/// Wrench-result lines for special attacks and countermeasures; bracketed tokens are symbol
+		/// placeholders read elsewhere.
+		/// </summary>
+		public const string WrenchTire = "[X] = 1[T] tires";
+		public const string WrenchBlast = "[X] = [@]";
+		public const string WrenchFire = "[X] = [&]";
+		public const string WrenchPaint = "[X] = [P]";
+		
+		// Misc.
+		public const string AdvancedManeuveringRules = "[Only use when playing with Advanced Maneuvering Rules]";
 	}
 }
