@@ -5,7 +5,7 @@ using McMaster.Extensions.CommandLineUtils;
 namespace Jallalio.CarWars.Commands;
 
 /// <summary>
-/// J7, J8, J10: reads, checks, shows, saves, edits and auto-builds cars.
+/// Reads, checks, shows, saves, edits and auto-builds cars.
 /// </summary>
 [Command("build", Description = "Read car builds (tokens or .tcwb files), show their cost and cards, save, edit or auto-build them.")]
 public class BuildCommand(CardBrowser browser, CarBuilder builder, AutoBuild autoBuild, Renderer renderer) : FilterCommand

@@ -6,7 +6,7 @@ using McMaster.Extensions.CommandLineUtils;
 namespace Jallalio.CarWars.Commands;
 
 /// <summary>
-/// J2-J5: searches and filters the card catalogue and shows the cards as text, their rules, or the
+/// Searches and filters the card catalogue and shows the cards as text, their rules, or the
 /// internal damage cards.
 /// </summary>
 [Command("cards", Description = "Search the card catalogue and show the cards as text.")]

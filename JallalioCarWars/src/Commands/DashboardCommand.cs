@@ -4,7 +4,7 @@ using McMaster.Extensions.CommandLineUtils;
 namespace Jallalio.CarWars.Commands;
 
 /// <summary>
-/// J12: shows a dashboard code (tcwd) as the text board and draws it as an image.
+/// Shows a dashboard code (tcwd) as the text board and draws it as an image.
 /// </summary>
 [Command("dashboard", Description = "Show a dashboard code (tcwd) as a board, or draw it.")]
 public class DashboardCommand(Renderer renderer)

@@ -4,7 +4,7 @@ using McMaster.Extensions.CommandLineUtils;
 namespace Jallalio.CarWars.Commands;
 
 /// <summary>
-/// J11: the exact outcome probabilities of a dice request, one roll, or its statistics.
+/// The exact outcome probabilities of a dice request, one roll, or its statistics.
 /// </summary>
 [Command("dice", Description = "Show the outcome probabilities of a dice request such as 2R+1Y or \"[2dR] + 3\".")]
 public class DiceCommand(DiceRoller roller)

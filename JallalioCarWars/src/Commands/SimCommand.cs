@@ -6,7 +6,7 @@ using McMaster.Extensions.CommandLineUtils;
 namespace Jallalio.CarWars.Commands;
 
 /// <summary>
-/// J13, J14, J15: plays bot cars against each other, once with the GIF and the Markdown log, or many
+/// Plays bot cars against each other, once with the GIF and the Markdown log, or many
 /// times for the statistics.
 /// </summary>
 [Command("sim", Description = "Play bot cars against each other: writes the GIF, the Markdown log beside it and a snapshot, or plays many games for statistics.")]

@@ -4,7 +4,7 @@ using SixLabors.ImageSharp.PixelFormats;
 namespace Jallalio.CarWars.Tests.Images;
 
 /// <summary>
-/// J6, J9, J12: the card, build and dashboard images written by their commands.
+/// The card, build and dashboard images written by their commands.
 /// </summary>
 public class ImageTests
 {
