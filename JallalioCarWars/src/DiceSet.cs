@@ -33,7 +33,7 @@ namespace Jallalio.CarWars
 			{
 				// Only the low 4 bits of each input byte are kept; the index times 4 gives the
 				// nibble position.
-				value = value | ((ulong)(item.Value & Bit.Mask) << item.Index * 4);
+				value = value | ((ulong)(item.Value & Bit.Mask) << item.Index * Bit.Width);
 			}
 			Value = value;
 		}
@@ -60,7 +60,7 @@ namespace Jallalio.CarWars
 		{
 			// The mask drops the reroll mark, so the die keeps its face value whether or not it is
 			// marked.
-			return new Die((D6)(byte)(7 & @this));
+			return new Die((D6)(byte)(Bit.N & @this));
 		}
 		private static Die ToDieReRoll(byte @this)
 		{
@@ -149,7 +149,7 @@ namespace Jallalio.CarWars
 			// face there, so the mark is cleared and the other nibbles are untouched.
 			return new DiceSet((this.Value | mask) & (~mask | (ulong)(byte)d.Value << i * Bit.Width));
 		}
-		public Die this[int index] => ToDie((byte)(7UL & (Value >> index * Bit.Width)));
+		public Die this[int index] => ToDie((byte)(Bit.N & (Value >> index * Bit.Width)));
 		public DiceSet Clear()
 		{
 			return Empty(this.Count);
