@@ -27,8 +27,8 @@ public class CarConstruction
     private CarConstruction(ILookup<Sides, Cards.Card> layout)
     {
         foreach (var it in layout)
-            foreach (var cit in it)
-                Add(it.Key, cit);
+            foreach (var card in it)
+                Add(it.Key, card);
     }
     public void SetName(string name)
     {
@@ -294,9 +294,9 @@ public class CarConstruction
             {
                 if (SideMap.TryGetValue(it, out var side))
                 {
-                    foreach (var value2 in m.Groups[it].Captures.Select(o => o.Value))
+                    foreach (var code in m.Groups[it].Captures.Select(o => o.Value))
                     {
-                        yield return KeyValuePair.Create(side, value2);
+                        yield return KeyValuePair.Create(side, code);
                     }
                 }
                 else if (it == "crc8" && body is not null)

@@ -177,7 +177,7 @@ public class Dashboard
         State = new()
         {
             Keys = keys,
-            Get = value => value switch
+            Get = key => key switch
             {
                 Sides.Front => FrontState,
                 Sides.Back => BackState,

@@ -129,10 +129,10 @@ namespace Jallalio.CarWars
 		}
 		private System.Collections.Generic.IEnumerable<DiceSet> AllOutcomes(int[] reRollIndicies)
 		{
-			var Value = this.SetNoneForReRoll();
+			var cleared = this.SetNoneForReRoll();
 			foreach (var outcome in AllOutcomeProbability.SampleSpace(reRollIndicies.Length))
 			{
-				var next = Value;
+				var next = cleared;
 				foreach (var item in outcome.Indexed())
 				{
 					next = next.SetValue(reRollIndicies[item.Index], item.Value);
@@ -173,13 +173,13 @@ namespace Jallalio.CarWars
 
 		public DiceSet SetNonSixesForReRoll()
 		{
-			var Value = SetNoneForReRoll();
+			var result = SetNoneForReRoll();
 
-			foreach(var item in Value.Indexed().Where(o => o.Value.Value != D6.Side6))
+			foreach(var item in result.Indexed().Where(o => o.Value.Value != D6.Side6))
 			{
-				Value = Value.ToggleReRoll(item.Index);
+				result = result.ToggleReRoll(item.Index);
 			}
-			return Value;
+			return result;
 		}
 		public DiceSet SetAllForReRoll()
 		{
@@ -262,7 +262,7 @@ namespace Jallalio.CarWars
 			public static bool[][] BitSampleSpace { get; }
 			static Cache()
 			{
-				static System.Collections.Generic.IEnumerable<DiceSet> second(DiceSet o)
+				static System.Collections.Generic.IEnumerable<DiceSet> CreateReRollOptions(DiceSet o)
 				{
 					// Each of the 32 choices of dice to reroll replaces the chosen dice with
 					// default (a marked blank) and sorts, and Distinct drops choices that end up
@@ -280,7 +280,7 @@ namespace Jallalio.CarWars
 				// first used.
 				foreach (var item in SampleSpace(5, true))
 				{
-					ReRollOptions.GetOrAdd(item.Sort(), second);
+					ReRollOptions.GetOrAdd(item.Sort(), CreateReRollOptions);
 				}
 				ReRollOptions.TryAdd(none, new[] { none });
 			}

@@ -42,7 +42,7 @@ public readonly struct IconCount
 				// A missing count means one icon, so "*" reads as one hit.
 				yield return new(IconTypeMapping[symbol.Groups["icon"]!.Value], (symbol.Groups["count"]?.Value.NullIfWhitespace() ?? "1").X(int.Parse));
 			}
-			else if (symbol.Groups["count"]!.Success && symbol.Groups["count"]!.Value.NullIfWhitespace() is { } value2 && int.TryParse(value2, out var count))
+			else if (symbol.Groups["count"]!.Success && symbol.Groups["count"]!.Value.NullIfWhitespace() is { } countText && int.TryParse(countText, out var count))
 			{
 				// A number with no icon yields a counter of type zero, which the conversion below
 				// turns into no icons.

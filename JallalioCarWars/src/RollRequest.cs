@@ -84,9 +84,9 @@ public class RollRequest
 
 				yield return new Counter<DiceColor>(color, count);
 			}
-			else if (item.Groups["count"].Success && int.TryParse(item.Groups.GetValueOrDefault("count")?.Value.NullIfWhitespace(), out var value2))
+			else if (item.Groups["count"].Success && int.TryParse(item.Groups.GetValueOrDefault("count")?.Value.NullIfWhitespace(), out var plus))
 			{
-				yield return new Counter<DiceColor>(DiceColor.None, value2);
+				yield return new Counter<DiceColor>(DiceColor.None, plus);
 			}
 		}
 	}
@@ -275,7 +275,7 @@ public class RollRequest
 		// This enumerates every possible roll, so with f faces and n dice it produces f to the
 		// power n outcomes. For example, 6 faces and 5 dice give 7776 outcomes. The cost grows
 		// quickly with TotalDice.
-		var resu = Die.Possibilites.Select(o => o.Value).CreateProbability(true).SampleSpace(TotalDice).AsParallel().Select(o =>
+		var outcomes = Die.Possibilites.Select(o => o.Value).CreateProbability(true).SampleSpace(TotalDice).AsParallel().Select(o =>
 		{
 			// The outcome values are matched to dice colours by position, in Dice order, and every
 			// outcome holds the flat bonus's hits.
@@ -293,7 +293,7 @@ public class RollRequest
 
 		// The standard deviation divides by the full outcome count, which makes it the population
 		// spread over an exhaustive space.
-		var result = resu.Aggregate((Count: 0, Min: new Icon<int>
+		var result = outcomes.Aggregate((Count: 0, Min: new Icon<int>
 		{
 			Hit = int.MaxValue,
 			SkidShield = int.MaxValue,
