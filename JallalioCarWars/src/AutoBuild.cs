@@ -221,7 +221,7 @@ namespace Jallalio.CarWars
         {
             // Costs are taken as absolute values, and null counts as zero. Build cost 2 and crew
             // cost 1 give (2 + 1 + 1)^2 = 16, and a free card still gets weight 1.
-            return MathF.Pow((float)(Math.Abs(c.BuildPointCost ?? 0) + Math.Abs(c.CrewPointCost ?? 0) + 1), 2);
+            return MathF.Pow(Math.Abs(c.BuildPointCost ?? 0) + Math.Abs(c.CrewPointCost ?? 0) + 1, 2);
         }
 
         private float GetWeightByNumberPerColor(Card c)

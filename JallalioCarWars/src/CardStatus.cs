@@ -31,8 +31,7 @@ public class CardStatus(Card card)
 			if (Flipped) return null;
 
 			var durability = Card.Durability + ExtraDurability;
-			var damage = Damage;
-			return durability - damage;
+			return durability - Damage;
 		}
 	}
 }

@@ -86,7 +86,7 @@ public class Dashboard
 
     public int ApplyDamageAsFire(Sides side, int amount)
     {
-        var before = (SideStates)State[side];
+        var before = State[side];
         // A side that is already burning absorbs no damage, so the full amount passes on
         // unchanged. Setting the flag costs exactly one point.
         if (!before.HasFlag(SideStates.Fire))
@@ -101,7 +101,7 @@ public class Dashboard
 
     public int ApplyDamageAsPaint(Sides side, int amount)
     {
-        var before = (SideStates)State[side];
+        var before = State[side];
         if (!before.HasFlag(SideStates.Painted))
         {
             State.Set(side, before | SideStates.Painted);
@@ -331,17 +331,17 @@ public class Dashboard
         // same width.
         return meter.PadRight(max + 1 + 2, '░');
     }
-    private string? ToString(Sides side) => $"{(int)(byte)Armor[side]}";
+    private string? ToString(Sides side) => $"{(byte)Armor[side]}";
     private string? ToDisplay(Sides side) => ToMeter((byte)Armor[side], 12) ?? "";
 
     private IEnumerable<KeyValuePair<string, string>> ToTable()
     {
         return new[]
         {
-            KeyValuePair.Create("SPEED", $"{(int)(sbyte)Speed:#;R#}/{MaxSpeed:D}"),
-            KeyValuePair.Create("TIRES", $"{(int)(byte)Tires:D}"),
-            KeyValuePair.Create("ARMOR", $"`F{(int)(byte)FrontArmor:D}`, `B{(int)(byte)BackArmor:D}`, `L{(int)(byte)LeftArmor:D}`, `R{(int)(byte)RightArmor:D}`"),
-            KeyValuePair.Create("POWER", $"{(int)(byte)PowerPlant:D}"),
+            KeyValuePair.Create("SPEED", $"{(sbyte)Speed:#;R#}/{MaxSpeed:D}"),
+            KeyValuePair.Create("TIRES", $"{(byte)Tires:D}"),
+            KeyValuePair.Create("ARMOR", $"`F{(byte)FrontArmor:D}`, `B{(byte)BackArmor:D}`, `L{(byte)LeftArmor:D}`, `R{(byte)RightArmor:D}`"),
+            KeyValuePair.Create("POWER", $"{(byte)PowerPlant:D}"),
             KeyValuePair.Create("![#]", $"{ControlTokenCount}"),
             KeyValuePair.Create("![A]", $"{AceTokenCount}"),
         };
@@ -369,7 +369,7 @@ public class Dashboard
                 {
                     (ToMeter((byte)Tires, 10) ?? "").WrapBorder(Border.MinimalBox, ContentAlign.Left, ":TIRES:"),
                     " ",
-                    $"{(int)(sbyte)Speed:' '#;'R'#;' '0} │{MaxSpeed:D}⇩".Pad(7).WrapBorder(Border.MinimalBox, ContentAlign.Left, ":SPEED:"),
+                    $"{(sbyte)Speed:' '#;'R'#;' '0} │{MaxSpeed:D}⇩".Pad(7).WrapBorder(Border.MinimalBox, ContentAlign.Left, ":SPEED:"),
                     " ",
                     (ToMeter((byte)PowerPlant, 10) ?? "").WrapBorder(Border.MinimalBox, ContentAlign.Left, ":POWER:"),
                 }.ToSingleCellRow().WrapBorder(Border.NoVertical),

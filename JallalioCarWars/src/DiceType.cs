@@ -130,9 +130,7 @@ public static class DiceType
     /// </summary>
     public static Counter<IconType> Value(DiceColor color, D6 side)
     {
-        var side2 = GetDiceSide(color, side);
-
-        switch (side2)
+        switch (GetDiceSide(color, side))
         {
             case DiceSide.SkidShield: return new(IconType.SkidShield, 1);
             case DiceSide.DoubleSkidShield: return new(IconType.SkidShield, 2);
@@ -155,9 +153,7 @@ public static class DiceType
     /// </summary>
     public static IconCount Count(DiceColor color, D6 side)
     {
-        var side2 = GetDiceSide(color, side);
-
-        switch (side2)
+        switch (GetDiceSide(color, side))
         {
             case DiceSide.SkidShield: return new() { SkidShield = 1 };
             case DiceSide.DoubleSkidShield: return new() { SkidShield = 2 };

@@ -32,7 +32,7 @@ public readonly struct Die : IComparable<Die>, IEquatable<Die>
     /// Random.Next has an exclusive upper bound, so Next(1, 7) yields 1 to 6, one value per face
     /// from Side1 to Side6.
     /// </summary>
-    public static Die Roll() => new(Static<Random>.Do(o => (D6)(byte)o.Next(1, 7)));
+    public static Die Roll() => new(Static<Random>.Do(o => (D6)o.Next(1, 7)));
 
     public override string ToString() => Value is not D6.Unknown ? $"[{Value:D}]" : " - ";
     public override int GetHashCode() => Value.GetHashCode();

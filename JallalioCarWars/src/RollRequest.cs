@@ -315,14 +315,14 @@ public class RollRequest
 			Wrench = 0,
 		}), (a, b) => new(a.Count + 1, new Icon<int>
 		{
-			Hit = Math.Min(a.Min.Hit, (int)b.Value.Hit),
-			SkidShield = Math.Min(a.Min.SkidShield, (int)b.Value.SkidShield),
-			Wrench = Math.Min(a.Min.Wrench, (int)b.Value.Wrench),
+			Hit = Math.Min(a.Min.Hit, b.Value.Hit),
+			SkidShield = Math.Min(a.Min.SkidShield, b.Value.SkidShield),
+			Wrench = Math.Min(a.Min.Wrench, b.Value.Wrench),
 		}, new Icon<int>
 		{
-			Hit = Math.Max(a.Max.Hit, (int)b.Value.Hit),
-			SkidShield = Math.Max(a.Max.SkidShield, (int)b.Value.SkidShield),
-			Wrench = Math.Max(a.Max.Wrench, (int)b.Value.Wrench),
+			Hit = Math.Max(a.Max.Hit, b.Value.Hit),
+			SkidShield = Math.Max(a.Max.SkidShield, b.Value.SkidShield),
+			Wrench = Math.Max(a.Max.Wrench, b.Value.Wrench),
 		}, new Icon<int>
 		{
 			Hit = a.Sum.Hit + b.Value.Hit,

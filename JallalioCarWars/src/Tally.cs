@@ -11,7 +11,7 @@ public class Tally
     public float Max { get; private set; }
     public float Sum { get; private set; }
     public ushort Count { get; private set; }
-    public float Mean => Sum / (float)Count;
+    public float Mean => Sum / Count;
     public float Median => (Min + Max) / 2.0f;
 
     public void Add(float value)
@@ -31,7 +31,7 @@ public readonly struct TallyF
     public float Max { get; init; }
     public float Sum { get; init; }
     public ushort Count { get; init; }
-    public float Mean => Sum / (float)Count;
+    public float Mean => Sum / Count;
     public float Median => (Min + Max) / 2.0f;
 
     /// <summary>
