@@ -82,42 +82,42 @@ namespace Jallalio.CarWars
         {
             if (this.BlastCount > 1)
             {
-                yield return $"{this.BlastCount} !{"[@]"}";
+                yield return $"{this.BlastCount} !{Icon.Damage.Explosion}";
             }
 
             if (this.BlastCount is 1)
             {
-                yield return $"!{"[@]"}";
+                yield return $"!{Icon.Damage.Explosion}";
             }
 
             if (this.FireCount > 1)
             {
-                yield return $"{this.FireCount} !{"[&]"}";
+                yield return $"{this.FireCount} !{Icon.Damage.Fire}";
             }
 
             if (this.FireCount is 1)
             {
-                yield return $"!{"[&]"}";
+                yield return $"!{Icon.Damage.Fire}";
             }
 
             if (this.PaintCount > 1)
             {
-                yield return $"{this.PaintCount} !{"[P]"}";
+                yield return $"{this.PaintCount} !{Icon.Damage.Paint}";
             }
 
             if (this.PaintCount is 1)
             {
-                yield return $"!{"[P]"}";
+                yield return $"!{Icon.Damage.Paint}";
             }
 
             if (this.TireCount != 0)
             {
-                yield return $"{this.TireCount} !{"[T]"}";
+                yield return $"{this.TireCount} !{Icon.Damage.Tire}";
             }
 
             if (this.BasicCount != 0)
             {
-                yield return $"{this.BasicCount} {"![D]"}";
+                yield return $"{this.BasicCount} {Icon.Damage.BasicMarkdown}";
             }
         }
 

@@ -358,12 +358,12 @@ public class Dashboard
         {
             string.Join(Environment.NewLine, new[]
             {
-                (ToDisplay(Sides.Front) ?? "").WrapBorder(Border.MinimalDoubleBox, default, "front" + FrontState.NullIfValue(o => !o.HasFlag(SideStates.Fire))?.X(_ => $"{Border.MinimalDoubleBox.HorizontalChar}{"[&]"}")),
+                (ToDisplay(Sides.Front) ?? "").WrapBorder(Border.MinimalDoubleBox, default, "front" + FrontState.NullIfValue(o => !o.HasFlag(SideStates.Fire))?.X(_ => $"{Border.MinimalDoubleBox.HorizontalChar}{Icon.Damage.Fire}")),
                 new[]
                 {
-                    (ToDisplay(Sides.Left) ?? "").WrapBorder(Border.MinimalDoubleBox, default, ":left" + LeftState.NullIfValue(o => !o.HasFlag(SideStates.Fire))?.X(_ => $"{Border.MinimalDoubleBox.HorizontalChar}{"[&]"}")),
+                    (ToDisplay(Sides.Left) ?? "").WrapBorder(Border.MinimalDoubleBox, default, ":left" + LeftState.NullIfValue(o => !o.HasFlag(SideStates.Fire))?.X(_ => $"{Border.MinimalDoubleBox.HorizontalChar}{Icon.Damage.Fire}")),
                     " ",
-                    (ToDisplay(Sides.Right) ?? "").WrapBorder(Border.MinimalDoubleBox, default, "right" + RightState.NullIfValue(o => !o.HasFlag(SideStates.Fire))?.X(_ => $"{Border.MinimalDoubleBox.HorizontalChar}{"[&]"}") + ":"),
+                    (ToDisplay(Sides.Right) ?? "").WrapBorder(Border.MinimalDoubleBox, default, "right" + RightState.NullIfValue(o => !o.HasFlag(SideStates.Fire))?.X(_ => $"{Border.MinimalDoubleBox.HorizontalChar}{Icon.Damage.Fire}") + ":"),
                 }.ToSingleCellRow().WrapBorder(Border.NoVertical),
                 new[]
                 {
@@ -373,7 +373,7 @@ public class Dashboard
                     " ",
                     (ToMeter((byte)PowerPlant, 10) ?? "").WrapBorder(Border.MinimalBox, ContentAlign.Left, ":POWER:"),
                 }.ToSingleCellRow().WrapBorder(Border.NoVertical),
-                (ToDisplay(Sides.Back) ?? "").WrapBorder(Border.MinimalDoubleBox, default, ":back" + BackState.NullIfValue(o => !o.HasFlag(SideStates.Fire))?.X(_ => $"{Border.MinimalDoubleBox.HorizontalChar}{"[&]"}") + ":"),
+                (ToDisplay(Sides.Back) ?? "").WrapBorder(Border.MinimalDoubleBox, default, ":back" + BackState.NullIfValue(o => !o.HasFlag(SideStates.Fire))?.X(_ => $"{Border.MinimalDoubleBox.HorizontalChar}{Icon.Damage.Fire}") + ":"),
             })
         }).WrapBorder(Border.NoVertical);
     }
