@@ -64,15 +64,15 @@ namespace Jallalio.CarWars
             PaintCount = (sbyte)(a.PaintCount * multiple),
         };
 
-        private string? BasicString => this.BasicCount.X(o => $"{o:#;-#;}{"[*]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? BasicString => this.BasicCount.X(o => $"{o:#;-#;}{Icon.Damage.Basic.NullIf(oo => o is 0)}").NullIfWhitespace();
 
-        private string? TireString => this.TireCount.X(o => $"{o:#;-#;}{"[T]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? TireString => this.TireCount.X(o => $"{o:#;-#;}{Icon.Damage.Tire.NullIf(oo => o is 0)}").NullIfWhitespace();
 
-        private string? FireString => this.FireCount.X(o => $"{o:#;-#;}{"[&]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? FireString => this.FireCount.X(o => $"{o:#;-#;}{Icon.Damage.Fire.NullIf(oo => o is 0)}").NullIfWhitespace();
 
-        private string? ExplosionString => this.BlastCount.X(o => $"{o:#;-#;}{"[@]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? ExplosionString => this.BlastCount.X(o => $"{o:#;-#;}{Icon.Damage.Explosion.NullIf(oo => o is 0)}").NullIfWhitespace();
 
-        private string? PaintString => this.PaintCount.X(o => $"{o:#;-#;}{"[P]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? PaintString => this.PaintCount.X(o => $"{o:#;-#;}{Icon.Damage.Paint.NullIf(oo => o is 0)}").NullIfWhitespace();
 
         /// <summary>
         /// Order is blast, fire, paint, tire, basic. Single blast, fire and paint hits omit the
@@ -130,11 +130,11 @@ namespace Jallalio.CarWars
         /// bracketed text.
         /// </summary>
         public string? ToNerdFontString() => (" " + this.ToString())
-            .Replace("[*]", "\uDB81\uDCCE")
-            .Replace("[T]", "\uDB83\uDC4D")
-            .Replace(" 1[&]", " \uDB80\uDE38")
-            .Replace(" 1[@]", " \uDB80\uDC4C")
-            .Replace(" 1[P]", " \uEB2A")
+            .Replace(Icon.Damage.Basic, Icon.Damage.NerdFont.Basic)
+            .Replace(Icon.Damage.Tire, Icon.Damage.NerdFont.Tire)
+            .Replace(" 1" + Icon.Damage.Fire, " " + Icon.Damage.NerdFont.Fire)
+            .Replace(" 1" + Icon.Damage.Explosion, " " + Icon.Damage.NerdFont.Explosion)
+            .Replace(" 1" + Icon.Damage.Paint, " " + Icon.Damage.NerdFont.Paint)
             .NullIfWhitespace()?.TrimStart();
 
         /// <summary>
