@@ -130,7 +130,7 @@ public class DamageCount
     public Counter<Damage> Paint { get; init; } = default!;
 }
 #endregion
-#region Extension Methords
+#region Extension Methods
 public static class EnumExtensions 
 {
     /// <summary>
