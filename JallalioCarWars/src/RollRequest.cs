@@ -148,7 +148,7 @@ public class RollRequest
 		return IconCount.Sum(result.Zip(Colors(), (d, c) => DiceType.Count(c, d.Value)));
 	}
 
-	public static Icon<Statistics> GetStats(DiceColor d) => d switch
+	public static Icon<Statistics> GetStats(DiceColor color) => color switch
 	{
 		// 1 hit/skid/wrench
 		DiceColor.Red => new Icon<Statistics>
