@@ -64,15 +64,15 @@ namespace Jallalio.CarWars
             PaintCount = (sbyte)(a.PaintCount * multiple),
         };
 
-        private string? BasicString => this.BasicCount.X(o => $"{o:#;-#;}{"[*]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? BasicString => this.BasicCount.X(o => $"{o:#;-#;}{Icon.Damage.Basic.NullIf(oo => o is 0)}").NullIfWhitespace();
 
-        private string? TireString => this.TireCount.X(o => $"{o:#;-#;}{"[T]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? TireString => this.TireCount.X(o => $"{o:#;-#;}{Icon.Damage.Tire.NullIf(oo => o is 0)}").NullIfWhitespace();
 
-        private string? FireString => this.FireCount.X(o => $"{o:#;-#;}{"[&]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? FireString => this.FireCount.X(o => $"{o:#;-#;}{Icon.Damage.Fire.NullIf(oo => o is 0)}").NullIfWhitespace();
 
-        private string? ExplosionString => this.BlastCount.X(o => $"{o:#;-#;}{"[@]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? ExplosionString => this.BlastCount.X(o => $"{o:#;-#;}{Icon.Damage.Explosion.NullIf(oo => o is 0)}").NullIfWhitespace();
 
-        private string? PaintString => this.PaintCount.X(o => $"{o:#;-#;}{"[P]".NullIf(oo => o is 0)}").NullIfWhitespace();
+        private string? PaintString => this.PaintCount.X(o => $"{o:#;-#;}{Icon.Damage.Paint.NullIf(oo => o is 0)}").NullIfWhitespace();
 
         /// <summary>
         /// Order is blast, fire, paint, tire, basic. Single blast, fire and paint hits omit the
@@ -82,42 +82,42 @@ namespace Jallalio.CarWars
         {
             if (this.BlastCount > 1)
             {
-                yield return $"{this.BlastCount} !{"[@]"}";
+                yield return $"{this.BlastCount} !{Icon.Damage.Explosion}";
             }
 
             if (this.BlastCount is 1)
             {
-                yield return $"!{"[@]"}";
+                yield return $"!{Icon.Damage.Explosion}";
             }
 
             if (this.FireCount > 1)
             {
-                yield return $"{this.FireCount} !{"[&]"}";
+                yield return $"{this.FireCount} !{Icon.Damage.Fire}";
             }
 
             if (this.FireCount is 1)
             {
-                yield return $"!{"[&]"}";
+                yield return $"!{Icon.Damage.Fire}";
             }
 
             if (this.PaintCount > 1)
             {
-                yield return $"{this.PaintCount} !{"[P]"}";
+                yield return $"{this.PaintCount} !{Icon.Damage.Paint}";
             }
 
             if (this.PaintCount is 1)
             {
-                yield return $"!{"[P]"}";
+                yield return $"!{Icon.Damage.Paint}";
             }
 
             if (this.TireCount != 0)
             {
-                yield return $"{this.TireCount} !{"[T]"}";
+                yield return $"{this.TireCount} !{Icon.Damage.Tire}";
             }
 
             if (this.BasicCount != 0)
             {
-                yield return $"{this.BasicCount} {"![D]"}";
+                yield return $"{this.BasicCount} {Icon.Damage.BasicMarkdown}";
             }
         }
 
@@ -130,11 +130,11 @@ namespace Jallalio.CarWars
         /// bracketed text.
         /// </summary>
         public string? ToNerdFontString() => (" " + this.ToString())
-            .Replace("[*]", "\uDB81\uDCCE")
-            .Replace("[T]", "\uDB83\uDC4D")
-            .Replace(" 1[&]", " \uDB80\uDE38")
-            .Replace(" 1[@]", " \uDB80\uDC4C")
-            .Replace(" 1[P]", " \uEB2A")
+            .Replace(Icon.Damage.Basic, Icon.Damage.NerdFont.Basic)
+            .Replace(Icon.Damage.Tire, Icon.Damage.NerdFont.Tire)
+            .Replace(" 1" + Icon.Damage.Fire, " " + Icon.Damage.NerdFont.Fire)
+            .Replace(" 1" + Icon.Damage.Explosion, " " + Icon.Damage.NerdFont.Explosion)
+            .Replace(" 1" + Icon.Damage.Paint, " " + Icon.Damage.NerdFont.Paint)
             .NullIfWhitespace()?.TrimStart();
 
         /// <summary>
