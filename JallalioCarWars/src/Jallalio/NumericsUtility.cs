@@ -343,7 +343,7 @@ namespace Jallalio
         /// endpoint-to-segment distances, and it is exact only for segments that do not cross. NaN
         /// results are dropped; if all four are NaN, Min throws on the empty sequence.
         /// </summary>
-        public static float MinDistBetweenLines(L l1, L l2)
+        public static float MinDistBetweenLines(Line2D l1, Line2D l2)
         {
             return new[]
             {
@@ -382,7 +382,7 @@ namespace Jallalio
             return closest;
         }
 
-        public readonly struct L
+        public readonly struct Line2D
         {
             public Vector2 Start { get; init; }
 

@@ -396,8 +396,8 @@ namespace Jallalio.CarWars.Services
         private float MinDistanceFromClosestSegments(IEnumerable<Vector2> a, IEnumerable<Vector2> b)
         {
             var ((nearViewerOne, nearViewerTwo), (farMirrorOne, farMirrorTwo)) = this.ClosestSegmentsFromPoints(a, b);
-            var lineOne = new NumericsUtility.L { Start = nearViewerOne, End = nearViewerTwo };
-            var lineTwo = new NumericsUtility.L { Start = farMirrorOne, End = farMirrorTwo };
+            var lineOne = new NumericsUtility.Line2D { Start = nearViewerOne, End = nearViewerTwo };
+            var lineTwo = new NumericsUtility.Line2D { Start = farMirrorOne, End = farMirrorTwo };
             try
             {
                 return NumericsUtility.MinDistBetweenLines(lineOne, lineTwo);
