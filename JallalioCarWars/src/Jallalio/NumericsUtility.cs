@@ -317,9 +317,7 @@ namespace Jallalio
             Vector3 line1ClampedEnd = ClampPointToLine(line1End, l1);
             Vector3 line2ClampedEnd = ClampPointToLine(line2End, l2);
 
-            Line closedLinesRarallelFromLines = new Line(){ Start=line1ClampedEnd,End= line2ClampedEnd};
-
-            return closedLinesRarallelFromLines;
+            return new Line(){ Start=line1ClampedEnd,End= line2ClampedEnd};
         }
         public readonly struct Line
         {
@@ -357,8 +355,7 @@ namespace Jallalio
         public static float GetDistanceFromPointToLine(Vector2 point, Vector2 linePoint1, Vector2 linePoint2)
         {
             var closestPoint = GetClosestPointInLine(point, linePoint1, linePoint2);
-            var dist = Vector2.Distance(point, closestPoint);
-            return dist;
+            return Vector2.Distance(point, closestPoint);
         }
 
         public static Vector2 GetClosestPointInLine(Vector2 point, Vector2 linePoint1, Vector2 linePoint2)
@@ -377,9 +374,7 @@ namespace Jallalio
             if (distanceAlongTravelVector > 1)
                 distanceAlongTravelVector = 1; // clamp it to line segment
 
-            var closest = linePoint1 + new Vector2(v.X * distanceAlongTravelVector, v.Y * distanceAlongTravelVector);
-
-            return closest;
+            return linePoint1 + new Vector2(v.X * distanceAlongTravelVector, v.Y * distanceAlongTravelVector);
         }
 
         public readonly struct Line2D

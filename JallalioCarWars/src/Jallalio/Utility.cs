@@ -328,9 +328,7 @@ namespace Jallalio
                 // Shorter cells are filled with blank lines up to the row's tallest cell.
                 foreach (var h in Enumerable.Range(0, maxRowHeights[r]))
                 {
-                    var cellLine = $"{lineBorderLeft}{string.Join(lineBorderSeparator, Enumerable.Range(0, nColumns).Select(c => pad(cells[r]?[c]?.ElementAtOrDefault(h) ?? "", maxColumnWidths[c])))}{lineBorderRight}";
-
-                    yield return cellLine;
+                    yield return $"{lineBorderLeft}{string.Join(lineBorderSeparator, Enumerable.Range(0, nColumns).Select(c => pad(cells[r]?[c]?.ElementAtOrDefault(h) ?? "", maxColumnWidths[c])))}{lineBorderRight}";
                 }
 
                 if (paddingChar is not default(char) && !collapsed)
