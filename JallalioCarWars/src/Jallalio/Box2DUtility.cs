@@ -106,7 +106,7 @@ public static class Box2DUtility
     /// Unsigned angle between the two directions in [0, PI]. A zero vector normalizes to NaN and so
     /// yields NaN.
     /// </summary>
-    public static float R(this Vector2 @this, Vector2 vector)
+    public static float AngleBetween(this Vector2 @this, Vector2 vector)
     {
         return MathF.Acos(Dot(@this.Normalize(), vector.Normalize()));
     }
@@ -509,8 +509,8 @@ public static class Box2DUtility
         var boxH = ((size.Height * heightScale) + thickness) / 2;
         // The offset pushes the wall half a thickness past the edge, so its inner face lies on the
         // edge; e.g. width 100, x = 1, thickness 8 gives X = 50 + 4 = 54.
-        var immutable = new Vector2(size.Width * x / 2 + thickness * 0.5f * x, size.Height * y / 2 + thickness * 0.5f * y);
-        shape.SetAsBox(boxW, boxH, immutable, 0);
+        var offset = new Vector2(size.Width * x / 2 + thickness * 0.5f * x, size.Height * y / 2 + thickness * 0.5f * y);
+        shape.SetAsBox(boxW, boxH, offset, 0);
         var def = new FixtureDef
         {
             Shape = shape,

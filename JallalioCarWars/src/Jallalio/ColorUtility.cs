@@ -95,10 +95,10 @@ public static class ColorUtility
                 else
                 {
                     var temp2 = GetTemp2(hslColor);
-                    var num = 2.0 * hslColor.Luminosity - temp2;
-                    start = GetColorComponent(num, temp2, hslColor.Hue + 0.3333333333333333);
-                    middle = GetColorComponent(num, temp2, hslColor.Hue);
-                    end = GetColorComponent(num, temp2, hslColor.Hue - 0.3333333333333333);
+                    var temp1 = 2.0 * hslColor.Luminosity - temp2;
+                    start = GetColorComponent(temp1, temp2, hslColor.Hue + 0.3333333333333333);
+                    middle = GetColorComponent(temp1, temp2, hslColor.Hue);
+                    end = GetColorComponent(temp1, temp2, hslColor.Hue - 0.3333333333333333);
                 }
             }
 
@@ -301,11 +301,11 @@ public static class ColorUtility
 
         foreach (var knownColor in KnownColors.Value)
         {
-            var index = RgbDistanceSquared(@this, knownColor.Key.ToColorFromRgb());
-            if (index < closest)
+            var distance = RgbDistanceSquared(@this, knownColor.Key.ToColorFromRgb());
+            if (distance < closest)
             {
                 name = knownColor.Value;
-                closest = index;
+                closest = distance;
             }
         }
 

@@ -20,11 +20,11 @@ namespace Jallalio
         public static Color ToContrast(this Rgba32 @this)
         {
             // Counting the perceptive luminance - human eye favors green color... 
-            int a = (@this.R * 299 + @this.G * 587 + @this.B * 114) / 1000;
+            int luminance = (@this.R * 299 + @this.G * 587 + @this.B * 114) / 1000;
 
             // At 128 and above the colour counts as light and gets black text; 127 and below gets
             // white, so mid-grey sits on the black side.
-            if (a < 128)
+            if (luminance < 128)
             {
                 return Color.White;
             }
@@ -137,7 +137,7 @@ namespace Jallalio
 
             // Keeps the caller's shape options and transform, but forces antialiased source-over
             // blending so the ring layers stack.
-            var options0 = new DrawingOptions
+            var ringOptions = new DrawingOptions
             {
                 GraphicsOptions = new GraphicsOptions
                 {
@@ -150,7 +150,7 @@ namespace Jallalio
 
             // DestOut erases the destination wherever the text would be drawn, whatever the brush
             // colour; the Red below only supplies coverage.
-            var options1 = new DrawingOptions
+            var cutOutOptions = new DrawingOptions
             {
                 GraphicsOptions = new GraphicsOptions
                 {
@@ -166,38 +166,38 @@ namespace Jallalio
             // later copies would paint back into the hole.
             return o
                 // north west to south east
-                .DrawText(options0, text, font, se, new PointF(location.X - delta * 2, location.Y + delta * 2))
-                .DrawText(options0, text, font, se, new PointF(location.X - delta, location.Y + delta * 2))
-                .DrawText(options0, text, font, se, new PointF(location.X, location.Y + delta * 2))
-                .DrawText(options0, text, font, se, new PointF(location.X + delta, location.Y + delta * 2))
-                .DrawText(options0, text, font, se, new PointF(location.X + delta * 2, location.Y + delta * 2))
-                .DrawText(options0, text, font, se, new PointF(location.X + delta * 2, location.Y - delta))
-                .DrawText(options0, text, font, se, new PointF(location.X + delta * 2, location.Y + delta))
-                .DrawText(options0, text, font, se, new PointF(location.X + delta * 2, location.Y))
+                .DrawText(ringOptions, text, font, se, new PointF(location.X - delta * 2, location.Y + delta * 2))
+                .DrawText(ringOptions, text, font, se, new PointF(location.X - delta, location.Y + delta * 2))
+                .DrawText(ringOptions, text, font, se, new PointF(location.X, location.Y + delta * 2))
+                .DrawText(ringOptions, text, font, se, new PointF(location.X + delta, location.Y + delta * 2))
+                .DrawText(ringOptions, text, font, se, new PointF(location.X + delta * 2, location.Y + delta * 2))
+                .DrawText(ringOptions, text, font, se, new PointF(location.X + delta * 2, location.Y - delta))
+                .DrawText(ringOptions, text, font, se, new PointF(location.X + delta * 2, location.Y + delta))
+                .DrawText(ringOptions, text, font, se, new PointF(location.X + delta * 2, location.Y))
 
                 // south east to north west
-                .DrawText(options0, text, font, shadow, new PointF(location.X - delta * 2, location.Y - delta * 2))
-                .DrawText(options0, text, font, shadow, new PointF(location.X - delta, location.Y - delta * 2))
-                .DrawText(options0, text, font, shadow, new PointF(location.X, location.Y - delta * 2))
-                .DrawText(options0, text, font, shadow, new PointF(location.X + delta, location.Y - delta * 2))
-                .DrawText(options0, text, font, shadow, new PointF(location.X + delta * 2, location.Y - delta * 2))
-                .DrawText(options0, text, font, shadow, new PointF(location.X - delta * 2, location.Y - delta))
-                .DrawText(options0, text, font, shadow, new PointF(location.X - delta * 2, location.Y + delta))
-                .DrawText(options0, text, font, shadow, new PointF(location.X - delta * 2, location.Y))
+                .DrawText(ringOptions, text, font, shadow, new PointF(location.X - delta * 2, location.Y - delta * 2))
+                .DrawText(ringOptions, text, font, shadow, new PointF(location.X - delta, location.Y - delta * 2))
+                .DrawText(ringOptions, text, font, shadow, new PointF(location.X, location.Y - delta * 2))
+                .DrawText(ringOptions, text, font, shadow, new PointF(location.X + delta, location.Y - delta * 2))
+                .DrawText(ringOptions, text, font, shadow, new PointF(location.X + delta * 2, location.Y - delta * 2))
+                .DrawText(ringOptions, text, font, shadow, new PointF(location.X - delta * 2, location.Y - delta))
+                .DrawText(ringOptions, text, font, shadow, new PointF(location.X - delta * 2, location.Y + delta))
+                .DrawText(ringOptions, text, font, shadow, new PointF(location.X - delta * 2, location.Y))
 
-                .DrawText(options0, text, font, outside, new PointF(location.X - delta, location.Y))
+                .DrawText(ringOptions, text, font, outside, new PointF(location.X - delta, location.Y))
 
-                .DrawText(options0, text, font, nw, new PointF(location.X + delta, location.Y))
-                .DrawText(options0, text, font, nw, new PointF(location.X - delta, location.Y + delta))
-                .DrawText(options0, text, font, nw, new PointF(location.X, location.Y + delta))
-                .DrawText(options0, text, font, nw, new PointF(location.X + delta, location.Y + delta))
+                .DrawText(ringOptions, text, font, nw, new PointF(location.X + delta, location.Y))
+                .DrawText(ringOptions, text, font, nw, new PointF(location.X - delta, location.Y + delta))
+                .DrawText(ringOptions, text, font, nw, new PointF(location.X, location.Y + delta))
+                .DrawText(ringOptions, text, font, nw, new PointF(location.X + delta, location.Y + delta))
 
                 // north west to south east
-                .DrawText(options0, text, font, outside, new PointF(location.X - delta, location.Y - delta))
-                .DrawText(options0, text, font, outside, new PointF(location.X, location.Y - delta))
-                .DrawText(options0, text, font, outside, new PointF(location.X + delta, location.Y - delta))
+                .DrawText(ringOptions, text, font, outside, new PointF(location.X - delta, location.Y - delta))
+                .DrawText(ringOptions, text, font, outside, new PointF(location.X, location.Y - delta))
+                .DrawText(ringOptions, text, font, outside, new PointF(location.X + delta, location.Y - delta))
 
-                .DrawText(options1, text, font, Color.Red, location);
+                .DrawText(cutOutOptions, text, font, Color.Red, location);
         }
 
         /// <summary>

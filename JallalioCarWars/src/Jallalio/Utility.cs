@@ -98,7 +98,7 @@ namespace Jallalio
             // Without a selector the total is simply the item count, matching the implied weight
             // of 1 per item.
             var weight = weightSelector is { } ? weights.Values.Sum() : @this.Count();
-            var item = Static<Random>.Do(o => o.NextSingle()) * weight;
+            var roll = Static<Random>.Do(o => o.NextSingle()) * weight;
             var cumulative = 0F;
 
             // Heaviest items are walked first. With weights 3 and 1 and a roll of 2.5, the running
@@ -107,7 +107,7 @@ namespace Jallalio
             {
                 cumulative = cumulative + o.weight;
 
-                if (item < cumulative)
+                if (roll < cumulative)
                 {
                     return o.item;
                 }
