@@ -64,7 +64,7 @@ public static class Box2DUtility
     /// </summary>
     public static float CardinalAngle(this float @this, int steps = 8)
     {
-        return MathF.Floor(((float)steps * @this) / MathF.Tau + (float)steps + 0.5f) % (float)steps;
+        return MathF.Floor((steps * @this) / MathF.Tau + steps + 0.5f) % steps;
     }
 
     public static float Distance(this Vector2 @this, Vector2 point)

@@ -34,9 +34,9 @@ public static class ColorUtility
         {
             Hue = Saturation = Luminosity = 0.0;
 
-            var r = ((double)rgb.R) / 255.0;
-            var g = ((double)rgb.G) / 255.0;
-            var b = ((double)rgb.B) / 255.0;
+            var r = rgb.R / 255.0;
+            var g = rgb.G / 255.0;
+            var b = rgb.B / 255.0;
             var max = double.Max(r, g);
             max = double.Max(max, b);
             var min = double.Min(r, g);
@@ -104,7 +104,7 @@ public static class ColorUtility
 
             // Components stay within [0, 1], so 255 times them fits a byte. Convert.ToByte rounds
             // rather than truncates.
-            return Color.FromArgb(255, (int)Convert.ToByte(255.0 * start), (int)Convert.ToByte(255.0 * middle), (int)Convert.ToByte(255.0 * end));
+            return Color.FromArgb(255, Convert.ToByte(255.0 * start), Convert.ToByte(255.0 * middle), Convert.ToByte(255.0 * end));
         }
 
         private static double GetColorComponent(double temp1, double temp2, double temp3)
@@ -196,16 +196,16 @@ public static class ColorUtility
                 }
             }
 
-            return Color.FromArgb(255, (int)Convert.ToByte(red * 255.0f), (int)Convert.ToByte(green * 255.0f), (int)Convert.ToByte(blue * 255.0f));
+            return Color.FromArgb(255, Convert.ToByte(red * 255.0f), Convert.ToByte(green * 255.0f), Convert.ToByte(blue * 255.0f));
         }
 
         public static void ToHslColor(Color rgb, out double h, out double s, out double l)
         {
             h = s = l = 0.0;
 
-            var r = ((double)rgb.R) / 255.0;
-            var g = ((double)rgb.G) / 255.0;
-            var b = ((double)rgb.B) / 255.0;
+            var r = rgb.R / 255.0;
+            var g = rgb.G / 255.0;
+            var b = rgb.B / 255.0;
             var max = Math.Max(r, g);
             max = Math.Max(max, b);
             var min = Math.Min(r, g);
@@ -384,9 +384,9 @@ public static class ColorUtility
     /// <summary>
     /// Inverse of ToKey. Alpha is always 255 on the way back.
     /// </summary>
-    static Color ToColorFromRgb(this uint @this) => ((byte[])BitConverter.GetBytes(@this)).X(o => Color.FromArgb(255, o[2], o[1], o[0]));
+    static Color ToColorFromRgb(this uint @this) => BitConverter.GetBytes(@this).X(o => Color.FromArgb(255, o[2], o[1], o[0]));
 
-    public static Color ToColorFromArgb(this uint @this) => ((byte[])BitConverter.GetBytes(@this)).X(o => Color.FromArgb(o[3], o[2], o[1], o[0]));
+    public static Color ToColorFromArgb(this uint @this) => BitConverter.GetBytes(@this).X(o => Color.FromArgb(o[3], o[2], o[1], o[0]));
 
     public static Color ToColorFromRgbaHex(this string @this)
     {
