@@ -62,16 +62,16 @@ public class InternalDamageCard
     /// and at least two spaces between them even when the text is longer than the width. Example:
     /// width 28, left 14 chars, right 7 chars gives a 7-space gap.
     /// </summary>
-    internal static string ts(IndexedValue<InternalDamageLevel> level, int width)
+    internal static string ToTextRow(IndexedValue<InternalDamageLevel> level, int width)
     {
         // Rows after the first may be obscured when redacted; index 0 always shows as written.
-        var l = $"{level.Index + 1} > {level.Value.Target.ToDisplayValue()?.X(o => level.Index != 0 ? o.IfRedacted(oo => oo.Obscure("THERIGHTOFWAYGOESTOTHEBIGGESTGUNS")) : o).ToUpperTitle()}";
-        var r = _(LimitString(level.Value));
+        var left = $"{level.Index + 1} > {level.Value.Target.ToDisplayValue()?.X(o => level.Index != 0 ? o.IfRedacted(oo => oo.Obscure("THERIGHTOFWAYGOESTOTHEBIGGESTGUNS")) : o).ToUpperTitle()}";
+        var right = ObscureUnlessFirst(LimitString(level.Value));
         // The padding is derived from the raw lengths, so longer rows push past the width instead
         // of being cut.
-        return l + new string(' ', Math.Max(2, width - (l.Length + r.Length))) + r;
+        return left + new string(' ', Math.Max(2, width - (left.Length + right.Length))) + right;
 
-        string _(string o)
+        string ObscureUnlessFirst(string o)
         {
             return level.Index != 0
                 ? o.IfRedacted(o => o.Obscure("THERIGHTOFWAYGOESTOTHEBIGGESTGUNS").ToRansomNoteCase())
@@ -88,7 +88,7 @@ public class InternalDamageCard
         // When redacted, the first level stays first and the rest are shuffled. Blank rows fill to
         // 6 in total, so a 3-level card gets 3 blanks; more than 6 levels would make the count
         // negative and throw.
-        var levels = Levels.IfRedacted(o => o.Take(1).Concat(o.Skip(1).Shuffle()).ToList()).Indexed().Select(o => ts(o, 28)).Concat(Enumerable.Repeat(new string(' ', 28), 7 - ((Levels?.Count ?? 0) + 1)));
+        var levels = Levels.IfRedacted(o => o.Take(1).Concat(o.Skip(1).Shuffle()).ToList()).Indexed().Select(o => ToTextRow(o, 28)).Concat(Enumerable.Repeat(new string(' ', 28), 7 - ((Levels?.Count ?? 0) + 1)));
 
         // The name is wrapped in backslashes and right-aligned to 28 columns as the last line.
         return string.Join(Environment.NewLine, levels.Append(("\\" + Name + "\\").PadLeft(28)));

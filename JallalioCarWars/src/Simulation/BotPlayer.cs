@@ -14,11 +14,11 @@ public class BotPlayer : Player
 
     /// <summary>
     /// Picks the option whose reference angle is nearest the target's absolute angle; if none of
-    /// the options is among those sf yields, First throws.
+    /// the options is among those ManeuverAngleDistances yields, First throws.
     /// </summary>
     private Maneuver ClosestManeuver(float target, params Maneuver[] options)
     {
-        return sf(target).Where(o => options.Contains(o.Item1)).OrderBy(o => o.Item2).First().Item1;
+        return ManeuverAngleDistances(target).Where(o => options.Contains(o.Item1)).OrderBy(o => o.Item2).First().Item1;
     }
 
     private IEnumerable<BotPersonality> AllowedNonDesperate
@@ -43,7 +43,7 @@ public class BotPlayer : Player
     /// and right targets score alike. For example, a target at 40 degrees is 5 degrees from D2 and
     /// 17.5 from D1.
     /// </summary>
-    internal static IEnumerable<(Maneuver, float)> sf(float target)
+    internal static IEnumerable<(Maneuver, float)> ManeuverAngleDistances(float target)
     {
         float t = Math.Abs(target);
         yield return (Maneuver.Slight, Math.Abs(t - MathUtility.ToRadians(6)));

@@ -38,13 +38,13 @@ public class Car : IObstacle
         var c = MathF.Sqrt(Width * Width + Length * Length - 2 * Width * Length * MathF.Cos(MathUtility.ToRadians(90)));
         // Angle between the long side and the diagonal, in radians: acos(2 / 2.236) ≈ 0.4636
         // (about 26.6°).
-        var FrontRightAngle = MathF.Acos((Length * Length + c * c - Width * Width) / (2 * Length * c));
+        var cornerAngle = MathF.Acos((Length * Length + c * c - Width * Width) / (2 * Length * c));
         // Left is the positive angle and right the negative one; the back corners are the same
         // angle shifted by π.
-        Car.FrontLeftAngle = FrontRightAngle;
-        Car.FrontRightAngle = -FrontRightAngle;
-        BackLeftAngle = -FrontRightAngle + MathF.PI;
-        BackRightAngle = FrontRightAngle - MathF.PI;
+        Car.FrontLeftAngle = cornerAngle;
+        Car.FrontRightAngle = -cornerAngle;
+        BackLeftAngle = -cornerAngle + MathF.PI;
+        BackRightAngle = cornerAngle - MathF.PI;
     }
 
 	private Lazy<string?> CarInfoLazy { get; }
