@@ -65,7 +65,7 @@ public class InternalDamageCard
     internal static string ToTextRow(IndexedValue<InternalDamageLevel> level, int width)
     {
         // Rows after the first may be obscured when redacted; index 0 always shows as written.
-        var left = $"{level.Index + 1} > {level.Value.Target.ToDisplayValue()?.X(o => level.Index != 0 ? o.IfRedacted(oo => oo.Obscure("THERIGHTOFWAYGOESTOTHEBIGGESTGUNS")) : o).ToUpperTitle()}";
+        var left = $"{level.Index + 1} > {level.Value.Target.ToDisplayValue()?.X(o => level.Index != 0 ? o.IfRedacted(oo => oo.Obscure(Card.Motto)) : o).ToUpperTitle()}";
         var right = ObscureUnlessFirst(LimitString(level.Value));
         // The padding is derived from the raw lengths, so longer rows push past the width instead
         // of being cut.
@@ -74,7 +74,7 @@ public class InternalDamageCard
         string ObscureUnlessFirst(string o)
         {
             return level.Index != 0
-                ? o.IfRedacted(o => o.Obscure("THERIGHTOFWAYGOESTOTHEBIGGESTGUNS").ToRansomNoteCase())
+                ? o.IfRedacted(o => o.Obscure(Card.Motto).ToRansomNoteCase())
                 : o;
         }
     }
