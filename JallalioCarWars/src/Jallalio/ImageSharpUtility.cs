@@ -130,8 +130,6 @@ namespace Jallalio
             // Alpha is set to 1, so these greys are fully opaque.
             var shadow = Color.Parse("444").WithAlpha(1);
             var outside = Color.Parse("111").WithAlpha(1);
-            // This grey is never drawn.
-            var _ = Color.Parse("666").WithAlpha(1);
             var nw = Color.Parse("aaa").WithAlpha(1);
             var se = Color.Parse("888").WithAlpha(1);
 
