@@ -19,13 +19,12 @@ public readonly struct Line
     }
 
     /// <summary>
-    /// Same counter-clockwise rotation as Box2DUtility.Rotate, with a holding the sine and b the
-    /// cosine.
+    /// Same counter-clockwise rotation as Box2DUtility.Rotate.
     /// </summary>
     private static Vector2 RotatePoint(float angle, Vector2 p)
     {
-        var (a, b) = (MathF.Sin(angle), MathF.Cos(angle));
-        return new Vector2(p.X * b - p.Y * a, p.X * a + p.Y * b);
+        var (sin, cos) = (MathF.Sin(angle), MathF.Cos(angle));
+        return new Vector2(p.X * cos - p.Y * sin, p.X * sin + p.Y * cos);
     }
 
     /// <summary>

@@ -234,17 +234,17 @@ namespace Jallalio
                 if (matrix[i, i] == 0)
                 {
                     //Find non-zero (pivot) element and swap
-                    int temp = i + 1;
-                    for (; temp < n; temp++)
-                        if (matrix[temp, i] != 0) break;
+                    int pivotRow = i + 1;
+                    for (; pivotRow < n; pivotRow++)
+                        if (matrix[pivotRow, i] != 0) break;
 
-                    if (temp < n && matrix[temp, i] != 0) // Swap this and non-zero rows.
+                    if (pivotRow < n && matrix[pivotRow, i] != 0) // Swap this and non-zero rows.
                     {
                         float[] iRowStart = new float[n + 1];
                         for (int j = 0; j < n + 1; j++)
                         {
-                            iRowStart[j] = matrix[temp, j];
-                            matrix[temp, j] = matrix[i, j];
+                            iRowStart[j] = matrix[pivotRow, j];
+                            matrix[pivotRow, j] = matrix[i, j];
                             matrix[i, j] = iRowStart[j];
                         }
                     }
