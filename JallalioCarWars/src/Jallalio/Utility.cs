@@ -144,11 +144,11 @@ namespace Jallalio
 
             foreach (var o in Enumerable.Range(0, count))
             {
-                var max = o + skew;
+                var skewed = o + skew;
 
                 // With @this 8, skew 0 and o 0: (0 + 7/4) % 8 = 1, raised to 2. With o 1: (1 + 1)
                 // % 8 = 2, mirrored to 5, already odd. Rounding up to @this itself wraps to 0.
-                yield return (o % 2 == 0 ? (max + (@this - 1) / 4).X(oo => oo % @this).ToEven() % @this : ((max + (@this - 1) / 4).X(oo => oo % @this).X(oo => @this - 1 - oo).ToOdd() % @this));
+                yield return (o % 2 == 0 ? (skewed + (@this - 1) / 4).X(oo => oo % @this).ToEven() % @this : ((skewed + (@this - 1) / 4).X(oo => oo % @this).X(oo => @this - 1 - oo).ToOdd() % @this));
             }
         }
 
