@@ -259,7 +259,7 @@ public static class ColorUtility
     /// <summary>
     /// Returns the "square" of the color distance between two colors.  Not quite distance, because we skip the
     /// expensive square root operation.  Since we're just trying to find the _closest_ distance, it's not signficant
-    /// that we're not getting the actual distance, just a distance, and we can save a lot of time bymkmdiving the sqrt
+    /// that we're not getting the actual distance, just a distance, and we can save a lot of time by avoiding the sqrt
     /// operation.
     /// </summary>
     /// <param name="color"></param>
