@@ -34,9 +34,9 @@ public static class ColorUtility
         {
             Hue = Saturation = Luminosity = 0.0;
 
-            var r = ((double)rgb.R) / 255.0;
-            var g = ((double)rgb.G) / 255.0;
-            var b = ((double)rgb.B) / 255.0;
+            var r = rgb.R / 255.0;
+            var g = rgb.G / 255.0;
+            var b = rgb.B / 255.0;
             var max = double.Max(r, g);
             max = double.Max(max, b);
             var min = double.Min(r, g);
@@ -95,16 +95,16 @@ public static class ColorUtility
                 else
                 {
                     var temp2 = GetTemp2(hslColor);
-                    var num = 2.0 * hslColor.Luminosity - temp2;
-                    start = GetColorComponent(num, temp2, hslColor.Hue + 0.3333333333333333);
-                    middle = GetColorComponent(num, temp2, hslColor.Hue);
-                    end = GetColorComponent(num, temp2, hslColor.Hue - 0.3333333333333333);
+                    var temp1 = 2.0 * hslColor.Luminosity - temp2;
+                    start = GetColorComponent(temp1, temp2, hslColor.Hue + 0.3333333333333333);
+                    middle = GetColorComponent(temp1, temp2, hslColor.Hue);
+                    end = GetColorComponent(temp1, temp2, hslColor.Hue - 0.3333333333333333);
                 }
             }
 
             // Components stay within [0, 1], so 255 times them fits a byte. Convert.ToByte rounds
             // rather than truncates.
-            return Color.FromArgb(255, (int)Convert.ToByte(255.0 * start), (int)Convert.ToByte(255.0 * middle), (int)Convert.ToByte(255.0 * end));
+            return Color.FromArgb(255, Convert.ToByte(255.0 * start), Convert.ToByte(255.0 * middle), Convert.ToByte(255.0 * end));
         }
 
         private static double GetColorComponent(double temp1, double temp2, double temp3)
@@ -196,16 +196,16 @@ public static class ColorUtility
                 }
             }
 
-            return Color.FromArgb(255, (int)Convert.ToByte(red * 255.0f), (int)Convert.ToByte(green * 255.0f), (int)Convert.ToByte(blue * 255.0f));
+            return Color.FromArgb(255, Convert.ToByte(red * 255.0f), Convert.ToByte(green * 255.0f), Convert.ToByte(blue * 255.0f));
         }
 
         public static void ToHslColor(Color rgb, out double h, out double s, out double l)
         {
             h = s = l = 0.0;
 
-            var r = ((double)rgb.R) / 255.0;
-            var g = ((double)rgb.G) / 255.0;
-            var b = ((double)rgb.B) / 255.0;
+            var r = rgb.R / 255.0;
+            var g = rgb.G / 255.0;
+            var b = rgb.B / 255.0;
             var max = Math.Max(r, g);
             max = Math.Max(max, b);
             var min = Math.Min(r, g);
@@ -259,7 +259,7 @@ public static class ColorUtility
     /// <summary>
     /// Returns the "square" of the color distance between two colors.  Not quite distance, because we skip the
     /// expensive square root operation.  Since we're just trying to find the _closest_ distance, it's not signficant
-    /// that we're not getting the actual distance, just a distance, and we can save a lot of time bymkmdiving the sqrt
+    /// that we're not getting the actual distance, just a distance, and we can save a lot of time by avoiding the sqrt
     /// operation.
     /// </summary>
     /// <param name="color"></param>
@@ -301,11 +301,11 @@ public static class ColorUtility
 
         foreach (var knownColor in KnownColors.Value)
         {
-            var index = RgbDistanceSquared(@this, knownColor.Key.ToColorFromRgb());
-            if (index < closest)
+            var distance = RgbDistanceSquared(@this, knownColor.Key.ToColorFromRgb());
+            if (distance < closest)
             {
                 name = knownColor.Value;
-                closest = index;
+                closest = distance;
             }
         }
 
@@ -384,9 +384,9 @@ public static class ColorUtility
     /// <summary>
     /// Inverse of ToKey. Alpha is always 255 on the way back.
     /// </summary>
-    static Color ToColorFromRgb(this uint @this) => ((byte[])BitConverter.GetBytes(@this)).X(o => Color.FromArgb(255, o[2], o[1], o[0]));
+    static Color ToColorFromRgb(this uint @this) => BitConverter.GetBytes(@this).X(o => Color.FromArgb(255, o[2], o[1], o[0]));
 
-    public static Color ToColorFromArgb(this uint @this) => ((byte[])BitConverter.GetBytes(@this)).X(o => Color.FromArgb(o[3], o[2], o[1], o[0]));
+    public static Color ToColorFromArgb(this uint @this) => BitConverter.GetBytes(@this).X(o => Color.FromArgb(o[3], o[2], o[1], o[0]));
 
     public static Color ToColorFromRgbaHex(this string @this)
     {

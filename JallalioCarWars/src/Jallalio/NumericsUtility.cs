@@ -234,17 +234,17 @@ namespace Jallalio
                 if (matrix[i, i] == 0)
                 {
                     //Find non-zero (pivot) element and swap
-                    int temp = i + 1;
-                    for (; temp < n; temp++)
-                        if (matrix[temp, i] != 0) break;
+                    int pivotRow = i + 1;
+                    for (; pivotRow < n; pivotRow++)
+                        if (matrix[pivotRow, i] != 0) break;
 
-                    if (temp < n && matrix[temp, i] != 0) // Swap this and non-zero rows.
+                    if (pivotRow < n && matrix[pivotRow, i] != 0) // Swap this and non-zero rows.
                     {
                         float[] iRowStart = new float[n + 1];
                         for (int j = 0; j < n + 1; j++)
                         {
-                            iRowStart[j] = matrix[temp, j];
-                            matrix[temp, j] = matrix[i, j];
+                            iRowStart[j] = matrix[pivotRow, j];
+                            matrix[pivotRow, j] = matrix[i, j];
                             matrix[i, j] = iRowStart[j];
                         }
                     }
@@ -317,9 +317,7 @@ namespace Jallalio
             Vector3 line1ClampedEnd = ClampPointToLine(line1End, l1);
             Vector3 line2ClampedEnd = ClampPointToLine(line2End, l2);
 
-            Line closedLinesRarallelFromLines = new Line(){ Start=line1ClampedEnd,End= line2ClampedEnd};
-
-            return closedLinesRarallelFromLines;
+            return new Line(){ Start=line1ClampedEnd,End= line2ClampedEnd};
         }
         public readonly struct Line
         {
@@ -343,7 +341,7 @@ namespace Jallalio
         /// endpoint-to-segment distances, and it is exact only for segments that do not cross. NaN
         /// results are dropped; if all four are NaN, Min throws on the empty sequence.
         /// </summary>
-        public static float MinDistBetweenLines(L l1, L l2)
+        public static float MinDistBetweenLines(Line2D l1, Line2D l2)
         {
             return new[]
             {
@@ -357,8 +355,7 @@ namespace Jallalio
         public static float GetDistanceFromPointToLine(Vector2 point, Vector2 linePoint1, Vector2 linePoint2)
         {
             var closestPoint = GetClosestPointInLine(point, linePoint1, linePoint2);
-            var dist = Vector2.Distance(point, closestPoint);
-            return dist;
+            return Vector2.Distance(point, closestPoint);
         }
 
         public static Vector2 GetClosestPointInLine(Vector2 point, Vector2 linePoint1, Vector2 linePoint2)
@@ -377,12 +374,10 @@ namespace Jallalio
             if (distanceAlongTravelVector > 1)
                 distanceAlongTravelVector = 1; // clamp it to line segment
 
-            var closest = linePoint1 + new Vector2(v.X * distanceAlongTravelVector, v.Y * distanceAlongTravelVector);
-
-            return closest;
+            return linePoint1 + new Vector2(v.X * distanceAlongTravelVector, v.Y * distanceAlongTravelVector);
         }
 
-        public readonly struct L
+        public readonly struct Line2D
         {
             public Vector2 Start { get; init; }
 

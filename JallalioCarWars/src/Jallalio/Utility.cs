@@ -98,7 +98,7 @@ namespace Jallalio
             // Without a selector the total is simply the item count, matching the implied weight
             // of 1 per item.
             var weight = weightSelector is { } ? weights.Values.Sum() : @this.Count();
-            var item = Static<Random>.Do(o => o.NextSingle()) * weight;
+            var roll = Static<Random>.Do(o => o.NextSingle()) * weight;
             var cumulative = 0F;
 
             // Heaviest items are walked first. With weights 3 and 1 and a roll of 2.5, the running
@@ -107,7 +107,7 @@ namespace Jallalio
             {
                 cumulative = cumulative + o.weight;
 
-                if (item < cumulative)
+                if (roll < cumulative)
                 {
                     return o.item;
                 }
@@ -144,11 +144,11 @@ namespace Jallalio
 
             foreach (var o in Enumerable.Range(0, count))
             {
-                var max = o + skew;
+                var skewed = o + skew;
 
                 // With @this 8, skew 0 and o 0: (0 + 7/4) % 8 = 1, raised to 2. With o 1: (1 + 1)
                 // % 8 = 2, mirrored to 5, already odd. Rounding up to @this itself wraps to 0.
-                yield return (o % 2 == 0 ? (max + (@this - 1) / 4).X(oo => oo % @this).ToEven() % @this : ((max + (@this - 1) / 4).X(oo => oo % @this).X(oo => @this - 1 - oo).ToOdd() % @this));
+                yield return (o % 2 == 0 ? (skewed + (@this - 1) / 4).X(oo => oo % @this).ToEven() % @this : ((skewed + (@this - 1) / 4).X(oo => oo % @this).X(oo => @this - 1 - oo).ToOdd() % @this));
             }
         }
 
@@ -328,9 +328,7 @@ namespace Jallalio
                 // Shorter cells are filled with blank lines up to the row's tallest cell.
                 foreach (var h in Enumerable.Range(0, maxRowHeights[r]))
                 {
-                    var cellLine = $"{lineBorderLeft}{string.Join(lineBorderSeparator, Enumerable.Range(0, nColumns).Select(c => pad(cells[r]?[c]?.ElementAtOrDefault(h) ?? "", maxColumnWidths[c])))}{lineBorderRight}";
-
-                    yield return cellLine;
+                    yield return $"{lineBorderLeft}{string.Join(lineBorderSeparator, Enumerable.Range(0, nColumns).Select(c => pad(cells[r]?[c]?.ElementAtOrDefault(h) ?? "", maxColumnWidths[c])))}{lineBorderRight}";
                 }
 
                 if (paddingChar is not default(char) && !collapsed)
