@@ -1,5 +1,0 @@
-namespace Jallalio.CarWars.Services;
-
-public partial class GameService : Service, IDisposable
-{
-}
