@@ -175,24 +175,24 @@ public partial class GameService : Service, IDisposable
     /// +x toward the front and +y toward the left. For a combined flag the pairs come out in the
     /// order Front, Left, Back, Right. A car 4 long and 2 wide gives Front = (2,1),(2,-1).
     /// </summary>
-    internal static IEnumerable<Vector2> RelativeEdge(Sides rsides)
+    internal static IEnumerable<Vector2> RelativeEdge(Sides sides)
     {
-        if (rsides.HasFlag(Sides.Front))
+        if (sides.HasFlag(Sides.Front))
         {
             yield return new Vector2(+Car.Length / 2, +Car.Width / 2);
             yield return new Vector2(+Car.Length / 2, -Car.Width / 2);
         }
-        if (rsides.HasFlag(Sides.Left))
+        if (sides.HasFlag(Sides.Left))
         {
             yield return new Vector2(-Car.Length / 2, +Car.Width / 2);
             yield return new Vector2(Car.Length / 2, +Car.Width / 2);
         }
-        if (rsides.HasFlag(Sides.Back))
+        if (sides.HasFlag(Sides.Back))
         {
             yield return new Vector2(-Car.Length / 2, +Car.Width / 2);
             yield return new Vector2(-Car.Length / 2, -Car.Width / 2);
         }
-        if (rsides.HasFlag(Sides.Right))
+        if (sides.HasFlag(Sides.Right))
         {
             yield return new Vector2(-Car.Length / 2, -Car.Width / 2);
             yield return new Vector2(+Car.Length / 2, -Car.Width / 2);

@@ -27,10 +27,10 @@ public partial class GameService : Service, IDisposable
         var secondSmallestDistance = float.MaxValue;
         var secondClosestSegment = ( new Vector2(), new Vector2());
         
-        foreach (var possibleSegment in firstPoints)
-            foreach (var possibleSegmentColabo in secondPoints)
+        foreach (var firstPoint in firstPoints)
+            foreach (var secondPoint in secondPoints)
             {
-                var distance = Box2DUtility.Distance(possibleSegment, possibleSegmentColabo);
+                var distance = Box2DUtility.Distance(firstPoint, secondPoint);
                 
                 // A new minimum demotes the old best to second place, so both stay ordered; ties
                 // with the minimum fall through to the second-place check.
@@ -40,13 +40,13 @@ public partial class GameService : Service, IDisposable
                     secondClosestSegment = closestSegment;
                     
                     smallestDistance = distance;
-                    closestSegment = (possibleSegment, possibleSegmentColabo);
+                    closestSegment = (firstPoint, secondPoint);
                     
                 }
                 else if (distance < secondSmallestDistance)
                 {
                     secondSmallestDistance = distance;
-                    secondClosestSegment = (possibleSegment, possibleSegmentColabo);
+                    secondClosestSegment = (firstPoint, secondPoint);
                 }
             }
 

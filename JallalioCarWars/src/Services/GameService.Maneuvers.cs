@@ -20,14 +20,14 @@ public partial class GameService : Service, IDisposable
         var touched = false;
         var angleDegree = 0f;
         var collisions = default(HashSet<KeyValuePair<Fixture, Fixture>>);
-        Action<Contact> dap = o =>
+        Action<Contact> collectAvoidedContacts = o =>
         {
             if (o.IsSolid() && o.IncludesAnyOf(actor.Body) && o.IncludesAnyOf(avoid))
                 (collisions ?? (collisions = new())).Add(o.Get<Fixture>());
         };
         // Collect only solid contacts between this car and the avoided fixture; the set is created
         // lazily on first hit.
-        ContactListener.ContactCallback = dap;
+        ContactListener.ContactCallback = collectAvoidedContacts;
 
         // Other bodies are frozen so only this car moves while the turn is simulated.
         Box2DUtility.FreezeBodies(World);
@@ -225,7 +225,7 @@ public partial class GameService : Service, IDisposable
 
                 // Cards granting the most rerolls go first; ties fall back to card id so the order
                 // is stable.
-                var rerollParade = rerollRules.Where(o => o.Rules.ExtraReRolls > 0)
+                var rerollQueue = rerollRules.Where(o => o.Rules.ExtraReRolls > 0)
                     .OrderByDescending(o => o.Rules.ExtraReRolls)
                     .ThenBy(o => o.CardStatus.Card.Id)
                     .ToQueue();
@@ -235,9 +235,9 @@ public partial class GameService : Service, IDisposable
                 var extraRerolls = 0;
                 while (rerollable.IsDefault == false)
                 {
-                    if (rerollParade.Any() == false)
+                    if (rerollQueue.Any() == false)
                         break;
-                    var rerollRule = rerollParade.Dequeue();
+                    var rerollRule = rerollQueue.Dequeue();
                     Log.Line(() =>
                         $"- {rerollRule.CardStatus.Card.NameMarkdown} ~ ![{rerollRule.Rules.ExtraReRolls}] re-roll{(rerollRule.Rules.ExtraReRolls == 1 ? "" : "s")} available.");
                     extraRerolls += rerollRule.Rules.ExtraReRolls;
@@ -304,16 +304,16 @@ public partial class GameService : Service, IDisposable
     {
         // Captured before any skid is paid so it can later be checked whether this roll used up
         // the last control token.
-        var controlFress = actor.Object.Dashboard.ControlTokenCount > 0;
+        var hadControl = actor.Object.Dashboard.ControlTokenCount > 0;
 
         var wrenches = rollResult.IconCount.Wrench;
         if (wrenches > 0)
         {
-            var extra = actor.Object.ApplyDamage(Game.Rounds.Count, InternalDamageTarget.Tires, Sides.None, wrenches);
+            var unresolved = actor.Object.ApplyDamage(Game.Rounds.Count, InternalDamageTarget.Tires, Sides.None, wrenches);
             // ApplyDamage returns the damage left over, so only the applied part is logged.
-            if (extra < wrenches)
+            if (unresolved < wrenches)
             {
-                Log.Line(() => $"- {wrenches} ![X] caused {wrenches - extra} ![T] tire damage with {(byte) actor.Object.Dashboard.Tires} remaining.");
+                Log.Line(() => $"- {wrenches} ![X] caused {wrenches - unresolved} ![T] tire damage with {(byte) actor.Object.Dashboard.Tires} remaining.");
             }
         }
 
@@ -360,7 +360,7 @@ public partial class GameService : Service, IDisposable
                     $"- {skids} ![$] caused loss of {controlLoss} ![#] with {actor.Object.Dashboard.ControlTokenCount} remaining.");
 
                 // True when the car had control tokens before the roll and has none now.
-                var bot = controlFress && actor.Object.Dashboard.ControlTokenCount < 1;
+                var lostLastControl = hadControl && actor.Object.Dashboard.ControlTokenCount < 1;
 
                 var unpaidSkids = skids - controlLoss;
                 if (unpaidSkids > 0)
@@ -398,7 +398,7 @@ public partial class GameService : Service, IDisposable
                 {
                     // The bonus token is given only when this roll took the last control token and
                     // the car is still alive.
-                    if (bot && actor.Object.IsAlive)
+                    if (lostLastControl && actor.Object.IsAlive)
                     {
                         actor.Object.Dashboard.ControlTokenCount = 1;
                         Log.Line(() => "- **BOT** takes 1 ![#] bonus token.");

@@ -349,18 +349,18 @@ public partial class GameService : Service, IDisposable
                                         // The two front corners: half the length forward and half
                                         // the width to either side, rotated by the heading. Rays
                                         // go from each corner MaxDistance straight ahead.
-                                        var car = position + Box2DUtility.Rotate(new Vector2(actor.Object.Size.Height / 2f, actor.Object.Size.Width / 2f), angle);
-                                        var doz = position + Box2DUtility.Rotate(new Vector2(actor.Object.Size.Height / 2f, actor.Object.Size.Width / -2f), angle);
+                                        var frontLeft = position + Box2DUtility.Rotate(new Vector2(actor.Object.Size.Height / 2f, actor.Object.Size.Width / 2f), angle);
+                                        var frontRight = position + Box2DUtility.Rotate(new Vector2(actor.Object.Size.Height / 2f, actor.Object.Size.Width / -2f), angle);
 
                                         var to = from + vector * MaxDistance;
     
-                                        var carTo = car + vector * MaxDistance;
-                                        var dmzTo = doz + vector * MaxDistance;
+                                        var frontLeftTo = frontLeft + vector * MaxDistance;
+                                        var frontRightTo = frontRight + vector * MaxDistance;
 
                                         // Hits from both corner rays are merged and sorted by
                                         // distance from `from`, so the nearest wall comes first.
-                                        var testResults = World.CastRay(car, carTo, x => x.UserData is Wall)
-                                            .Concat(World.CastRay(doz, dmzTo, x => x.UserData is Wall)).OrderBy(x => Box2DUtility.Distance(from, x.Point)).ToArray();
+                                        var testResults = World.CastRay(frontLeft, frontLeftTo, x => x.UserData is Wall)
+                                            .Concat(World.CastRay(frontRight, frontRightTo, x => x.UserData is Wall)).OrderBy(x => Box2DUtility.Distance(from, x.Point)).ToArray();
 
                                         if (Log.Verbose)
                                             Log.Debug($"- Ray cast {from.ToXY()} → {to.ToXY()} {MathUtility.FromRadians(Box2DUtility.Angle(Box2DUtility.Normalize(to - from))).ToDeg()} hits {testResults.Length}.");
@@ -839,12 +839,12 @@ public partial class GameService : Service, IDisposable
             using (Log.Indent)
             {
                 foreach (
-                    var kph in Game
+                    var entry in Game
                         .Records.OrderByDescending(x => x.Key.State.RemainingDurability)
                         .ThenBy(x => x.Key.Player.Name)
                 )
                 {
-                    Log.Line($"- **{kph.Key.State.RemainingDurability:0.0%}**: {kph.Key.Markdown}");
+                    Log.Line($"- **{entry.Key.State.RemainingDurability:0.0%}**: {entry.Key.Markdown}");
                 }
             }
 
@@ -852,7 +852,7 @@ public partial class GameService : Service, IDisposable
             using (Log.Indent)
             {
                 foreach (
-                    var kph in Game
+                    var entry in Game
                         .Records.Where(x => x.Value.MaxNetDamageAttack is not null)
                         .OrderByDescending(x => x.Value.MaxNetDamageAttack.Result.Sum())
                         .ThenBy(x => x.Key.Player.Number)
@@ -860,7 +860,7 @@ public partial class GameService : Service, IDisposable
                 )
                 {
                     Log.Line(
-                        $"- {kph.Value.MaxNetDamageAttack.Result.Markdown()}: **{kph.Key.Markdown}** with {kph.Value.MaxNetDamageAttack.Weapon.MountedNameMarkdown(kph.Value.MaxNetDamageAttack.From)} in {(kph.Value.MaxNetDamageAttack.RoundIndex + 1).ToPlaceString()} round to {kph.Value.MaxNetDamageAttack.To.ToNameValue().ToLowerInvariant()} side of **{kph.Value.MaxNetDamageAttack.Target.Markdown}**"
+                        $"- {entry.Value.MaxNetDamageAttack.Result.Markdown()}: **{entry.Key.Markdown}** with {entry.Value.MaxNetDamageAttack.Weapon.MountedNameMarkdown(entry.Value.MaxNetDamageAttack.From)} in {(entry.Value.MaxNetDamageAttack.RoundIndex + 1).ToPlaceString()} round to {entry.Value.MaxNetDamageAttack.To.ToNameValue().ToLowerInvariant()} side of **{entry.Value.MaxNetDamageAttack.Target.Markdown}**"
                     );
                 }
             }

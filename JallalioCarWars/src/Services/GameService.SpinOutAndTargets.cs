@@ -134,16 +134,16 @@ namespace Jallalio.CarWars.Services
 
             actor.Body.LinearDamping = 0f;
             actor.Body.AngularDamping = 0f;
-            var durationOfSpinInDegrees = actor.Object.TurnDegree(response.Direction, spin);
-            var angularVelocity = MathUtility.NormalizeRadians(MathUtility.ToRadians(durationOfSpinInDegrees % 360f));
+            var spinInDegrees = actor.Object.TurnDegree(response.Direction, spin);
+            var angularVelocity = MathUtility.NormalizeRadians(MathUtility.ToRadians(spinInDegrees % 360f));
             // Turn applied on each step. With a spin of 90 degrees and 1000 MovementIncrements, each
             // step adds 0.09 degrees.
-            var spinPerStep = durationOfSpinInDegrees / MovementIncrements;
+            var spinPerStep = spinInDegrees / MovementIncrements;
 
             // Pivot offset from the body position: half the car's height back and half its width
             // to the side, with the side chosen by the sign of the turn so a negative spin pivots
             // on the opposite side.
-            var bodyCenterRelativeToHeading = new Vector2(-actor.Object.Size.Height / 2, actor.Object.Size.Width / ((durationOfSpinInDegrees >= 0) ? 2 : -2));
+            var bodyCenterRelativeToHeading = new Vector2(-actor.Object.Size.Height / 2, actor.Object.Size.Width / ((spinInDegrees >= 0) ? 2 : -2));
 
             // Each pass steps the world once; the loop stops early as soon as a collision has been
             // reported, so the spin can end short of its full turn.
@@ -314,8 +314,8 @@ namespace Jallalio.CarWars.Services
                                        .Where(o => o?.Object != source.Object && o?.Object.IsAlive is true)
                                        .Where(o => o.Object.Player.Team.Name != source.Object.Player.Team.Name)
                                        .Select(o => (o, position: o.Body.GetPosition(), heading: o.Body.GetAngle().NormalizeRadians()))
-                                       .Select(o => (o.o, o.position, o.heading, vectorFromTarget: o.position - position))
-                                       .Select(o => (o.o, o.position, o.heading, o.vectorFromTarget, distance: o.vectorFromTarget.Length(), minDistance: this.MinDistanceFromClosestSegments(sourceCorners, this.Corners(o.position, o.heading, Sides.All)), relativeAngle: Box2DUtility.VectorAngle(MathUtility.ToNormalVectorFromRadians(heading), o.vectorFromTarget.Normalize()).NormalizeRadians(), targetFixture: o.o.Body.Fixtures().Where(oo => !oo.IsSensor()).First()))
+                                       .Select(o => (o.o, o.position, o.heading, vectorToTarget: o.position - position))
+                                       .Select(o => (o.o, o.position, o.heading, o.vectorToTarget, distance: o.vectorToTarget.Length(), minDistance: this.MinDistanceFromClosestSegments(sourceCorners, this.Corners(o.position, o.heading, Sides.All)), relativeAngle: Box2DUtility.VectorAngle(MathUtility.ToNormalVectorFromRadians(heading), o.vectorToTarget.Normalize()).NormalizeRadians(), targetFixture: o.o.Body.Fixtures().Where(oo => !oo.IsSensor()).First()))
                                        .OrderBy(o => o.minDistance)
                                        .ThenBy(o => MathF.Abs(o.relativeAngle)))
             {
@@ -364,7 +364,7 @@ namespace Jallalio.CarWars.Services
                     Actor = other.o,
                     Position = other.position,
                     Heading = other.heading,
-                    VectorToBody = other.vectorFromTarget,
+                    VectorToBody = other.vectorToTarget,
                     DistanceToBody = other.minDistance,
                     RelativeAngleToBody = other.relativeAngle,
                     FromSides = fromSides,
@@ -395,9 +395,9 @@ namespace Jallalio.CarWars.Services
         /// </summary>
         private float MinDistanceFromClosestSegments(IEnumerable<Vector2> a, IEnumerable<Vector2> b)
         {
-            var ((nearViewerOne, nearViewerTwo), (farMirrorOne, farMirrorTwo)) = this.ClosestSegmentsFromPoints(a, b);
-            var lineOne = new NumericsUtility.L { Start = nearViewerOne, End = nearViewerTwo };
-            var lineTwo = new NumericsUtility.L { Start = farMirrorOne, End = farMirrorTwo };
+            var ((firstStart, firstEnd), (secondStart, secondEnd)) = this.ClosestSegmentsFromPoints(a, b);
+            var lineOne = new NumericsUtility.L { Start = firstStart, End = firstEnd };
+            var lineTwo = new NumericsUtility.L { Start = secondStart, End = secondEnd };
             try
             {
                 return NumericsUtility.MinDistBetweenLines(lineOne, lineTwo);

@@ -34,7 +34,7 @@ public partial class GameService : Service, IDisposable
         Lazy<RuleResult> crewRules = new Lazy<RuleResult>(() => crew.GetRules(RoundSequence.CombatAttack, null));
         // Opponents with zero control tokens; only the first tier draws its targets from this
         // list.
-        Target[] ooct = targets.Where(o => o.Actor.Object.Dashboard.ControlTokenCount == 0).ToArray();
+        Target[] outOfControlTargets = targets.Where(o => o.Actor.Object.Dashboard.ControlTokenCount == 0).ToArray();
         // Targets for each weapon are sorted nearest first, so Targets.First() below is the
         // nearest in arc and range. A weapon with no reachable target is dropped before grouping,
         // so an empty group never reaches First().
@@ -44,7 +44,7 @@ public partial class GameService : Service, IDisposable
             {
                 Side = o.Key,
                 Status = o.Value,
-                Targets = ooct.Where(oo => oo.FromSides.HasFlag(o.Key)).Where(oo => IsRestrictionSatisfied(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
+                Targets = outOfControlTargets.Where(oo => oo.FromSides.HasFlag(o.Key)).Where(oo => IsRestrictionSatisfied(o.Value.Card.Restrictions, oo.DistanceToBody)).OrderBy(oo => oo.DistanceToBody).ToArray()
             })
             .Where(o => o.Targets.Any())
             .ToArray()

@@ -562,17 +562,17 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
             return AttackResult.None;
         }
 
-        var transitionA = sourceSkin.Body.GetTransform();
-        var transitionB = otherSkin.Body.GetTransform();
+        var transformA = sourceSkin.Body.GetTransform();
+        var transformB = otherSkin.Body.GetTransform();
 
         // The edge of the source skin with the largest separation identifies the struck side. Both
         // skins must be polygon shapes for this call.
         Box2DSharp.Collision.CollisionUtils.FindMaxSeparation(
             out var edgeIndex,
             sourceSkin.Shape as Box2DSharp.Collision.Shapes.PolygonShape,
-            ref transitionA,
+            ref transformA,
             otherSkin.Shape as Box2DSharp.Collision.Shapes.PolygonShape,
-            ref transitionB
+            ref transformB
         );
 
         // edgeIndex indexes CollisionCarSidesByEdgeIndex, so the table must list the sides in the
