@@ -107,17 +107,17 @@ public partial class CarBuilder : Service
         _ => "",
     };
 
-    public string ToCardDisplay(Id<Card> cardId, Sides side, bool cardDetal, TechDisplay td, bool code)
+    public string ToCardDisplay(Id<Card> cardId, Sides side, bool cardDetail, TechDisplay td, bool code)
     {
         // The default id renders a card back with no side label.
         if (cardId != default(Id<Card>))
         {
-            var result = Browser[cardId].ToTextCard(cardDetal, td, code);
+            var result = Browser[cardId].ToTextCard(cardDetail, td, code);
             return Utility.WrapBorder(result, Border.Box, ContentAlign.Left, ToLabel(side));
         }
         else
         {
-            return Utility.WrapBorder(Card.ToTextBack(cardDetal), Border.Box, ContentAlign.Left);
+            return Utility.WrapBorder(Card.ToTextBack(cardDetail), Border.Box, ContentAlign.Left);
         }
     }
 

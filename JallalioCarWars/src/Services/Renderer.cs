@@ -87,15 +87,15 @@ public class Renderer : Service
 
         image.Mutate(o =>
         {
-            var dknox = new Pen(chigh, 1.0f);
-            var curve = new Pen(cmid, 1.0f);
-            var knox  = new Pen(clow, 1.0f);
+            var highPen = new Pen(chigh, 1.0f);
+            var midPen = new Pen(cmid, 1.0f);
+            var lowPen = new Pen(clow, 1.0f);
 
             // The three nested rectangles, one pixel apart, give a bevelled frame: dark outside,
             // light in the middle, mid-grey inside.
-            o.Draw(knox,  new RectangleF(0, 0, image.Width - 1, image.Height - 1));
-            o.Draw(curve, new RectangleF(2, 2, image.Width - 5, image.Height - 5));
-            o.Draw(dknox, new RectangleF(1, 1, image.Width - 3, image.Height - 3));
+            o.Draw(lowPen, new RectangleF(0, 0, image.Width - 1, image.Height - 1));
+            o.Draw(midPen, new RectangleF(2, 2, image.Width - 5, image.Height - 5));
+            o.Draw(highPen, new RectangleF(1, 1, image.Width - 3, image.Height - 3));
 
             var x = 5f;
             var y = 5f;
@@ -619,9 +619,9 @@ public class Renderer : Service
         // columns counts the most panels side by side in any band (at most 3, in the
         // left/mid/right band). It sets how many horizontal gaps the width needs.
         var columns  = new[] { layout.Front?.Any() ?? false ? 1 : 0, (layout.Left?.Any() ?? false ? 1 : 0) + (layout.Mid?.Any() ?? false ? 1 : 0) + (layout.Right?.Any() ?? false ? 1 : 0), layout.Crew?.Any() ?? false ? 1 : 0, layout.Back?.Any() ?? false ? 1 : 0 }.Max();
-        // widths is really the number of vertical bands present, at most 4. It sets how many
+        // bands counts the vertical bands present, at most 4. It sets how many
         // vertical gaps the height needs.
-        var widths   = new[] { layout.Front?.Any() ?? false ? 1 : 0, new[] { layout.Left?.Any() ?? false ? 1 : 0, layout.Mid?.Any() ?? false ? 1 : 0, layout.Right?.Any() ?? false ? 1 : 0 }.Max() , layout.Crew?.Any() ?? false ? 1 : 0, layout.Back?.Any() ?? false ? 1 : 0 }.Sum();
+        var bands    = new[] { layout.Front?.Any() ?? false ? 1 : 0, new[] { layout.Left?.Any() ?? false ? 1 : 0, layout.Mid?.Any() ?? false ? 1 : 0, layout.Right?.Any() ?? false ? 1 : 0 }.Max() , layout.Crew?.Any() ?? false ? 1 : 0, layout.Back?.Any() ?? false ? 1 : 0 }.Sum();
 
         using var front = CreateImage(
             layout.Front,
@@ -694,14 +694,14 @@ public class Renderer : Service
             back?.Height  ?? 0,
         }.Sum();
 
-        var captionWidth = Math.Max(caption?.Width ?? 0, CardPadding*2 + w + (columns - 1) * CardPadding);
+        var imageWidth = Math.Max(caption?.Width ?? 0, CardPadding*2 + w + (columns - 1) * CardPadding);
         // The height is caption + gap + top and bottom padding + band heights + one gap between
         // each pair of bands. Example: 3 bands add 2 × 5 = 10 pixels.
-        var captionHeight = (caption?.Height ?? 0) + CardPadding + CardPadding*2 + h + (widths - 1) * CardPadding;
+        var imageHeight = (caption?.Height ?? 0) + CardPadding + CardPadding*2 + h + (bands - 1) * CardPadding;
 
         var image = new Image<Rgba32>(
-            captionWidth,
-            captionHeight,
+            imageWidth,
+            imageHeight,
             bgOverride ?? bg);
 
         var origin = new Point(0, (caption?.Height ?? 0) + CardPadding);
