@@ -374,9 +374,9 @@ namespace Jallalio.CarWars.Services
 				Box2DUtility.FreezeBodies(World);
 				// The step with zero solver iterations gives a baseline state. The hash after the
 				// full step is then compared with it.
-				World.Step(0.001f, 0, 0);
+				World.Step(NonMovementStepDuration, 0, 0);
 				var hashA = Box2DUtility.HashNonStaticState(World);
-				World.Step(0.001f, 8, 8);
+				World.Step(NonMovementStepDuration, 8, 8);
 				var hashB = Box2DUtility.HashNonStaticState(World);
 				// Matching hashes mean the solver moved nothing, so overlaps have been resolved.
 				stable = hashB == hashA;

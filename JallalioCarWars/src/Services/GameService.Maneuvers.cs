@@ -96,7 +96,7 @@ public partial class GameService : Service, IDisposable
 
                 // A 0.001 step with 8 velocity and 8 position iterations, so contacts are resolved
                 // without large motion.
-                World.Step(0.001f, 8, 8);
+                World.Step(MovementStep, 8, 8);
 
                 StabilizeBodies();
 

@@ -170,7 +170,7 @@ namespace Jallalio.CarWars.Services
                 actor.Body.SetAngularVelocity(angularVelocity);
 
                 // One small fixed step with 8 velocity and 8 position iterations.
-                World.Step(0.001f, 8, 8);
+                World.Step(MovementStep, 8, 8);
 
                 // The playfield is redrawn only every MovementDrawIncrement steps, counted from
                 // one.
