@@ -713,10 +713,10 @@ public partial class GameService : Service, IDisposable
                                             // the fractions 0–0.382, 0–0.618, 0.382–1 and 0.618–1,
                                             // which are golden-ratio splits.
                                             foreach (var visible in new Range<float>[] {
-                                                new(0, 0.38196602f),
-                                                new(0, 0.618034f),
-                                                new(0.38196602f, 1),
-                                                new(0.618034f, 1)
+                                                new(0, GoldenRatio.BF),
+                                                new(0, GoldenRatio.AF),
+                                                new(GoldenRatio.BF, 1),
+                                                new(GoldenRatio.AF, 1)
                                             })
                                             {
                                                 combatDraw.Visible = visible;

@@ -42,5 +42,5 @@ public partial class PlayfieldDrawer
 
     /// <summary>The car's dashboard image; a wrecked car's colour is darkened as its car is.</summary>
     private static Image<Rgba32> CreateImage(Dashboard dashboard, System.Drawing.Color color, bool wrecked, string label, int width) =>
-        Renderer.CreateImage(dashboard, (wrecked ? ColorUtility.Mix(color, System.Drawing.Color.Black, 0.618034f) : color).To6(), label, width);
+        Renderer.CreateImage(dashboard, (wrecked ? ColorUtility.Mix(color, System.Drawing.Color.Black, GoldenRatio.AF) : color).To6(), label, width);
 }

@@ -90,7 +90,7 @@ public partial class PlayfieldDrawer : IDisposable, IDrawFrameStepper
         Image.Mutate(o =>
         {
             o.Fill(PlayfieldColor.To6(), new RectangleF(PointF.Empty, PlayfieldSize));
-            o.DrawText(status, Font, Color.Gray.WithAlpha(0.38196602f), PointF.Empty + new SizeF(Font.Size / 2, Font.Size / 2));
+            o.DrawText(status, Font, Color.Gray.WithAlpha(GoldenRatio.BF), PointF.Empty + new SizeF(Font.Size / 2, Font.Size / 2));
             o.Draw(bplow, new RectangleF(0, 0, PlayfieldSize.Width - 1, PlayfieldSize.Height - 1));
             o.Draw(bpmid, new RectangleF(2, 2, PlayfieldSize.Width - 5, PlayfieldSize.Height - 5));
             o.Draw(bphigh, new RectangleF(1, 1, PlayfieldSize.Width - 3, PlayfieldSize.Height - 3));
@@ -228,7 +228,7 @@ public partial class PlayfieldDrawer : IDisposable, IDrawFrameStepper
         {
             // Wrecked cars are darkened toward black by the golden-ratio fraction, and they get no
             // facing marks.
-            color = ColorUtility.Mix(color, System.Drawing.Color.Black, 0.618034f);
+            color = ColorUtility.Mix(color, System.Drawing.Color.Black, GoldenRatio.AF);
         }
 
         // Width is the car's Height and height is its Width, so the car's length runs along the
@@ -243,10 +243,10 @@ public partial class PlayfieldDrawer : IDisposable, IDrawFrameStepper
                 // visible on any car color. The short line marks the front edge.
                 o.DrawLines(Color.Black.WithAlpha(0.5f), GuideLineWidth * scale, new PointF(0, 0), new PointF(s.Height, s.Width));
                 o.DrawLines(Color.Black.WithAlpha(0.5f), GuideLineWidth * scale, new PointF(s.Height, 0), new PointF(0, s.Width));
-                o.DrawLines(Color.Black.WithAlpha(0.5f), GuideLineWidth * scale, new PointF(s.Height - s.Height * 0.19098301f / 2, s.Width / 2), new PointF(s.Height, s.Width / 2));
+                o.DrawLines(Color.Black.WithAlpha(0.5f), GuideLineWidth * scale, new PointF(s.Height - s.Height * GoldenRatio.HalfBF / 2, s.Width / 2), new PointF(s.Height, s.Width / 2));
                 o.DrawLines(Color.White.WithAlpha(0.5f), 1 / 16f * scale, new PointF(0, 0), new PointF(s.Height, s.Width));
                 o.DrawLines(Color.White.WithAlpha(0.5f), 1 / 16f * scale, new PointF(s.Height, 0), new PointF(0, s.Width));
-                o.DrawLines(Color.White.WithAlpha(0.5f), 1 / 16f * scale, new PointF(s.Height - s.Height * 0.19098301f / 2, s.Width / 2), new PointF(s.Height, s.Width / 2));
+                o.DrawLines(Color.White.WithAlpha(0.5f), 1 / 16f * scale, new PointF(s.Height - s.Height * GoldenRatio.HalfBF / 2, s.Width / 2), new PointF(s.Height, s.Width / 2));
             });
         }
 

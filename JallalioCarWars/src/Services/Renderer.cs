@@ -18,7 +18,7 @@ public class Renderer : Service
 {
     private static Color BackgroundColor { get; } = Color.Black.WithAlpha(0.0f);
 
-    private static Color BackgroundPanelColor { get; } = Color.Parse("606060").WithAlpha(0.38196602f);
+    private static Color BackgroundPanelColor { get; } = Color.Parse("606060").WithAlpha(GoldenRatio.BF);
 
     private static readonly object @lock = new();
 
@@ -195,7 +195,7 @@ public class Renderer : Service
 
             var cardHeight = detail ? FullCardHeight : HeaderCardHeight;
 
-            Color bgPanel = labelImage != null ? bg.WithAlpha(0.38196602f) : bg.WithAlpha(0);
+            Color bgPanel = labelImage != null ? bg.WithAlpha(GoldenRatio.BF) : bg.WithAlpha(0);
 
             // Both panel branches end transparent when printable is true; with printable null,
             // only detail images get a transparent panel, so null means "printable when detailed".
@@ -219,7 +219,7 @@ public class Renderer : Service
                 {
                     var c = Color.Parse("404040");
                     var border = new Pen(
-                        c.WithAlpha(detail ? 0.38196602f : 1.0f),
+                        c.WithAlpha(detail ? GoldenRatio.BF : 1.0f),
                         2.0f);
                     o.Draw(
                         border,
@@ -899,7 +899,7 @@ public class Renderer : Service
         var textBounds = TextMeasurer.Measure(text, CardTextRendererOptions);
         // The padding is about 3% of the text's width plus height. Example: 200×100 text gives
         // ceil((12.36 + 6.18) / 2) = 10.
-        var padding = MathF.Ceiling((textBounds.Width * 0.618034f * 0.1f + textBounds.Height * 0.618034f * 0.1f) / 2);
+        var padding = MathF.Ceiling((textBounds.Width * GoldenRatio.AF * 0.1f + textBounds.Height * GoldenRatio.AF * 0.1f) / 2);
         var textSize = new SizeF(MathF.Ceiling(textBounds.Width + padding * 2), MathF.Ceiling(textBounds.Height + padding * 2));
 
         using var image = new Image<Rgba32>(
@@ -918,8 +918,8 @@ public class Renderer : Service
             new[]
             {
                 new ColorStop(0.000f, color.WithAlpha(0.0f)),
-                new ColorStop(0.38196602f, color.WithAlpha(0.618034f)),
-                new ColorStop(0.618034f, color.WithAlpha(0.38196602f)),
+                new ColorStop(GoldenRatio.BF, color.WithAlpha(GoldenRatio.AF)),
+                new ColorStop(GoldenRatio.AF, color.WithAlpha(GoldenRatio.BF)),
                 new ColorStop(1.000f, color.WithAlpha(0.0f)),
             });
 
@@ -931,7 +931,7 @@ public class Renderer : Service
         {
             if (!printable)
             {
-                o.Fill(bgcolor.WithAlpha(0.38196602f));
+                o.Fill(bgcolor.WithAlpha(GoldenRatio.BF));
                 o.Fill(colorGradient);
             }
 
@@ -941,18 +941,18 @@ public class Renderer : Service
             {
                 if (printable)
                 {
-                    o.DrawText(DrawingOptions, text, font, Color.Gray.WithAlpha(0.618034f), new PointF(padding, padding));
+                    o.DrawText(DrawingOptions, text, font, Color.Gray.WithAlpha(GoldenRatio.AF), new PointF(padding, padding));
                 }
                 else
                 {
-                    o.DrawTextBorder(DrawingOptions, text, font, fgcolor.WithAlpha(0.19098301f), new PointF(padding, padding), 0.618034f);
-                    o.DrawTextBorder(DrawingOptions, text, font, color.WithAlpha(0.19098301f), new PointF(padding, padding), 0.38196602f);
+                    o.DrawTextBorder(DrawingOptions, text, font, fgcolor.WithAlpha(GoldenRatio.HalfBF), new PointF(padding, padding), GoldenRatio.AF);
+                    o.DrawTextBorder(DrawingOptions, text, font, color.WithAlpha(GoldenRatio.HalfBF), new PointF(padding, padding), GoldenRatio.BF);
                     o.DrawText(DrawingOptions, text, font, bgcolor, new PointF(padding, padding));
                 }
             }
             else if (printable)
             {
-                o.DrawTextBorder(DrawingOptions, text, font, color.WithAlpha(0.618034f), new PointF(padding, padding), 0.38196602f);
+                o.DrawTextBorder(DrawingOptions, text, font, color.WithAlpha(GoldenRatio.AF), new PointF(padding, padding), GoldenRatio.BF);
                 o.DrawText(DrawingOptions, text, font, bgcolor, new PointF(padding, padding));
             }
             else
@@ -1126,7 +1126,7 @@ public class Renderer : Service
         // A padding of 250 on a 500-pixel-high canvas makes the corner radius as large as it can
         // be, giving rounded ends.
         const float padding = 250.0f;
-        var image = new Image<Rgba32>(1000, 500, color.WithAlpha(0.19098301f));
+        var image = new Image<Rgba32>(1000, 500, color.WithAlpha(GoldenRatio.HalfBF));
         var size = image.Size();
         using var border = CreateBorderImage(size, padding, color);
 
