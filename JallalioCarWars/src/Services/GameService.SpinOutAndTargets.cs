@@ -120,10 +120,9 @@ namespace Jallalio.CarWars.Services
                 if (contact.FixtureA.Body.UserData is Actor<Car> actor1 && contact.FixtureB.Body.UserData is Actor<Car> actor2)
                     collisions.Add(new() { FixtureA = contact.FixtureA, FixtureB = contact.FixtureB, Actor1 = actor1, Actor2 = actor2 });
             }
-            var action = new Action<Contact>(CollisionUpdateWatcher);
             // The watcher is hooked up before any step so that contacts made during the spin are
             // seen.
-            this.ContactListener.ContactCallback = action;
+            this.ContactListener.ContactCallback = CollisionUpdateWatcher;
             World.FreezeBodies();
 
             // The mass is raised to MovementMass only for the duration of the spin and is set to

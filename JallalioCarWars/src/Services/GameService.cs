@@ -283,17 +283,13 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
     {
         var movement = response;
 
-        var position = actor.Body.GetPosition();
         var velocity = actor.Body.GetAngle().NormalizeRadians().ToNormalVectorFromRadians();
         if (actor.Object.Dashboard.Speed < 0)
         {
             velocity *= -1;
         }
 
-        var velocityA = velocity;
         var size = actor.Object.Size;
-
-        var velocityPosition = position + velocityA * size.Height;
 
         List<Collision>? collisions = null;
 
@@ -589,7 +585,7 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
         var damage = AttackResult.None;
         foreach (var rule in defense)
         {
-            Log.Line(() => (string)$"**{rule.CardStatus.Card.Name}** reduces damage by *{rule.OtherDamage}*.");
+            Log.Line(() => $"**{rule.CardStatus.Card.Name}** reduces damage by *{rule.OtherDamage}*.");
             damage += rule.OtherDamage;
         }
 
