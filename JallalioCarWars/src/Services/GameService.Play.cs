@@ -542,25 +542,25 @@ public partial class GameService : Service, IDisposable
 
                                     // Of the target's sides facing the attacker, the one with the
                                     // lowest armor level is chosen; ties go in BasicSides order.
-                                    var side = ObjectUtility.X(targetMapping[wt.Value.Item3.Actor], sides => Car.BasicSides.Where(y => sides.HasFlag(y)))
-                                        .OrderBy(x => wt.Value.Item3.Actor.Object.Dashboard.Armor[x])
+                                    var side = ObjectUtility.X(targetMapping[wt.Value.Target.Actor], sides => Car.BasicSides.Where(y => sides.HasFlag(y)))
+                                        .OrderBy(x => wt.Value.Target.Actor.Object.Dashboard.Armor[x])
                                         .First();
 
                                     Log.Line(
                                         () =>
-                                            $"- Targeting **{wt.Value.Item3.Actor.Object.Player.Name}** _(.{side.ToNameValue()})_ with {wt.Value.Status.Card.MountedNameMarkdown(wt.Value.Item1)}."
+                                            $"- Targeting **{wt.Value.Target.Actor.Object.Player.Name}** _(.{side.ToNameValue()})_ with {wt.Value.Status.Card.MountedNameMarkdown(wt.Value.Side)}."
                                     );
 
                                     if (wt.Value.Status.Card.Type == CardType.Weapon)
                                     {
-                                        ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).MountedWeaponAttacks;
+                                        ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Side).MountedWeaponAttacks;
                                     }
                                     else
                                     {
                                         ++Game.Records.GetOrAdd(actor.Object).SidearmAttacks;
                                     }
 
-                                    ++Game.Records.GetOrAdd(wt.Value.Item3.Actor.Object).Side.GetOrAdd(side).Targeted;
+                                    ++Game.Records.GetOrAdd(wt.Value.Target.Actor.Object).Side.GetOrAdd(side).Targeted;
 
                                     using (Log.Indent)
                                     {
@@ -577,7 +577,7 @@ public partial class GameService : Service, IDisposable
                                             actor,
                                             c.Value.Card,
                                             wt.Value.Status,
-                                            wt.Value.Item3
+                                            wt.Value.Target
                                         );
 
                                         // Damage is computed before cover and defense. The gross
@@ -586,7 +586,7 @@ public partial class GameService : Service, IDisposable
 
                                         if (wt.Value.Status.Card.Type == CardType.Weapon)
                                         {
-                                            Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).GrossMountedWeaponAttackDamage += attackDamage.Sum();
+                                            Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Side).GrossMountedWeaponAttackDamage += attackDamage.Sum();
                                         }
                                         else
                                         {
@@ -600,7 +600,7 @@ public partial class GameService : Service, IDisposable
                                             );
                                         }
 
-                                        var shieldsFromCover = ShieldsFromCover(actor, wt.Value.Item3);
+                                        var shieldsFromCover = ShieldsFromCover(actor, wt.Value.Target);
 
                                         if (shieldsFromCover > 0)
                                         {
@@ -616,7 +616,7 @@ public partial class GameService : Service, IDisposable
                                         // with the "2 fewer range re-rolls" text lowers that by 2,
                                         // not below 0 (3 → 1).
                                         var rangeLevelDecrease =
-                                            (int)(wt.Value.Item3.DistanceToBody / 2.0);
+                                            (int)(wt.Value.Target.DistanceToBody / 2.0);
 
                                         if (weapon.BodyText?.Contains("The defender gets 2 fewer range re-rolls when you attack with this weapon.") == true)
                                             rangeLevelDecrease = Math.Max(0, rangeLevelDecrease - 2);
@@ -636,13 +636,13 @@ public partial class GameService : Service, IDisposable
                                             var extraDefensiveDice = RollRequest.None;
 
                                             var defenseRoll = RollForDefense(
-                                                wt.Value.Item3.Actor,
+                                                wt.Value.Target.Actor,
                                                 side,
                                                 weapon,
                                                 attackDamage,
                                                 extraDefensiveDice,
                                                 rangeLevelDecrease,
-                                                wt.Value.Item3.DistanceToBody
+                                                wt.Value.Target.DistanceToBody
                                             );
 
                                             if (defenseRoll.IconCount.SkidShield > 0)
@@ -663,7 +663,7 @@ public partial class GameService : Service, IDisposable
                                             // Defended damage is the difference before and after
                                             // defense. For example, 5 attacked and 3 resulting
                                             // counts as 2 defended.
-                                            Game.Records.GetOrAdd(wt.Value.Item3.Actor.Object).Side.GetOrAdd(side).DefendedDamage += (attackDamage.Sum() - resultDamage.Sum());
+                                            Game.Records.GetOrAdd(wt.Value.Target.Actor.Object).Side.GetOrAdd(side).DefendedDamage += (attackDamage.Sum() - resultDamage.Sum());
                                         }
 
                                         var resultSum = resultDamage.Sum();
@@ -674,14 +674,14 @@ public partial class GameService : Service, IDisposable
                                             Log.Line("- No damage to apply.");
 
                                             if (wt.Value.Status.Card.Type == CardType.Weapon)
-                                                ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).MountedWeaponMisses;
+                                                ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Side).MountedWeaponMisses;
                                             else
                                                 ++Game.Records.GetOrAdd(actor.Object).SidearmMisses;
                                         }
                                         else
                                         {
                                             if (wt.Value.Status.Card.Type == CardType.Weapon)
-                                                Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).NetMountedWeaponAttackDamage += resultSum;
+                                                Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Side).NetMountedWeaponAttackDamage += resultSum;
                                             else
                                                 Game.Records.GetOrAdd(actor.Object).NetSidearmAttackDamage += resultSum;
 
@@ -693,17 +693,17 @@ public partial class GameService : Service, IDisposable
                                                 Game.Records.GetOrAdd(actor.Object).MaxNetDamageAttack = new AttackEvent
                                                 {
                                                     RoundIndex = roundIndex,
-                                                    From = wt.Value.Item1,
+                                                    From = wt.Value.Side,
                                                     Weapon = wt.Value.Status.Card,
                                                     To = side,
-                                                    Target = wt.Value.Item3.Actor.Object,
+                                                    Target = wt.Value.Target.Actor.Object,
                                                     Result = resultDamage
                                                 };
                                             }
 
                                             var combatDraw = new CombatDraw()
                                             {
-                                                Target = wt.Value.Item3.Actor,
+                                                Target = wt.Value.Target.Actor,
                                                 Damage = resultSum
                                             };
 
@@ -728,7 +728,7 @@ public partial class GameService : Service, IDisposable
                                             actor.Object.Combat.Clear();
 
                                             ApplyAttackResult(
-                                                wt.Value.Item3.Actor.Object,
+                                                wt.Value.Target.Actor.Object,
                                                 side,
                                                 resultDamage
                                             );
