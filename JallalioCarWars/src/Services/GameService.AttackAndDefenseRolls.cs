@@ -24,25 +24,25 @@ public partial class GameService : Service, IDisposable
 		var weaponCard = (WeaponCard) weaponCardStatus.Card;
 		var rollRequest = weaponCard.AttackDice;
 
-		foreach (var u in actor.Object.State.Active()
+		foreach (var bonus in actor.Object.State.Active()
 			.Select(o => (CardStatus: o.Value, Rules: o.Value.Card.GetRules(RoundSequence.CombatAttack)))
 			.Where(o => o.Rules.IsApplicableCrew(crew) && o.Rules.IsApplicableWeapon(weaponCard) && o.Rules.IsApplicableDistance(target.DistanceToBody) && o.Rules.ExtraAttackDice.Any())
 			.OrderBy(o => o.CardStatus.Card.Id))
 		{
-			if (u.Rules.ExtraAttackDice.Plus > 0)
+			if (bonus.Rules.ExtraAttackDice.Plus > 0)
 			{
-				Log.Line(() => $"- Gaining {u.Rules.ExtraAttackDice.Plus} for {u.CardStatus.Card.NameMarkdown}");
+				Log.Line(() => $"- Gaining {bonus.Rules.ExtraAttackDice.Plus} for {bonus.CardStatus.Card.NameMarkdown}");
 			}
 
-			if (u.Rules.ExtraAttackDice.TotalDice > 0)
+			if (bonus.Rules.ExtraAttackDice.TotalDice > 0)
 			{
-				Log.Line(() => $"- Gaining {u.Rules.ExtraAttackDice.ToMarkdownString()} for {u.CardStatus.Card.NameMarkdown}");
+				Log.Line(() => $"- Gaining {bonus.Rules.ExtraAttackDice.ToMarkdownString()} for {bonus.CardStatus.Card.NameMarkdown}");
 			}
 
-			rollRequest += u.Rules.ExtraAttackDice;
+			rollRequest += bonus.Rules.ExtraAttackDice;
 			// A card is marked Used only when its rule is single use per round; a reusable card is
 			// set back to not used here.
-			u.CardStatus.Used = u.Rules.SingleUsePerRound;
+			bonus.CardStatus.Used = bonus.Rules.SingleUsePerRound;
 		}
 
 		// With no base or bonus dice there is nothing to roll, so no stats are computed and
@@ -166,22 +166,22 @@ public partial class GameService : Service, IDisposable
 			.Select(o => (CardStatus: o.Value, Sides: o.Key, Rules: o.Value.Card.GetRules(RoundSequence.CombatDefense)))
 			.Where(o => (!o.Rules.IsSideSpecific || IsDefendSide(o.Sides, side)) && o.Rules.IsApplicableWeapon(weaponCard) && o.Rules.IsApplicableDistance(distance));
 
-		foreach (var u in defenseCards
+		foreach (var bonus in defenseCards
 			.Select(o => (o.CardStatus, o.Rules, ExtraDice: o.Rules.ExtraDefenseDiceOverride(actor.Object, side, weaponCard) ?? o.Rules.ExtraDefenseDice))
 			.Where(o => o.ExtraDice.TotalDice > 0)
 			.OrderBy(o => o.CardStatus.Card.Id))
 		{
-			Log.Line(() => $"- Gaining {u.ExtraDice.ToMarkdownString()} for {u.CardStatus.Card.NameMarkdown}");
-			rollRequest += u.ExtraDice;
-			u.CardStatus.Used = u.Rules.SingleUsePerRound;
+			Log.Line(() => $"- Gaining {bonus.ExtraDice.ToMarkdownString()} for {bonus.CardStatus.Card.NameMarkdown}");
+			rollRequest += bonus.ExtraDice;
+			bonus.CardStatus.Used = bonus.Rules.SingleUsePerRound;
 			// A durable card that has just used up its durability is flipped this round so it
 			// gives no dice later; the dice gained here still count.
-			if (u.CardStatus.Card.Durability is > 0 && u.CardStatus.Flipped == false && u.CardStatus.RemainingDurability == 0)
+			if (bonus.CardStatus.Card.Durability is > 0 && bonus.CardStatus.Flipped == false && bonus.CardStatus.RemainingDurability == 0)
 			{
 				using (Log.Indent)
 				{
 					Log.Line(() => "- Flipped to no dice because no durability");
-					u.CardStatus.Flip(Game.Rounds.Count);
+					bonus.CardStatus.Flip(Game.Rounds.Count);
 				}
 			}
 		}
@@ -193,14 +193,14 @@ public partial class GameService : Service, IDisposable
 
 		// Defence rerolls come from the same defending cards as the dice; a single-use card is
 		// marked Used.
-		var allExtraResult = defenseCards
+		var cardRerolls = defenseCards
 			.Where(o => o.Rules.ExtraReRolls > 0)
 			.Sum(o =>
 			{
 				o.CardStatus.Used = o.Rules.SingleUsePerRound;
 				return o.Rules.ExtraReRolls;
 			});
-		var rerolls = rerollsForDistance + allExtraResult;
+		var rerolls = rerollsForDistance + cardRerolls;
 
 		var statsShield = rollRequest.GetQuickStatistics().SkidShield;
 
