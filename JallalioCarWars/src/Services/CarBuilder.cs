@@ -207,15 +207,15 @@ public partial class CarBuilder : Service
             .Select(o => o.Value)
             .ToArray();
         // If two or fewer cards would spill into the crew row, they are kept in the middle
-        // instead. For example, with midHeight 1 and 4 cards, the yield of 2 becomes 4 and crew is
+        // instead. For example, with midHeight 1 and 4 cards, midCount 2 becomes 4 and crew is
         // empty. ToTextDisplay does not apply this step.
-        var yield = midHeight * 2;
-        if (midCards.Length <= yield + 2)
+        var midCount = midHeight * 2;
+        if (midCards.Length <= midCount + 2)
         {
-            yield += 2;
+            midCount += 2;
         }
-        var mid = ToSideLayout(midCards.Take(yield), Sides.None, 2);
-        var crew = ToSideLayout(midCards.Skip(yield), Sides.None, 4);
+        var mid = ToSideLayout(midCards.Take(midCount), Sides.None, 2);
+        var crew = ToSideLayout(midCards.Skip(midCount), Sides.None, 4);
 
         return new RenderLayout { 
             Front = front,
