@@ -261,29 +261,29 @@ namespace Jallalio.CarWars.Services
 			{
 				if (c.FixtureA.Body.UserData is Actor<Car> acA)
 				{
-					if (c.FixtureB.Body.UserData is Actor<Car> ac2B)
+					if (c.FixtureB.Body.UserData is Actor<Car> acB)
 					{
 						if (ReferenceEquals(actor, acA))
 						{
 							ProcessCollisionControlLoss(actor.Object);
-							ProcessCollisionControlLoss(ac2B.Object);
+							ProcessCollisionControlLoss(acB.Object);
 							var damage = (RollForCollision(actor)?.IconCount.Hit ?? 0) * AttackResult.Basic;
-							ResolveCollisionDamage(acA, ac2B, damage + PreResolveCollision(ac2B, acA));
+							ResolveCollisionDamage(acA, acB, damage + PreResolveCollision(acB, acA));
 							// No more damage is resolved once the first hit has ended the game.
 							if (!IsGameOver)
 							{
-								ResolveCollisionDamage(ac2B, acA, damage + PreResolveCollision(acA, ac2B));
+								ResolveCollisionDamage(acB, acA, damage + PreResolveCollision(acA, acB));
 							}
 						}
-						else if (ReferenceEquals(actor, ac2B))
+						else if (ReferenceEquals(actor, acB))
 						{
 							ProcessCollisionControlLoss(actor.Object);
 							ProcessCollisionControlLoss(acA.Object);
 							var damage = (RollForCollision(actor)?.IconCount.Hit ?? 0) * AttackResult.Basic;
-							ResolveCollisionDamage(ac2B, acA, damage + PreResolveCollision(acA, ac2B));
+							ResolveCollisionDamage(acB, acA, damage + PreResolveCollision(acA, acB));
 							if (!IsGameOver)
 							{
-								ResolveCollisionDamage(acA, ac2B, damage + PreResolveCollision(ac2B, acA));
+								ResolveCollisionDamage(acA, acB, damage + PreResolveCollision(acB, acA));
 							}
 						}
 						else
@@ -292,21 +292,21 @@ namespace Jallalio.CarWars.Services
 							// into a pair of cars. All three cars risk losing control.
 							ProcessCollisionControlLoss(actor.Object);
 							ProcessCollisionControlLoss(acA.Object);
-							ProcessCollisionControlLoss(ac2B.Object);
+							ProcessCollisionControlLoss(acB.Object);
 							var damage = (RollForCollision(actor)?.IconCount.Hit ?? 0) * AttackResult.Basic;
 							// The initiator may touch only one of the pair. Car A is tried first,
 							// and B only if A was not touched.
 							if (!ResolveCollisionDamage(actor, acA, damage))
 							{
-								ResolveCollisionDamage(actor, ac2B, damage);
+								ResolveCollisionDamage(actor, acB, damage);
 							}
 							if (!IsGameOver)
 							{
-								ResolveCollisionDamage(acA, ac2B, damage + PreResolveCollision(ac2B, acA));
+								ResolveCollisionDamage(acA, acB, damage + PreResolveCollision(acB, acA));
 							}
 							if (!IsGameOver)
 							{
-								ResolveCollisionDamage(ac2B, acA, damage + PreResolveCollision(acA, ac2B));
+								ResolveCollisionDamage(acB, acA, damage + PreResolveCollision(acA, acB));
 							}
 						}
 					}
