@@ -288,17 +288,17 @@ public partial class GameService : Service, IDisposable
     /// A null restriction list means no limit. Range1 is checked before Range2, so if both are
     /// present the stricter limit of 1 applies. A distance exactly on the limit passes.
     /// </summary>
-    internal static bool IsRestrictionSatisfied(Restriction[] r, float dist)
+    internal static bool IsRestrictionSatisfied(Restriction[] restrictions, float dist)
     {
-        if (r is null)
+        if (restrictions is null)
         {
             return true;
         }
-        if (r.Contains(Restriction.Range1))
+        if (restrictions.Contains(Restriction.Range1))
         {
             return dist <= 1;
         }
-        if (r.Contains(Restriction.Range2))
+        if (restrictions.Contains(Restriction.Range2))
         {
             return dist <= 2;
         }
