@@ -107,17 +107,17 @@ public partial class CarBuilder : Service
         _ => "",
     };
 
-    public string ToCardDisplay(Id<Card> cardId, Sides side, bool cardDetal, TechDisplay td, bool code)
+    public string ToCardDisplay(Id<Card> cardId, Sides side, bool cardDetail, TechDisplay td, bool code)
     {
         // The default id renders a card back with no side label.
         if (cardId != default(Id<Card>))
         {
-            var result = Browser[cardId].ToTextCard(cardDetal, td, code);
+            var result = Browser[cardId].ToTextCard(cardDetail, td, code);
             return Utility.WrapBorder(result, Border.Box, ContentAlign.Left, ToLabel(side));
         }
         else
         {
-            return Utility.WrapBorder(Card.ToTextBack(cardDetal), Border.Box, ContentAlign.Left);
+            return Utility.WrapBorder(Card.ToTextBack(cardDetail), Border.Box, ContentAlign.Left);
         }
     }
 
@@ -207,15 +207,15 @@ public partial class CarBuilder : Service
             .Select(o => o.Value)
             .ToArray();
         // If two or fewer cards would spill into the crew row, they are kept in the middle
-        // instead. For example, with midHeight 1 and 4 cards, the yield of 2 becomes 4 and crew is
+        // instead. For example, with midHeight 1 and 4 cards, midCount 2 becomes 4 and crew is
         // empty. ToTextDisplay does not apply this step.
-        var yield = midHeight * 2;
-        if (midCards.Length <= yield + 2)
+        var midCount = midHeight * 2;
+        if (midCards.Length <= midCount + 2)
         {
-            yield += 2;
+            midCount += 2;
         }
-        var mid = ToSideLayout(midCards.Take(yield), Sides.None, 2);
-        var crew = ToSideLayout(midCards.Skip(yield), Sides.None, 4);
+        var mid = ToSideLayout(midCards.Take(midCount), Sides.None, 2);
+        var crew = ToSideLayout(midCards.Skip(midCount), Sides.None, 4);
 
         return new RenderLayout { 
             Front = front,

@@ -283,17 +283,13 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
     {
         var movement = response;
 
-        var position = actor.Body.GetPosition();
         var velocity = actor.Body.GetAngle().NormalizeRadians().ToNormalVectorFromRadians();
         if (actor.Object.Dashboard.Speed < 0)
         {
             velocity *= -1;
         }
 
-        var velocityA = velocity;
         var size = actor.Object.Size;
-
-        var velocityPosition = position + velocityA * size.Height;
 
         List<Collision>? collisions = null;
 
@@ -562,17 +558,17 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
             return AttackResult.None;
         }
 
-        var transitionA = sourceSkin.Body.GetTransform();
-        var transitionB = otherSkin.Body.GetTransform();
+        var transformA = sourceSkin.Body.GetTransform();
+        var transformB = otherSkin.Body.GetTransform();
 
         // The edge of the source skin with the largest separation identifies the struck side. Both
         // skins must be polygon shapes for this call.
         Box2DSharp.Collision.CollisionUtils.FindMaxSeparation(
             out var edgeIndex,
             sourceSkin.Shape as Box2DSharp.Collision.Shapes.PolygonShape,
-            ref transitionA,
+            ref transformA,
             otherSkin.Shape as Box2DSharp.Collision.Shapes.PolygonShape,
-            ref transitionB
+            ref transformB
         );
 
         // edgeIndex indexes CollisionCarSidesByEdgeIndex, so the table must list the sides in the
@@ -589,7 +585,7 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
         var damage = AttackResult.None;
         foreach (var rule in defense)
         {
-            Log.Line(() => (string)$"**{rule.CardStatus.Card.Name}** reduces damage by *{rule.OtherDamage}*.");
+            Log.Line(() => $"**{rule.CardStatus.Card.Name}** reduces damage by *{rule.OtherDamage}*.");
             damage += rule.OtherDamage;
         }
 

@@ -18,7 +18,7 @@ public class Renderer : Service
 {
     private static Color BackgroundColor { get; } = Color.Black.WithAlpha(0.0f);
 
-    private static Color BackgroundPanelColor { get; } = Color.Parse("606060").WithAlpha(0.38196602f);
+    private static Color BackgroundPanelColor { get; } = Color.Parse("606060").WithAlpha(GoldenRatio.BF);
 
     private static readonly object @lock = new();
 
@@ -87,15 +87,15 @@ public class Renderer : Service
 
         image.Mutate(o =>
         {
-            var dknox = new Pen(chigh, 1.0f);
-            var curve = new Pen(cmid, 1.0f);
-            var knox  = new Pen(clow, 1.0f);
+            var highPen = new Pen(chigh, 1.0f);
+            var midPen = new Pen(cmid, 1.0f);
+            var lowPen = new Pen(clow, 1.0f);
 
             // The three nested rectangles, one pixel apart, give a bevelled frame: dark outside,
             // light in the middle, mid-grey inside.
-            o.Draw(knox,  new RectangleF(0, 0, image.Width - 1, image.Height - 1));
-            o.Draw(curve, new RectangleF(2, 2, image.Width - 5, image.Height - 5));
-            o.Draw(dknox, new RectangleF(1, 1, image.Width - 3, image.Height - 3));
+            o.Draw(lowPen, new RectangleF(0, 0, image.Width - 1, image.Height - 1));
+            o.Draw(midPen, new RectangleF(2, 2, image.Width - 5, image.Height - 5));
+            o.Draw(highPen, new RectangleF(1, 1, image.Width - 3, image.Height - 3));
 
             var x = 5f;
             var y = 5f;
@@ -195,7 +195,7 @@ public class Renderer : Service
 
             var cardHeight = detail ? FullCardHeight : HeaderCardHeight;
 
-            Color bgPanel = labelImage != null ? bg.WithAlpha(0.38196602f) : bg.WithAlpha(0);
+            Color bgPanel = labelImage != null ? bg.WithAlpha(GoldenRatio.BF) : bg.WithAlpha(0);
 
             // Both panel branches end transparent when printable is true; with printable null,
             // only detail images get a transparent panel, so null means "printable when detailed".
@@ -219,7 +219,7 @@ public class Renderer : Service
                 {
                     var c = Color.Parse("404040");
                     var border = new Pen(
-                        c.WithAlpha(detail ? 0.38196602f : 1.0f),
+                        c.WithAlpha(detail ? GoldenRatio.BF : 1.0f),
                         2.0f);
                     o.Draw(
                         border,
@@ -619,9 +619,9 @@ public class Renderer : Service
         // columns counts the most panels side by side in any band (at most 3, in the
         // left/mid/right band). It sets how many horizontal gaps the width needs.
         var columns  = new[] { layout.Front?.Any() ?? false ? 1 : 0, (layout.Left?.Any() ?? false ? 1 : 0) + (layout.Mid?.Any() ?? false ? 1 : 0) + (layout.Right?.Any() ?? false ? 1 : 0), layout.Crew?.Any() ?? false ? 1 : 0, layout.Back?.Any() ?? false ? 1 : 0 }.Max();
-        // widths is really the number of vertical bands present, at most 4. It sets how many
+        // bands counts the vertical bands present, at most 4. It sets how many
         // vertical gaps the height needs.
-        var widths   = new[] { layout.Front?.Any() ?? false ? 1 : 0, new[] { layout.Left?.Any() ?? false ? 1 : 0, layout.Mid?.Any() ?? false ? 1 : 0, layout.Right?.Any() ?? false ? 1 : 0 }.Max() , layout.Crew?.Any() ?? false ? 1 : 0, layout.Back?.Any() ?? false ? 1 : 0 }.Sum();
+        var bands    = new[] { layout.Front?.Any() ?? false ? 1 : 0, new[] { layout.Left?.Any() ?? false ? 1 : 0, layout.Mid?.Any() ?? false ? 1 : 0, layout.Right?.Any() ?? false ? 1 : 0 }.Max() , layout.Crew?.Any() ?? false ? 1 : 0, layout.Back?.Any() ?? false ? 1 : 0 }.Sum();
 
         using var front = CreateImage(
             layout.Front,
@@ -694,14 +694,14 @@ public class Renderer : Service
             back?.Height  ?? 0,
         }.Sum();
 
-        var captionWidth = Math.Max(caption?.Width ?? 0, CardPadding*2 + w + (columns - 1) * CardPadding);
+        var imageWidth = Math.Max(caption?.Width ?? 0, CardPadding*2 + w + (columns - 1) * CardPadding);
         // The height is caption + gap + top and bottom padding + band heights + one gap between
         // each pair of bands. Example: 3 bands add 2 × 5 = 10 pixels.
-        var captionHeight = (caption?.Height ?? 0) + CardPadding + CardPadding*2 + h + (widths - 1) * CardPadding;
+        var imageHeight = (caption?.Height ?? 0) + CardPadding + CardPadding*2 + h + (bands - 1) * CardPadding;
 
         var image = new Image<Rgba32>(
-            captionWidth,
-            captionHeight,
+            imageWidth,
+            imageHeight,
             bgOverride ?? bg);
 
         var origin = new Point(0, (caption?.Height ?? 0) + CardPadding);
@@ -899,7 +899,7 @@ public class Renderer : Service
         var textBounds = TextMeasurer.Measure(text, CardTextRendererOptions);
         // The padding is about 3% of the text's width plus height. Example: 200×100 text gives
         // ceil((12.36 + 6.18) / 2) = 10.
-        var padding = MathF.Ceiling((textBounds.Width * 0.618034f * 0.1f + textBounds.Height * 0.618034f * 0.1f) / 2);
+        var padding = MathF.Ceiling((textBounds.Width * GoldenRatio.AF * 0.1f + textBounds.Height * GoldenRatio.AF * 0.1f) / 2);
         var textSize = new SizeF(MathF.Ceiling(textBounds.Width + padding * 2), MathF.Ceiling(textBounds.Height + padding * 2));
 
         using var image = new Image<Rgba32>(
@@ -918,8 +918,8 @@ public class Renderer : Service
             new[]
             {
                 new ColorStop(0.000f, color.WithAlpha(0.0f)),
-                new ColorStop(0.38196602f, color.WithAlpha(0.618034f)),
-                new ColorStop(0.618034f, color.WithAlpha(0.38196602f)),
+                new ColorStop(GoldenRatio.BF, color.WithAlpha(GoldenRatio.AF)),
+                new ColorStop(GoldenRatio.AF, color.WithAlpha(GoldenRatio.BF)),
                 new ColorStop(1.000f, color.WithAlpha(0.0f)),
             });
 
@@ -931,7 +931,7 @@ public class Renderer : Service
         {
             if (!printable)
             {
-                o.Fill(bgcolor.WithAlpha(0.38196602f));
+                o.Fill(bgcolor.WithAlpha(GoldenRatio.BF));
                 o.Fill(colorGradient);
             }
 
@@ -941,18 +941,18 @@ public class Renderer : Service
             {
                 if (printable)
                 {
-                    o.DrawText(DrawingOptions, text, font, Color.Gray.WithAlpha(0.618034f), new PointF(padding, padding));
+                    o.DrawText(DrawingOptions, text, font, Color.Gray.WithAlpha(GoldenRatio.AF), new PointF(padding, padding));
                 }
                 else
                 {
-                    o.DrawTextBorder(DrawingOptions, text, font, fgcolor.WithAlpha(0.19098301f), new PointF(padding, padding), 0.618034f);
-                    o.DrawTextBorder(DrawingOptions, text, font, color.WithAlpha(0.19098301f), new PointF(padding, padding), 0.38196602f);
+                    o.DrawTextBorder(DrawingOptions, text, font, fgcolor.WithAlpha(GoldenRatio.HalfBF), new PointF(padding, padding), GoldenRatio.AF);
+                    o.DrawTextBorder(DrawingOptions, text, font, color.WithAlpha(GoldenRatio.HalfBF), new PointF(padding, padding), GoldenRatio.BF);
                     o.DrawText(DrawingOptions, text, font, bgcolor, new PointF(padding, padding));
                 }
             }
             else if (printable)
             {
-                o.DrawTextBorder(DrawingOptions, text, font, color.WithAlpha(0.618034f), new PointF(padding, padding), 0.38196602f);
+                o.DrawTextBorder(DrawingOptions, text, font, color.WithAlpha(GoldenRatio.AF), new PointF(padding, padding), GoldenRatio.BF);
                 o.DrawText(DrawingOptions, text, font, bgcolor, new PointF(padding, padding));
             }
             else
@@ -1126,7 +1126,7 @@ public class Renderer : Service
         // A padding of 250 on a 500-pixel-high canvas makes the corner radius as large as it can
         // be, giving rounded ends.
         const float padding = 250.0f;
-        var image = new Image<Rgba32>(1000, 500, color.WithAlpha(0.19098301f));
+        var image = new Image<Rgba32>(1000, 500, color.WithAlpha(GoldenRatio.HalfBF));
         var size = image.Size();
         using var border = CreateBorderImage(size, padding, color);
 

@@ -349,18 +349,18 @@ public partial class GameService : Service, IDisposable
                                         // The two front corners: half the length forward and half
                                         // the width to either side, rotated by the heading. Rays
                                         // go from each corner MaxDistance straight ahead.
-                                        var car = position + Box2DUtility.Rotate(new Vector2(actor.Object.Size.Height / 2f, actor.Object.Size.Width / 2f), angle);
-                                        var doz = position + Box2DUtility.Rotate(new Vector2(actor.Object.Size.Height / 2f, actor.Object.Size.Width / -2f), angle);
+                                        var frontLeft = position + Box2DUtility.Rotate(new Vector2(actor.Object.Size.Height / 2f, actor.Object.Size.Width / 2f), angle);
+                                        var frontRight = position + Box2DUtility.Rotate(new Vector2(actor.Object.Size.Height / 2f, actor.Object.Size.Width / -2f), angle);
 
                                         var to = from + vector * MaxDistance;
     
-                                        var carTo = car + vector * MaxDistance;
-                                        var dmzTo = doz + vector * MaxDistance;
+                                        var frontLeftTo = frontLeft + vector * MaxDistance;
+                                        var frontRightTo = frontRight + vector * MaxDistance;
 
                                         // Hits from both corner rays are merged and sorted by
                                         // distance from `from`, so the nearest wall comes first.
-                                        var testResults = World.CastRay(car, carTo, x => x.UserData is Wall)
-                                            .Concat(World.CastRay(doz, dmzTo, x => x.UserData is Wall)).OrderBy(x => Box2DUtility.Distance(from, x.Point)).ToArray();
+                                        var testResults = World.CastRay(frontLeft, frontLeftTo, x => x.UserData is Wall)
+                                            .Concat(World.CastRay(frontRight, frontRightTo, x => x.UserData is Wall)).OrderBy(x => Box2DUtility.Distance(from, x.Point)).ToArray();
 
                                         if (Log.Verbose)
                                             Log.Debug($"- Ray cast {from.ToXY()} → {to.ToXY()} {MathUtility.FromRadians(Box2DUtility.Angle(Box2DUtility.Normalize(to - from))).ToDeg()} hits {testResults.Length}.");
@@ -542,25 +542,25 @@ public partial class GameService : Service, IDisposable
 
                                     // Of the target's sides facing the attacker, the one with the
                                     // lowest armor level is chosen; ties go in BasicSides order.
-                                    var side = ObjectUtility.X(targetMapping[wt.Value.Item3.Actor], sides => Car.BasicSides.Where(y => sides.HasFlag(y)))
-                                        .OrderBy(x => wt.Value.Item3.Actor.Object.Dashboard.Armor[x])
+                                    var side = ObjectUtility.X(targetMapping[wt.Value.Target.Actor], sides => Car.BasicSides.Where(y => sides.HasFlag(y)))
+                                        .OrderBy(x => wt.Value.Target.Actor.Object.Dashboard.Armor[x])
                                         .First();
 
                                     Log.Line(
                                         () =>
-                                            $"- Targeting **{wt.Value.Item3.Actor.Object.Player.Name}** _(.{side.ToNameValue()})_ with {wt.Value.Status.Card.MountedNameMarkdown(wt.Value.Item1)}."
+                                            $"- Targeting **{wt.Value.Target.Actor.Object.Player.Name}** _(.{side.ToNameValue()})_ with {wt.Value.Status.Card.MountedNameMarkdown(wt.Value.Side)}."
                                     );
 
                                     if (wt.Value.Status.Card.Type == CardType.Weapon)
                                     {
-                                        ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).MountedWeaponAttacks;
+                                        ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Side).MountedWeaponAttacks;
                                     }
                                     else
                                     {
                                         ++Game.Records.GetOrAdd(actor.Object).SidearmAttacks;
                                     }
 
-                                    ++Game.Records.GetOrAdd(wt.Value.Item3.Actor.Object).Side.GetOrAdd(side).Targeted;
+                                    ++Game.Records.GetOrAdd(wt.Value.Target.Actor.Object).Side.GetOrAdd(side).Targeted;
 
                                     using (Log.Indent)
                                     {
@@ -577,7 +577,7 @@ public partial class GameService : Service, IDisposable
                                             actor,
                                             c.Value.Card,
                                             wt.Value.Status,
-                                            wt.Value.Item3
+                                            wt.Value.Target
                                         );
 
                                         // Damage is computed before cover and defense. The gross
@@ -586,7 +586,7 @@ public partial class GameService : Service, IDisposable
 
                                         if (wt.Value.Status.Card.Type == CardType.Weapon)
                                         {
-                                            Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).GrossMountedWeaponAttackDamage += attackDamage.Sum();
+                                            Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Side).GrossMountedWeaponAttackDamage += attackDamage.Sum();
                                         }
                                         else
                                         {
@@ -600,7 +600,7 @@ public partial class GameService : Service, IDisposable
                                             );
                                         }
 
-                                        var shieldsFromCover = ShieldsFromCover(actor, wt.Value.Item3);
+                                        var shieldsFromCover = ShieldsFromCover(actor, wt.Value.Target);
 
                                         if (shieldsFromCover > 0)
                                         {
@@ -616,7 +616,7 @@ public partial class GameService : Service, IDisposable
                                         // with the "2 fewer range re-rolls" text lowers that by 2,
                                         // not below 0 (3 → 1).
                                         var rangeLevelDecrease =
-                                            (int)(wt.Value.Item3.DistanceToBody / 2.0);
+                                            (int)(wt.Value.Target.DistanceToBody / 2.0);
 
                                         if (weapon.BodyText?.Contains("The defender gets 2 fewer range re-rolls when you attack with this weapon.") == true)
                                             rangeLevelDecrease = Math.Max(0, rangeLevelDecrease - 2);
@@ -636,13 +636,13 @@ public partial class GameService : Service, IDisposable
                                             var extraDefensiveDice = RollRequest.None;
 
                                             var defenseRoll = RollForDefense(
-                                                wt.Value.Item3.Actor,
+                                                wt.Value.Target.Actor,
                                                 side,
                                                 weapon,
                                                 attackDamage,
                                                 extraDefensiveDice,
                                                 rangeLevelDecrease,
-                                                wt.Value.Item3.DistanceToBody
+                                                wt.Value.Target.DistanceToBody
                                             );
 
                                             if (defenseRoll.IconCount.SkidShield > 0)
@@ -663,7 +663,7 @@ public partial class GameService : Service, IDisposable
                                             // Defended damage is the difference before and after
                                             // defense. For example, 5 attacked and 3 resulting
                                             // counts as 2 defended.
-                                            Game.Records.GetOrAdd(wt.Value.Item3.Actor.Object).Side.GetOrAdd(side).DefendedDamage += (attackDamage.Sum() - resultDamage.Sum());
+                                            Game.Records.GetOrAdd(wt.Value.Target.Actor.Object).Side.GetOrAdd(side).DefendedDamage += (attackDamage.Sum() - resultDamage.Sum());
                                         }
 
                                         var resultSum = resultDamage.Sum();
@@ -674,14 +674,14 @@ public partial class GameService : Service, IDisposable
                                             Log.Line("- No damage to apply.");
 
                                             if (wt.Value.Status.Card.Type == CardType.Weapon)
-                                                ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).MountedWeaponMisses;
+                                                ++Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Side).MountedWeaponMisses;
                                             else
                                                 ++Game.Records.GetOrAdd(actor.Object).SidearmMisses;
                                         }
                                         else
                                         {
                                             if (wt.Value.Status.Card.Type == CardType.Weapon)
-                                                Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Item1).NetMountedWeaponAttackDamage += resultSum;
+                                                Game.Records.GetOrAdd(actor.Object).Side.GetOrAdd(wt.Value.Side).NetMountedWeaponAttackDamage += resultSum;
                                             else
                                                 Game.Records.GetOrAdd(actor.Object).NetSidearmAttackDamage += resultSum;
 
@@ -693,17 +693,17 @@ public partial class GameService : Service, IDisposable
                                                 Game.Records.GetOrAdd(actor.Object).MaxNetDamageAttack = new AttackEvent
                                                 {
                                                     RoundIndex = roundIndex,
-                                                    From = wt.Value.Item1,
+                                                    From = wt.Value.Side,
                                                     Weapon = wt.Value.Status.Card,
                                                     To = side,
-                                                    Target = wt.Value.Item3.Actor.Object,
+                                                    Target = wt.Value.Target.Actor.Object,
                                                     Result = resultDamage
                                                 };
                                             }
 
                                             var combatDraw = new CombatDraw()
                                             {
-                                                Target = wt.Value.Item3.Actor,
+                                                Target = wt.Value.Target.Actor,
                                                 Damage = resultSum
                                             };
 
@@ -713,10 +713,10 @@ public partial class GameService : Service, IDisposable
                                             // the fractions 0–0.382, 0–0.618, 0.382–1 and 0.618–1,
                                             // which are golden-ratio splits.
                                             foreach (var visible in new Range<float>[] {
-                                                new(0, 0.38196602f),
-                                                new(0, 0.618034f),
-                                                new(0.38196602f, 1),
-                                                new(0.618034f, 1)
+                                                new(0, GoldenRatio.BF),
+                                                new(0, GoldenRatio.AF),
+                                                new(GoldenRatio.BF, 1),
+                                                new(GoldenRatio.AF, 1)
                                             })
                                             {
                                                 combatDraw.Visible = visible;
@@ -728,7 +728,7 @@ public partial class GameService : Service, IDisposable
                                             actor.Object.Combat.Clear();
 
                                             ApplyAttackResult(
-                                                wt.Value.Item3.Actor.Object,
+                                                wt.Value.Target.Actor.Object,
                                                 side,
                                                 resultDamage
                                             );
@@ -839,12 +839,12 @@ public partial class GameService : Service, IDisposable
             using (Log.Indent)
             {
                 foreach (
-                    var kph in Game
+                    var entry in Game
                         .Records.OrderByDescending(x => x.Key.State.RemainingDurability)
                         .ThenBy(x => x.Key.Player.Name)
                 )
                 {
-                    Log.Line($"- **{kph.Key.State.RemainingDurability:0.0%}**: {kph.Key.Markdown}");
+                    Log.Line($"- **{entry.Key.State.RemainingDurability:0.0%}**: {entry.Key.Markdown}");
                 }
             }
 
@@ -852,7 +852,7 @@ public partial class GameService : Service, IDisposable
             using (Log.Indent)
             {
                 foreach (
-                    var kph in Game
+                    var entry in Game
                         .Records.Where(x => x.Value.MaxNetDamageAttack is not null)
                         .OrderByDescending(x => x.Value.MaxNetDamageAttack.Result.Sum())
                         .ThenBy(x => x.Key.Player.Number)
@@ -860,7 +860,7 @@ public partial class GameService : Service, IDisposable
                 )
                 {
                     Log.Line(
-                        $"- {kph.Value.MaxNetDamageAttack.Result.Markdown()}: **{kph.Key.Markdown}** with {kph.Value.MaxNetDamageAttack.Weapon.MountedNameMarkdown(kph.Value.MaxNetDamageAttack.From)} in {(kph.Value.MaxNetDamageAttack.RoundIndex + 1).ToPlaceString()} round to {kph.Value.MaxNetDamageAttack.To.ToNameValue().ToLowerInvariant()} side of **{kph.Value.MaxNetDamageAttack.Target.Markdown}**"
+                        $"- {entry.Value.MaxNetDamageAttack.Result.Markdown()}: **{entry.Key.Markdown}** with {entry.Value.MaxNetDamageAttack.Weapon.MountedNameMarkdown(entry.Value.MaxNetDamageAttack.From)} in {(entry.Value.MaxNetDamageAttack.RoundIndex + 1).ToPlaceString()} round to {entry.Value.MaxNetDamageAttack.To.ToNameValue().ToLowerInvariant()} side of **{entry.Value.MaxNetDamageAttack.Target.Markdown}**"
                     );
                 }
             }

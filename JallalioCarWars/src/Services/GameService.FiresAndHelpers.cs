@@ -175,24 +175,24 @@ public partial class GameService : Service, IDisposable
     /// +x toward the front and +y toward the left. For a combined flag the pairs come out in the
     /// order Front, Left, Back, Right. A car 4 long and 2 wide gives Front = (2,1),(2,-1).
     /// </summary>
-    internal static IEnumerable<Vector2> RelativeEdge(Sides rsides)
+    internal static IEnumerable<Vector2> RelativeEdge(Sides sides)
     {
-        if (rsides.HasFlag(Sides.Front))
+        if (sides.HasFlag(Sides.Front))
         {
             yield return new Vector2(+Car.Length / 2, +Car.Width / 2);
             yield return new Vector2(+Car.Length / 2, -Car.Width / 2);
         }
-        if (rsides.HasFlag(Sides.Left))
+        if (sides.HasFlag(Sides.Left))
         {
             yield return new Vector2(-Car.Length / 2, +Car.Width / 2);
             yield return new Vector2(Car.Length / 2, +Car.Width / 2);
         }
-        if (rsides.HasFlag(Sides.Back))
+        if (sides.HasFlag(Sides.Back))
         {
             yield return new Vector2(-Car.Length / 2, +Car.Width / 2);
             yield return new Vector2(-Car.Length / 2, -Car.Width / 2);
         }
-        if (rsides.HasFlag(Sides.Right))
+        if (sides.HasFlag(Sides.Right))
         {
             yield return new Vector2(-Car.Length / 2, -Car.Width / 2);
             yield return new Vector2(+Car.Length / 2, -Car.Width / 2);
@@ -288,17 +288,17 @@ public partial class GameService : Service, IDisposable
     /// A null restriction list means no limit. Range1 is checked before Range2, so if both are
     /// present the stricter limit of 1 applies. A distance exactly on the limit passes.
     /// </summary>
-    internal static bool IsRestrictionSatisfied(Restriction[] r, float dist)
+    internal static bool IsRestrictionSatisfied(Restriction[] restrictions, float dist)
     {
-        if (r is null)
+        if (restrictions is null)
         {
             return true;
         }
-        if (r.Contains(Restriction.Range1))
+        if (restrictions.Contains(Restriction.Range1))
         {
             return dist <= 1;
         }
-        if (r.Contains(Restriction.Range2))
+        if (restrictions.Contains(Restriction.Range2))
         {
             return dist <= 2;
         }
