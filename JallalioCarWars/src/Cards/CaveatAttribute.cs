@@ -12,7 +12,7 @@ namespace Jallalio.CarWars.Cards
         /// The redaction is applied once, when the attribute is built.
         /// </summary>
         public CaveatAttribute(string value)
-            : base(value.IfRedacted(o => o.Obscure("THERIGHTOFWAYGOESTOTHEBIGGESTGUNS").ToRansomNoteCase()))
+            : base(value.IfRedacted(o => o.Obscure(Card.Motto).ToRansomNoteCase()))
         {
         }
     }

@@ -12,7 +12,7 @@ namespace Jallalio.CarWars.Cards
         /// Obscured when redacted, like caveat text.
         /// </summary>
         public TextAttribute(string value)
-            : base(value.IfRedacted(o => o.Obscure("THERIGHTOFWAYGOESTOTHEBIGGESTGUNS").ToRansomNoteCase()))
+            : base(value.IfRedacted(o => o.Obscure(Card.Motto).ToRansomNoteCase()))
         {
         }
     }

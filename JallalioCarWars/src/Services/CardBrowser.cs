@@ -158,7 +158,7 @@ public class CardBrowser : Service
             phase.Key.ToNameValue()?.RemoveAlternateText(out string? altText).ToUpperTitle().Append(altText is not null ? altText.ToLowerInvariant().Wrap("(", ")").Prepend(Environment.NewLine) : null) ?? "",
             new[]
             {
-                RedactedUtility.IfRedacted(phase.Value.Text.Distinct(), o => o.Select(oo => oo.Obscure("THERIGHTOFWAYGOESTOTHEBIGGESTGUNS").ToRansomNoteCase()).ToArray())
+                RedactedUtility.IfRedacted(phase.Value.Text.Distinct(), o => o.Select(oo => oo.Obscure(Card.Motto).ToRansomNoteCase()).ToArray())
                     .Select(o => o.WrapLinesInCell(64, Border.None))
                     .X(o =>
                     {
