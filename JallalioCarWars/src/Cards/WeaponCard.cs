@@ -63,10 +63,10 @@ namespace Jallalio.CarWars.Cards
         {
             if (WrenchDamage != null)
             {
-                if (WrenchDamage == Damage.Fire) { return "[&]"; };
-                if (WrenchDamage == Damage.Blast) { return "[@]"; };
-                if (WrenchDamage == Damage.Tire) { return "[T]"; };
-                if (WrenchDamage == Damage.Paint) { return "[P]"; };
+                if (WrenchDamage == Damage.Fire) { return Icon.Damage.Fire; };
+                if (WrenchDamage == Damage.Blast) { return Icon.Damage.Explosion; };
+                if (WrenchDamage == Damage.Tire) { return Icon.Damage.Tire; };
+                if (WrenchDamage == Damage.Paint) { return Icon.Damage.Paint; };
             }
 
             return null;

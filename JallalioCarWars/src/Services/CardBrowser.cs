@@ -168,8 +168,8 @@ public class CardBrowser : Service
 
                         return o.Prepend(Utility.ToSingleCellRow(new string?[]
                         {
-                            phase.Value.AceTokens.HasValue ? $"+ {phase.Value.AceTokens} {"[A]"}".WrapBorder(Border.Box, ContentAlign.Left) : null,
-                            phase.Value.ControlTokens.HasValue ? $"+ {phase.Value.ControlTokens} {"[#]"}".WrapBorder(Border.Box, ContentAlign.Left) : null
+                            phase.Value.AceTokens.HasValue ? $"+ {phase.Value.AceTokens} {Icon.Token.Ace}".WrapBorder(Border.Box, ContentAlign.Left) : null,
+                            phase.Value.ControlTokens.HasValue ? $"+ {phase.Value.ControlTokens} {Icon.Token.Control}".WrapBorder(Border.Box, ContentAlign.Left) : null
                         }.WhereNotNull(), null, true, ContentAlign.Center));
                     })
                     .Join($"{Environment.NewLine}{Environment.NewLine}"),

@@ -45,7 +45,7 @@ public partial class GameService : Service, IDisposable
                         actor.Object.Dashboard.ControlTokenCount -= 2;
                         actor.Object.Dashboard.State.Set(side, actor.Object.Dashboard.State[side] & ~SideStates.Fire);
                         //we're removing fire here because we're paying for this in control tokens
-                        Log.Line(() => $"- Extinguished fire on **{side.ToNameValue().ToLowerInvariant()}** side with 2 !{"[#]"}.");
+                        Log.Line(() => $"- Extinguished fire on **{side.ToNameValue().ToLowerInvariant()}** side with 2 !{Icon.Token.Control}.");
                     }
                 }
             }

@@ -521,7 +521,7 @@ public partial class GameService(CardBrowser browser, CarBuilder builder, DiceRo
         var stats = request.GetQuickStatistics();
         var statsHit = stats.Hit;
 
-        Log.Line(() => $"- Rolling {request.ToMarkdownString()} for collision ([{statsHit.Min}, {statsHit.Max}] ~{statsHit.Mean:0.0##} !{"[*]"}) ...");
+        Log.Line(() => $"- Rolling {request.ToMarkdownString()} for collision ([{statsHit.Min}, {statsHit.Max}] ~{statsHit.Mean:0.0##} !{Icon.Result.Hit}) ...");
         using (Log.Indent)
         {
             var result = Roller.Roll(request);
